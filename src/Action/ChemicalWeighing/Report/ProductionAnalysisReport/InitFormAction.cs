@@ -1,0 +1,36 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using Zenrolor.Action.Base;
+using Zenrolor.Basic;
+using Zenrolor.Action.ChemicalWeighing.Entity;
+using Zenrolor.Codd.Session;
+using Zenrolor.Controls.Base;
+using Zenrolor.Controls.Default;
+using ICSharpCode.Core;
+
+namespace Zenrolor.Action.ChemicalWeighing.Report.ProductionAnalysisReport
+{
+    /// <summary>
+    /// 窗体加载时把条件都初始化一下,
+    /// </summary>
+    class InitFormAction : ChemicalWeighingAction, IAction
+    {
+        /// <summary>
+        /// View层Gui自动调用的唯一方法
+        /// </summary>
+        public void Run(RuntimeParameter runtime)
+        {
+            RunIni(runtime);
+            LoggingService<InitFormAction>.Debug("生产报表-窗体初始化...");
+            List<DbMCControl> dbMcControla = GetAllDbMCControlsByOption(DbOptionTypes.Select);
+            IBaseControl _starttime = dbMcControla.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "starttime")
+                .FirstOrDefault().BaseControl;
+            IBaseControl _endtime = dbMcControla.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "endtime")
+                .FirstOrDefault().BaseControl;
+            _starttime.MCValue = DateTime.Parse("00:00:00");
+            _endtime.MCValue = DateTime.Parse("23:59:59");
+        }
+    }
+}

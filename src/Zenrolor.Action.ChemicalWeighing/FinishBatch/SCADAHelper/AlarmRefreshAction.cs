@@ -1,0 +1,173 @@
+using Zenrolor.Action.Base;
+using Zenrolor.Basic;
+using Zenrolor.Action.ChemicalWeighing.FinishBatch.SaveHelper;
+using Zenrolor.Controls.Default;
+using System;
+using System.Data;
+using Zenrolor.Action.ChemicalWeighing.Global;
+
+namespace Zenrolor.Action.ChemicalWeighing.FinishBatch.SCADAHelper
+{
+    public class AlarmRefreshAction :ChemicalWeighingAction,IAction
+    {
+        #region - Members -
+
+        private RuntimeParameter _runtime;
+
+        private Zenrolor.Controls.Base.IBaseControl _clientGridControl = null;//计划控件
+        private Zenrolor.Controls.Base.IBaseControl _clientAlarmInfoControl = null;//无报警信息控件
+
+        /// <summary>方案刷新通知（外部指令所引发）</summary>
+        public static event EventHandler OnAlarmRefresh;
+
+        #endregion
+
+        #region - IActive 成员 -
+
+        public void Run(RuntimeParameter runtime)
+        {
+            Global.PublicVar.Instance.isFlashFlag = false;
+
+            RunIni(runtime);
+            _runtime = runtime;
+
+            InvokeHelper.OnAlarmRefresh -= new EventHandler(Process_Event);
+            InvokeHelper.OnAlarmRefresh += new EventHandler(Process_Event);
+
+            SaveHelper.AlarmSaveHelper.sender = runtime;
+            //监听报警(alarmSave)
+            SaveHelper.AlarmSaveHelper.OnAlarmSave -= new EventHandler(Process_Event);
+            SaveHelper.AlarmSaveHelper.OnAlarmSave += new EventHandler(Process_Event);
+
+            Controls.Base.IBaseControl planControl = null;
+            Controls.Base.IBaseControl noAlarmControl = null;
+
+            bool isFindPlan = false;
+            bool isFindAlarm = false;
+
+            foreach (Controls.Base.IBaseControl c in base.GetAllMCControls())
+            {
+                if (c.MCKey == null)
+                {
+                    continue;
+                }
+                if (c.MCKey == "alarmDG")
+                {
+                    planControl = c;
+                    isFindPlan = true;
+                }
+                if (c.MCKey == "alarmInfoList")
+                {
+                    noAlarmControl = c;
+                    isFindAlarm = true;
+                }
+
+                if (isFindPlan && isFindAlarm)
+                {
+                    break;
+                }
+            }
+
+            if (planControl == null || !(planControl is System.Windows.Forms.DataGridView))
+            {
+                ICSharpCode.Core.LoggingService<AlarmRefreshAction>.Error("｛当班计划—刷新计划｝缺少本机台计划网格控件...");
+            }
+
+            _clientGridControl = planControl;//计划控件
+            _clientAlarmInfoControl = noAlarmControl;//无报警信息控件
+
+            DoWork();
+        }
+
+        #endregion
+
+        #region - IActionExtend 成员 -
+
+        protected void DoWork()
+        {
+            //刷新本地计划
+            DataTable newDt = null;
+
+            newDt = DataListShow();
+
+            lock (string.Empty)
+            {
+                if (_clientGridControl != null && _clientAlarmInfoControl != null)
+                {
+                    if (newDt != null)
+                    {
+                        _clientGridControl.BindDataSource = null;
+                        _clientGridControl.BindDataSource = newDt;
+
+                        if (Global.PublicVar.Instance.AlarmStrList != null && Global.PublicVar.Instance.AlarmStrList.Count>0)
+                        {
+                            _clientAlarmInfoControl.MCVisible = true;
+                        }
+                        else
+                        {
+                            _clientAlarmInfoControl.MCVisible = false;
+                        }
+
+                    } else
+                    {
+                        _clientAlarmInfoControl.MCVisible = false;
+                    }
+                }
+                else
+                {
+                    ICSharpCode.Core.LoggingService<AlarmRefreshAction>.Warn("刷新本地计划失败：本地计划控件为Null...");
+                }
+            }
+
+            //发送通知
+            if (null != OnAlarmRefresh)
+            {
+                OnAlarmRefresh(_runtime.BaseControl.MCRoot, EventArgs.Empty);
+            }
+        }
+
+        void Process_Event(object sender, EventArgs e)
+        {
+            if (sender is RuntimeParameter)
+            {
+                Run(sender as RuntimeParameter);
+            }
+            else
+            {
+                Run(this._runtime);
+            }
+        }
+
+        /// <summary>
+        /// 获取要显示的本地报警信息
+        /// </summary>
+        /// <returns></returns>
+        private DataTable DataListShow()
+        {
+            DataTable newDt = null;
+
+            if (Global.PublicVar.Instance.AlarmStrList != null && Global.PublicVar.Instance.AlarmStrList.Count > 0)
+            {
+                newDt = new DataTable();
+                DataColumn dc = new DataColumn("SerialNum", Type.GetType("System.String"));
+                DataColumn dc2 = new DataColumn("ShowText", Type.GetType("System.String"));
+
+                newDt.Columns.Add(dc);
+                newDt.Columns.Add(dc2);
+
+                for (int i = 0; i < Global.PublicVar.Instance.AlarmStrList.Count;i++ )
+                {
+                    DataRow dr = newDt.NewRow();
+                    dr["SerialNum"] = (i+1).ToString();
+                    dr["ShowText"] = Global.PublicVar.Instance.AlarmStrList[i];
+                    newDt.Rows.Add(dr);
+                }                
+            }
+
+            return newDt;
+        }
+
+        #endregion
+
+    }
+}

@@ -1,0 +1,90 @@
+using ICSharpCode.Core;
+using Zenrolor.Action.Base;
+using Zenrolor.Action.ChemicalWeighing.Entity;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+
+namespace Zenrolor.Action.ChemicalWeighing.Product.PptPlan
+{
+    /// <summary>
+    /// 计划排序基类
+    /// </summary>
+    public abstract class AbstractMoveAction : ChemicalWeighingAction
+    {
+        public static event EventHandler OnMovePlan;
+
+        /// <summary>
+        /// 移动计划
+        /// </summary>
+        /// <param name="runtime">运行时参数</param>
+        /// <param name="msg">操作文本</param>
+        /// <param name="moveType">操作类型：up、down</param>
+        public void MovePlan(RuntimeParameter runtime, string msg, MoveType moveType)
+        {
+            List<string> temp = new List<string>();
+
+            DbMCControl clientGridControl = GetDbMCControlByKey(MCDbType.CW, "Base_PlanInfo").FirstOrDefault();
+
+            if (clientGridControl == null || !(clientGridControl.BaseControl is DataGridView))
+            {
+                LoggingService<AbstractMoveAction>.Error( "｛当班计划——移动计划｝缺少本机台计划网格控件...");
+                return;
+            }
+            string inConfigOrder = string.Empty;
+
+            DataGridView clientGrid = clientGridControl.BaseControl as DataGridView;
+
+            if (clientGrid.SelectedRows.Count == 1)
+            {
+                DateTime dtNow = DateTime.Now;
+                //当前班组
+                int shiftId = Global.PublicVar.Instance.globalShiftID;
+                //当前选中的计划和日期和计划执行顺序
+                string planId = (clientGrid.SelectedRows[0].Cells["plan_id"].Value).ToString();
+                string createTime = (clientGrid.SelectedRows[0].Cells["create_time"].Value).ToString();
+                int planOrder = Convert.ToInt32(clientGrid.SelectedRows[0].Cells["plan_order"].Value);
+                //与当前时间对比不在今天时间，不允许移动
+                if (!createTime.Substring(0, 10).Equals(dtNow.ToShortDateString()))
+                {
+                    string order = "不可移动非当前日期的计划！！";
+                    MessageBox.Show(order, LanguageHelper.Caption, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                    return;
+                }
+
+                if (moveType == MoveType.Up)
+                {
+                    if (planOrder == 1)
+                    {
+                        MessageBox.Show("不能上移");
+                        return;
+                    }
+
+                    //获取上个计划
+                    Base_PlanInfo LastbasePlanInfo = PlanHelper.getLastPlanInfoByPlanOrder(planOrder);
+                    PlanHelper.UpdatePlanOrderByPlanId(new Base_PlanInfo() { plan_Id = LastbasePlanInfo.plan_Id, plan_order = planOrder });
+                    PlanHelper.UpdatePlanOrderByPlanId(new Base_PlanInfo() { plan_Id = planId, plan_order = LastbasePlanInfo.plan_order });
+                }
+                else if (moveType == MoveType.Down)
+                {
+                    if (planOrder == clientGrid.RowCount)
+                    {
+                        MessageBox.Show("不能下移");
+                        return;
+                    }
+
+                    //获取下一个计划
+                    Base_PlanInfo NextbasePlanInfo = PlanHelper.getNextPlanInfoByPlanOrder(planOrder);
+                    PlanHelper.UpdatePlanOrderByPlanId(new Base_PlanInfo() { plan_Id = NextbasePlanInfo.plan_Id, plan_order = planOrder });
+                    PlanHelper.UpdatePlanOrderByPlanId(new Base_PlanInfo() { plan_Id = planId, plan_order = NextbasePlanInfo.plan_order });
+                }
+                
+                if (OnMovePlan != null)
+                {
+                    OnMovePlan(runtime, EventArgs.Empty);
+                }
+            }
+        }
+    }
+}
