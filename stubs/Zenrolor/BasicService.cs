@@ -1,0 +1,26 @@
+// Stand-in for Zenrolor.Basic.Service: grid undo/redo service.
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Windows.Forms;
+using Zenrolor.Basic;
+using Zenrolor.Codd.Session;
+using Zenrolor.Controls.Base;
+
+namespace Zenrolor.Basic.Service
+{
+    public static class UndoRedoService
+    {
+        public static Dictionary<Control, GridUndoRedoHandler> DicControlEventHandler { get { return null; } }
+        public static Stack<OperationCommand> UndoStack { get { return null; } }
+    }
+    // name not visible in src: the value type of DicControlEventHandler
+    public class GridUndoRedoHandler
+    {
+        public void DataGridView_CellValueChanged(object sender, DataGridViewCellEventArgs e) { }
+    }
+    public class OperationCommand
+    {
+        public OperationCommand(DataGridView grid, DataTable newTable, DataTable oldTable) { }
+    }
+}
