@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using ICSharpCode.Core;
 using Zenrolor.Action.Base;
-using Zenrolor.Action.ChemicalWeighing.Dal;
 using System.Windows.Forms;
 using Zenrolor.Basic;
 using Zenrolor.Controls.Base;
@@ -46,7 +45,7 @@ namespace Zenrolor.Action.ChemicalWeighing
         /// <param name="content">操作内容</param>
         public void DBLog(string operateType, string caption, string content)
         {
-            Zenrolor.Action.ChemicalWeighing.Dal.BaseDataHelper.DBLog(this.FormGUID, this.FormText, this.FunctionGUID, this.FunctionText, string.Empty, operateType, caption, content);
+            BaseDataHelper.DBLog(this.FormGUID, this.FormText, this.FunctionGUID, this.FunctionText, string.Empty, operateType, caption, content);
         }
 
         /// <summary>
@@ -55,7 +54,7 @@ namespace Zenrolor.Action.ChemicalWeighing
         /// <param name="content">操作内容</param>
         public void DBLog(string content)
         {
-            Zenrolor.Action.ChemicalWeighing.Dal.BaseDataHelper.DBLog(this.FormGUID, this.FormText, this.FunctionGUID, this.FunctionText, string.Empty, this.FormText, this.FunctionText, content);
+            BaseDataHelper.DBLog(this.FormGUID, this.FormText, this.FunctionGUID, this.FunctionText, string.Empty, this.FormText, this.FunctionText, content);
         }
 
         public void RefreshCustomEquip()
