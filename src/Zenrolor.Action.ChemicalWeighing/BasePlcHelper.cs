@@ -449,6 +449,28 @@ namespace Zenrolor.Action.ChemicalWeighing
             return PlcWriteByDataKey(dataKey, 0, dataValue);
         }
         /// <summary>
+        /// 写入单个整数值，双字变量按设备品牌的字序拆成两个字
+        /// </summary>
+        public bool PlcWriteByDataKey(DataKeyValue dataKey, int dataValue)
+        {
+            if (dataKey.EquipData != null && dataKey.EquipData.Len == 2)
+            {
+                if (dataKey.EquipData.Group.Equip.Main.Brand.Equals("Siemens", StringComparison.CurrentCultureIgnoreCase))
+                {
+                    return PlcWriteByDataKey(dataKey, 0, DataProcessor.ToSiemensPLCDataArray(dataValue));
+                }
+                return PlcWriteByDataKey(dataKey, 0, DataProcessor.ToPLCDataArray(dataValue));
+            }
+            return PlcWriteByDataKey(dataKey, 0, new object[] { dataValue });
+        }
+        /// <summary>
+        /// 写入开关量，true=1，false=0
+        /// </summary>
+        public bool PlcWriteByDataKey(DataKeyValue dataKey, bool dataValue)
+        {
+            return PlcWriteByDataKey(dataKey, dataValue ? 1 : 0);
+        }
+        /// <summary>
         /// 采用IO,PLC上是文本内容
         /// </summary>
         /// <param name="dataKey"></param>

@@ -1,5 +1,5 @@
-// Stand-in for the Zenrolor GCS runtime's start: the database, the plug-in's string resources, the PLC equipment,
-// the signed-in user, and the main window listing the line's screens.
+// Stand-in for the Zenrolor GCS runtime's start: the database, the plug-in's string resources, the PLC equipment
+// (loaded before any action builds BasePlcHelper), the signed-in user, and the main window listing the line's screens.
 using System;
 using System.Configuration;
 using System.IO;
@@ -32,6 +32,13 @@ namespace Zenrolor.Gui
             {
                 ResourceService.RegisterNeutralStrings(new ResourceManager(name.Substring(0, name.Length - ".resources".Length), plugIn));
             }
+            // the line's PLC: the equipment from its definitions, the values file a person sets PLC values in, the state file
+            string plcValues = ConfigurationManager.AppSettings["PlcValuesFile"];
+            string plcState = ConfigurationManager.AppSettings["PlcStateFile"];
+            Zenrolor.Equips.Factory.Instance.Load(
+                Path.Combine(FileUtility.ApplicationRootPath, ConfigurationManager.AppSettings["PlcEquipsFile"] ?? Path.Combine("Data", "MCProject", "Equips.xml")),
+                plcValues != null ? Path.Combine(FileUtility.ApplicationRootPath, plcValues) : Path.ChangeExtension(DataSourceFactory.DatabaseFile, ".plc.txt"),
+                plcState != null ? Path.Combine(FileUtility.ApplicationRootPath, plcState) : Path.ChangeExtension(DataSourceFactory.DatabaseFile, ".plc-state.txt"));
             UserInfo.Instance.UserName = ConfigurationManager.AppSettings["UserName"] ?? Environment.UserName;
             UserInfo.Instance.UserGUID = UserInfo.Instance.UserName;
         }

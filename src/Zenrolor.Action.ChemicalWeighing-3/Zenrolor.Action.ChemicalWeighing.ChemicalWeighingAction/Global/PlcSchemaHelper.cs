@@ -28,7 +28,7 @@ namespace Zenrolor.Action.ChemicalWeighing
         {
             string configPath;
             configPath = System.Windows.Forms.Application.StartupPath;
-            return System.IO.Path.Combine(configPath, @"Data\MCProject\PlcSchema.xml");           
+            return System.IO.Path.Combine(configPath, "Data", "MCProject", "PlcSchema.xml");           
         }
 
         private string ToValue(XmlNode node, string key, string defaultValue)
