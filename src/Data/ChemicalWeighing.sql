@@ -34,3 +34,28 @@ create table SysLog (
     RecordTime datetime null,
     IsUpFlag int null
 );
+
+-- 报警参数与报警记录
+-- 报警参数（Alarm_ID 由数据库生成；SQL Server 需为 identity）
+create table Pmt_Alarm (
+    Alarm_ID integer primary key,
+    Equip_Code varchar(50) null,
+    Alarm_PLC nvarchar(50) null,
+    Alarm_Block nvarchar(50) null,
+    Alarm_Word int null,
+    Alarm_Bit int null,
+    Alarm_Cn_Info nvarchar(200) null,
+    Alarm_Other_Info nvarchar(200) null,
+    Plc_Type int null,
+    Save_Flag char(1) null default '1'
+);
+
+-- 报警记录
+create table LR_Alarmlog (
+    Equip_Code varchar(50) null,
+    Alarm_ID int null,
+    Alarm_OccurTime datetime null,
+    Alarm_ClearTime datetime null,
+    Alarm_Status int null,
+    Alarm_GUID varchar(36) null
+);

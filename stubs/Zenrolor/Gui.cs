@@ -127,6 +127,27 @@ namespace Zenrolor.Gui
         }
     }
 
+    /// <summary>The runtime's refresh of a screen's data (bound after a generic modify/delete): every control with a
+    /// SELECT is filled again, and the grid row last acted on (the index in the control keyed SelectRowIndexControl) is selected again.</summary>
+    public class RefreshDataAction : IAction
+    {
+        public void Run(RuntimeParameter runtime)
+        {
+            var screen = runtime.BaseControl == null ? null : runtime.BaseControl.MCRoot as McScreen;
+            if (screen == null) return;
+            screen.FillFromActionDataSources();
+            var indexControl = McScreen.Descendants(screen).OfType<IBaseControl>().FirstOrDefault(c => c.MCKey == "SelectRowIndexControl");
+            int index;
+            if (indexControl == null || !int.TryParse(Convert.ToString(indexControl.MCValue), out index)) return;
+            foreach (var grid in McScreen.Descendants(screen).OfType<DataGridView>().Where(g => g is IBaseControl && !string.IsNullOrEmpty(((IBaseControl)g).ActionDataSource)))
+            {
+                if (index < 0 || index >= grid.Rows.Count) continue;
+                grid.ClearSelection();
+                grid.Rows[index].Selected = true;
+            }
+        }
+    }
+
     /// <summary>Builds a screen from its definition (Data\MCProject\Screens\NAME.xml).</summary>
     public static class ScreenLoader
     {

@@ -54,7 +54,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Alarm.PmtAlarm
                     if (dt.Rows.Count == 0)
                     {
                         System.Data.DataRow dremptys = dt.NewRow();
-                        dremptys["Alarm_ID"] = string.Empty;
+                        dremptys["Alarm_ID"] = DBNull.Value;
                         dremptys["Alarm_PLC"] = string.Empty;
                         dremptys["Alarm_Block"] = string.Empty;
                         dremptys["Alarm_Word"] = 0;

@@ -27,7 +27,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Alarm.LRAlarmLog
             LoggingService<ExportAction>.Debug("报警日志-导出...");
             StringBuilder sqlBuilder = new StringBuilder(
                    "SELECT Alarm_PLC, Alarm_Cn_Info, Alarm_OccurTime, Alarm_Other_Info FROM LR_Alarmlog, Pmt_Alarm WHERE Pmt_Alarm.Alarm_ID=LR_Alarmlog.Alarm_ID ");
-            var dbControls = GetAllDbMCControlsByOption(DbOptionTypes.NoModify);
+            var dbControls = GetAllDbMCControlsByOption(DbOptionTypes.Load);
 
             var bccontrol1 = dbControls.Where(t =>
                 (t.BaseControl.MCKey != null) && t.BaseControl.MCKey.ToLower() == "startdate").FirstOrDefault().

@@ -69,7 +69,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Alarm.PmtAlarm
                                 dbHelper.ClearParameter();
                                 dbHelper.CommandType = CommandType.Text;
                                 dbHelper.CommandText = sql1;
-                                dbHelper.AddParameter("@EquipCode", dr["Equip_Code"]);
+                                dbHelper.AddParameter("@EquipCode", dr.Table.Columns.Contains("Equip_Code") ? dr["Equip_Code"] : "01");
                                 dbHelper.AddParameter("@AlarmPLC", dr["Alarm_PLC"]);
                                 dbHelper.AddParameter("@AlarmBlock", dr["Alarm_Block"]);
                                 dbHelper.AddParameter("@AlarmAddress", dr["Alarm_Word"]);
