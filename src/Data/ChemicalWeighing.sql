@@ -34,3 +34,50 @@ create table SysLog (
     RecordTime datetime null,
     IsUpFlag int null
 );
+
+-- 生产计划（plan）
+create table Base_PlanInfo (
+    plan_Id varchar(20) not null primary key,
+    recipe_Id varchar(50) null,
+    recipe_Name nvarchar(100) null,
+    plan_Amount int null,
+    real_Amount int null,
+    car_Amount int null,
+    grid_Amount int null,
+    line_Amount int null,
+    plan_State int null,
+    plan_Team varchar(10) null,
+    plan_order int null,
+    run_Type int null,
+    plan_beginTime varchar(19) null,
+    plan_endTime varchar(19) null,
+    create_time datetime null,
+    update_Time datetime null
+);
+
+create table Pmt_Shiftime (
+    Shift_id int not null primary key,
+    Shift_name nvarchar(50) null,
+    Shift_st varchar(20) null,
+    Shift_et varchar(20) null,
+    Shift_class int null
+);
+insert into Pmt_Shiftime (Shift_id, Shift_name, Shift_st, Shift_et, Shift_class) values (1, '早班', '08:00:00', '16:00:00', 1);
+insert into Pmt_Shiftime (Shift_id, Shift_name, Shift_st, Shift_et, Shift_class) values (2, '中班', '16:00:00', '00:00:00', 2);
+insert into Pmt_Shiftime (Shift_id, Shift_name, Shift_st, Shift_et, Shift_class) values (3, '夜班', '00:00:00', '08:00:00', 3);
+
+create table Base_CratParamInfo (
+    uid nvarchar(50) null,
+    param_Id nvarchar(50) not null primary key,
+    param_Name nvarchar(50) not null
+);
+insert into Base_CratParamInfo (uid, param_Id, param_Name) values ('1', '01', '混料速度1');
+insert into Base_CratParamInfo (uid, param_Id, param_Name) values ('2', '02', '混料速度2');
+insert into Base_CratParamInfo (uid, param_Id, param_Name) values ('3', '03', '混料速度3');
+insert into Base_CratParamInfo (uid, param_Id, param_Name) values ('4', '04', '进料时间');
+insert into Base_CratParamInfo (uid, param_Id, param_Name) values ('5', '05', '混料时间');
+insert into Base_CratParamInfo (uid, param_Id, param_Name) values ('6', '06', '罐A加料误差');
+insert into Base_CratParamInfo (uid, param_Id, param_Name) values ('7', '07', '罐B加料误差');
+insert into Base_CratParamInfo (uid, param_Id, param_Name) values ('8', '08', '树脂加料误差');
+insert into Base_CratParamInfo (uid, param_Id, param_Name) values ('9', '09', 'VCC加料误差');
+insert into Base_CratParamInfo (uid, param_Id, param_Name) values ('10', '10', 'GFA加料误差');
