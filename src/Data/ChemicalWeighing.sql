@@ -106,3 +106,46 @@ insert into Base_CratParamInfo (uid, param_Id, param_Name) values ('7', '07', '�
 insert into Base_CratParamInfo (uid, param_Id, param_Name) values ('8', '08', '树脂加料误差');
 insert into Base_CratParamInfo (uid, param_Id, param_Name) values ('9', '09', 'VCC加料误差');
 insert into Base_CratParamInfo (uid, param_Id, param_Name) values ('10', '10', 'GFA加料误差');
+
+-- PLC 线：批次存盘（高混批次数据、称量记录）
+create table Record_SaveDataInfo (
+    PlanId nvarchar(50) null,
+    SaveCode nvarchar(50) null,
+    SaveFinishedNum int null,
+    SaveRow int null,
+    SaveCol int null,
+    SaveVCCSet real null,
+    SaveVCCAct real null,
+    SaveGFASet real null,
+    SaveGFAAct real null,
+    Save3thSet real null,
+    Save3thAct real null,
+    SaveLevel real null,
+    SaveFillTime int null,
+    SaveSpeed1 int null,
+    SaveSpeed2 int null,
+    SaveTime int null,
+    Record_Time datetime null,
+    SaveVCC2thSet real null,
+    SaveVCC2thAct real null,
+    SaveGFA2thSet real null,
+    SaveGFA2thAct real null
+);
+
+create table LR_weigh (
+    Dosing_id int null,
+    Plan_id nvarchar(50) null,
+    Equip_code nvarchar(50) null,
+    Serial_Num int null,
+    Weight_ID int null,
+    Material_Code nvarchar(50) null,
+    Real_Weight float null,
+    Real_Error float null,
+    Over_Weight decimal(18,3) null,
+    Over_Error decimal(18,3) null,
+    Waste_Time int null,
+    Warning_Sign int null,
+    Weight_Time nvarchar(30) null,
+    Batch_Number nvarchar(50) null,
+    Recipe_code nvarchar(50) null
+);

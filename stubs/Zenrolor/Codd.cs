@@ -122,7 +122,8 @@ namespace Zenrolor.Codd.Session
 
         private static object ChangeType(object v, Type type)
         {
-            if (type == typeof(DateTime) && v is string) return DateTime.Parse((string)v, CultureInfo.InvariantCulture);
+            // SQL Server stores '' written to a datetime column as 1900-01-01
+            if (type == typeof(DateTime) && v is string) return ((string)v).Length == 0 ? new DateTime(1900, 1, 1) : DateTime.Parse((string)v, CultureInfo.InvariantCulture);
             if (type == typeof(bool)) return Convert.ToInt64(v) != 0;
             return Convert.ChangeType(v, type, CultureInfo.InvariantCulture);
         }

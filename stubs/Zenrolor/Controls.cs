@@ -208,16 +208,43 @@ namespace Zenrolor.Controls.Default
 
 namespace Zenrolor.Controls.Default.GCTS
 {
-    public class XC_GCTS : Control
+    /// <summary>A SCADA widget bound to a PLC variable (StatusName = its RunName): shows its name and the variable's value.</summary>
+    public abstract class PlcStatusWidget : Control
     {
+        private readonly Timer _refresh = new Timer { Interval = 1000 };
+
+        protected PlcStatusWidget()
+        {
+            SetStyle(ControlStyles.ResizeRedraw | ControlStyles.OptimizedDoubleBuffer, true);
+            _refresh.Tick += (o, e) => Invalidate();
+            _refresh.Start();
+        }
+
         public string StatusName { get; set; }
-        public object Status { get; set; }
+        /// <summary>The PLC variable's current value.</summary>
+        public object Status { get { return Zenrolor.Equips.Factory.Instance.GetValue(StatusName) ?? 0; } }
+
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            base.OnPaint(e);
+            e.Graphics.FillRectangle(SystemBrushes.Control, ClientRectangle);
+            e.Graphics.DrawRectangle(SystemPens.ControlDark, 0, 0, Width - 1, Height - 1);
+            TextRenderer.DrawText(e.Graphics, Text + "\n" + Status, Font, ClientRectangle, ForeColor,
+                TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter | TextFormatFlags.WordBreak);
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing) _refresh.Dispose();
+            base.Dispose(disposing);
+        }
     }
-    public class ProjectDebugState_GCTS : Control
-    {
-        public string StatusName { get; set; }
-        public object Status { get; set; }
-    }
+
+    /// <summary>Speed widget (click: set a speed).</summary>
+    public class XC_GCTS : PlcStatusWidget { }
+
+    /// <summary>Device state widget (click: set the device's state).</summary>
+    public class ProjectDebugState_GCTS : PlcStatusWidget { }
 }
 
 namespace Zenrolor.Controls.Default.Properties { internal static class NamespaceMarker { } }

@@ -27,6 +27,7 @@ namespace Zenrolor.Action.ChemicalWeighing
             if (_isFirstRun)
             {
                 Global.PublicVar.Instance.ProjectWizardName = runtime.ProjectWizardName;
+                FinishBatch.FinishBatchService.Instance.Start();
                 _isFirstRun = false;
             }
         }

@@ -1,9 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using ICSharpCode.Core;
+using Zenrolor.Action.ChemicalWeighing.Product;
 using Zenrolor.Action.ChemicalWeighing.Product.PptPlan;
 using Zenrolor.Action.ChemicalWeighing.Product.PptPlan.entity;
 using Zenrolor.Basic;
+using Zenrolor.Codd.Session;
 
 namespace Zenrolor.Action.ChemicalWeighing.ChemicalWeighingPlc
 {
@@ -111,6 +114,82 @@ namespace Zenrolor.Action.ChemicalWeighing.ChemicalWeighingPlc
             catch (Exception ex)
             {
                 LoggingService<Base_PlanInfo>.Error("从PLC更新计划状态失败：" + ex.Message, ex);
+            }
+        }
+
+        /// <summary>
+        /// 高混自动下传计划：设备联机、远程、就绪且未运行，并且没有执行中的计划时，
+        /// 将下一个自动启动（run_Type=0）的待执行计划下传到PLC
+        /// </summary>
+        public static void GHDownloadPlanData()
+        {
+            try
+            {
+                //判断信号是否已准备好
+                if (BasePlcHelper.Instance.GH_PC_ConfirmOnline.NowValue.ToInt() != 1 || BasePlcHelper.Instance.GH_PC_ConfirmRemote.NowValue.ToInt() != 1
+                    || BasePlcHelper.Instance.GH_PC_ConfirmReady.NowValue.ToInt() != 1 || BasePlcHelper.Instance.GH_PC_ConfirmRun.NowValue.ToInt() != 0)
+                {
+                    return;
+                }
+                DbHelper dbHelper = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.CW);
+                if (dbHelper == null)
+                {
+                    throw new Exception(LanguageHelper.DataBaseConnectError);
+                }
+                dbHelper.CommandType = CommandType.Text;
+                dbHelper.ClearParameter();
+                //有执行中的计划时不下传
+                dbHelper.CommandText = "select count(1) from Base_PlanInfo where plan_State = 1";
+                if (Convert.ToInt32(dbHelper.ToScalar()) > 0)
+                {
+                    return;
+                }
+                dbHelper.CommandText = "select top 1 plan_Id from Base_PlanInfo where plan_State = 0 and run_Type = 0 order by plan_order";
+                object planId = dbHelper.ToScalar();
+                if (DataProcessor.IsNullOrEmpty(planId))
+                {
+                    return;
+                }
+                Base_PlanInfo plan = PlanHelper.getPlanInfoByPlanId(planId.ToString());
+                if (PlanDownloadAction.WriteRecipeInfoToPLC(plan))
+                {
+                    plan.plan_State = 1;//执行中
+                    plan.plan_beginTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+                    PlanHelper.UpdateBasePlanStateInfo(plan);
+                    LoggingService<Base_PlanInfo>.Info(string.Format("计划{0}自动下传成功", plan.plan_Id));
+                    if (OnUpdatePlanStateFromPlc != null)
+                    {
+                        OnUpdatePlanStateFromPlc(null, EventArgs.Empty);
+                    }
+                }
+                else
+                {
+                    LoggingService<Base_PlanInfo>.Warn(string.Format("计划{0}自动下传失败", plan.plan_Id));
+                }
+            }
+            catch (Exception ex)
+            {
+                LoggingService<Base_PlanInfo>.Error("计划自动下传失败：" + ex.Message, ex);
+            }
+        }
+
+        /// <summary>
+        /// 换班：按班次时间计算当前班次，班次变化时更新全局班次号
+        /// </summary>
+        public static void shiftIDAutoChange()
+        {
+            try
+            {
+                int shiftId = ProductHelper.shiftIDAtuoRefresh();
+                if (shiftId != Global.PublicVar.Instance.globalShiftID)
+                {
+                    LoggingService<Base_PlanInfo>.Info(string.Format("换班：班次由{0}变为{1}", Global.PublicVar.Instance.globalShiftID, shiftId));
+                    Global.PublicVar.Instance.globalShiftID = shiftId;
+                }
+            }
+            catch (Exception ex)
+            {
+                LoggingService<Base_PlanInfo>.Error("换班失败：" + ex.Message, ex);
             }
         }
     }

@@ -2,7 +2,6 @@ using ICSharpCode.Core;
 using Zenrolor.Action.ChemicalWeighing.ChemicalWeighingPlc;
 using Zenrolor.Action.ChemicalWeighing.FinishBatch.SaveHelper;
 using Zenrolor.Equips;
-using Zenrolor.Equips.BaseEquip;
 
 namespace Zenrolor.Action.ChemicalWeighing.FinishBatch
 {

@@ -4,7 +4,7 @@ using Zenrolor.Action.ChemicalWeighing.FinishBatch.SaveHelper;
 using Zenrolor.Controls.Default;
 using System;
 using System.Data;
-using Zenrolor.Action.ChemicalWeighing.Global;
+using static Zenrolor.Action.ChemicalWeighing.Global;
 
 namespace Zenrolor.Action.ChemicalWeighing.FinishBatch.SCADAHelper
 {
@@ -110,6 +110,7 @@ namespace Zenrolor.Action.ChemicalWeighing.FinishBatch.SCADAHelper
 
                     } else
                     {
+                        _clientGridControl.BindDataSource = newDt;
                         _clientAlarmInfoControl.MCVisible = false;
                     }
                 }

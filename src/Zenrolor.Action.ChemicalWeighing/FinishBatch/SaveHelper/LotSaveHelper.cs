@@ -1,6 +1,6 @@
 using Zenrolor.Basic;
 using Zenrolor.Action.ChemicalWeighing.Entity;
-using Zenrolor.Action.ChemicalWeighing.Global;
+using static Zenrolor.Action.ChemicalWeighing.Global;
 using System;
 using System.Configuration;
 using System.Data;
@@ -124,8 +124,8 @@ namespace Zenrolor.Action.ChemicalWeighing.FinishBatch.SaveHelper
                 helper.AddParameter("@Waste_Time", weighData.Waste_Time);
                 helper.AddParameter("@Warning_Sign", weighData.Warning_sgn);
                 helper.AddParameter("@Weight_Time", weighData.Weight_Time);
-                helper.AddParameter("@Batch_Number", null);
-                helper.AddParameter("@Recipe_code", null);
+                helper.AddParameter("@Batch_Number", weighData.Batch_Number);
+                helper.AddParameter("@Recipe_code", weighData.Recipe_code);
 
                 helper.ExecuteNonQuery();
             }
