@@ -81,3 +81,34 @@ insert into Base_CratParamInfo (uid, param_Id, param_Name) values ('7', '07', '�
 insert into Base_CratParamInfo (uid, param_Id, param_Name) values ('8', '08', '树脂加料误差');
 insert into Base_CratParamInfo (uid, param_Id, param_Name) values ('9', '09', 'VCC加料误差');
 insert into Base_CratParamInfo (uid, param_Id, param_Name) values ('10', '10', 'GFA加料误差');
+
+create table Base_RecipeInfo (
+    recipe_Id nvarchar(50) not null primary key,
+    recipe_Name nvarchar(100) not null,
+    recipe_Type nvarchar(50) null,
+    recipe_Weight decimal(18,3) not null default 0,
+    recipe_State int not null default 1,
+    edit_User nvarchar(50) null,
+    edit_Time datetime null,
+    remark nvarchar(200) null
+);
+
+create table Base_RecipeMaterial (
+    recipe_Id nvarchar(50) not null,
+    material_Id nvarchar(50) not null,
+    material_Nme nvarchar(100) not null,
+    material_Weight decimal(18,3) not null default 0,
+    put_Time int not null default 0,
+    edit_User nvarchar(50) null,
+    edit_Time datetime null
+);
+
+create table Base_RecipeCratParam (
+    param_Id nvarchar(50) not null primary key,
+    param_Name nvarchar(50) not null,
+    recipe_Id nvarchar(50) not null,
+    material_Id nvarchar(50) null,
+    param_Value nvarchar(50) null,
+    edit_User nvarchar(50) null,
+    edit_Time datetime null
+);

@@ -542,29 +542,27 @@ namespace Zenrolor.Action.ChemicalWeighing.Product
 
             string time = DateTime.Now.ToString("HHmm");
 
-            if (time.CompareTo(worktime1Start) <= 0 || time.CompareTo(worktime1End) >= 0)
+            if (InShift(time, worktime1Start, worktime1End))
             {
-                if (time.CompareTo(worktime2Start) <= 0 || time.CompareTo(worktime2End) >= 0)
-                {
-                    if (time.CompareTo(worktime3Start) > 0 || time.CompareTo(worktime3End) < 0)
-                    {
-                        if (time.CompareTo(worktime2Start) == 1 && time.CompareTo(worktime2End) == -1)
-                        {
-                            shift = 2;
-                        }
-                        else if (time.CompareTo(worktime3Start) == 1 && time.CompareTo(worktime3End) == -1)
-                        {
-                            shift = 3;
-                        }
-                        else if (time.CompareTo(worktime1End) == -1 && time.CompareTo(worktime1Start) == 1)
-                        {
-                            shift = 1;
-                        }
-                    }
-                }
+                shift = 1;
+            }
+            else if (InShift(time, worktime2Start, worktime2End))
+            {
+                shift = 2;
+            }
+            else if (InShift(time, worktime3Start, worktime3End))
+            {
+                shift = 3;
             }
 
             return shift;
+        }
+        /// <summary>
+        /// 时间是否在班次内（班次可跨零点）
+        /// </summary>
+        private static bool InShift(string time, string start, string end)
+        {
+            return start.CompareTo(end) <= 0 ? (time.CompareTo(start) >= 0 && time.CompareTo(end) < 0) : (time.CompareTo(start) >= 0 || time.CompareTo(end) < 0);
         }
         /// <summary>
         /// 按计划日期和班次获取PptShiftTIme数据行

@@ -2,6 +2,8 @@ using ICSharpCode.Core;
 using Zenrolor.Action.Base;
 using Zenrolor.Action.ChemicalWeighing.Entity;
 using Zenrolor.Action.ChemicalWeighing.Product.PptPlan.entity;
+using Zenrolor.Basic;
+using static Zenrolor.Basic.DataSourceFactory;
 using System;
 using System.Data;
 using System.Linq;

@@ -1,6 +1,9 @@
 using ICSharpCode.Core;
 using Zenrolor.Action.Base;
 using Zenrolor.Action.ChemicalWeighing.Entity;
+using Zenrolor.Action.ChemicalWeighing.Product.PptPlan.entity;
+using Zenrolor.Basic;
+using static Zenrolor.Basic.DataSourceFactory;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -63,6 +66,11 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.PptPlan
 
                     //获取上个计划
                     Base_PlanInfo LastbasePlanInfo = PlanHelper.getLastPlanInfoByPlanOrder(planOrder);
+                    if (LastbasePlanInfo == null)
+                    {
+                        MessageBox.Show("不能上移");
+                        return;
+                    }
                     PlanHelper.UpdatePlanOrderByPlanId(new Base_PlanInfo() { plan_Id = LastbasePlanInfo.plan_Id, plan_order = planOrder });
                     PlanHelper.UpdatePlanOrderByPlanId(new Base_PlanInfo() { plan_Id = planId, plan_order = LastbasePlanInfo.plan_order });
                 }
@@ -76,6 +84,11 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.PptPlan
 
                     //获取下一个计划
                     Base_PlanInfo NextbasePlanInfo = PlanHelper.getNextPlanInfoByPlanOrder(planOrder);
+                    if (NextbasePlanInfo == null)
+                    {
+                        MessageBox.Show("不能下移");
+                        return;
+                    }
                     PlanHelper.UpdatePlanOrderByPlanId(new Base_PlanInfo() { plan_Id = NextbasePlanInfo.plan_Id, plan_order = planOrder });
                     PlanHelper.UpdatePlanOrderByPlanId(new Base_PlanInfo() { plan_Id = planId, plan_order = NextbasePlanInfo.plan_order });
                 }

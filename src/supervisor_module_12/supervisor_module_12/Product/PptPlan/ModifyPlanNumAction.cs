@@ -51,7 +51,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.PptPlan
                 }
 
                 //获取计划列表控件
-                DbMCControl _clientGridControl = GetDbMCControlByKey(Zenrolor.Basic.DataSourceFactory.MCDbType.Local, "RT_plan").FirstOrDefault();
+                DbMCControl _clientGridControl = GetDbMCControlByKey(Zenrolor.Basic.DataSourceFactory.MCDbType.Local, "Base_PlanInfo").FirstOrDefault();
                 if (_clientGridControl == null)
                 {
                     LoggingService<StopAction>.Error("{生产计划-修改计划数}  缺少计划列表网格控件...");
@@ -72,12 +72,12 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.PptPlan
                     return;
                 }
                 planId = dgv.SelectedRows[0].Cells["Plan_Id"].Value as string;
-                planSerial = Convert.ToInt32(dgv.SelectedRows[0].Cells["Plan_Serial"].Value);
+                planSerial = Convert.ToInt32(dgv.SelectedRows[0].Cells["plan_Id"].Value);
                 //计划数
-                planNum = Convert.ToInt32(dgv.SelectedRows[0].Cells["Plan_Num"].Value);
+                planNum = Convert.ToInt32(dgv.SelectedRows[0].Cells["plan_Amount"].Value);
 
                 //判断状态
-                PlanState state = (PlanState)PlanHelper.StateToValue(dgv.SelectedRows[0].Cells["Plan_StateText"].Value.ToString());
+                PlanState state = (PlanState)PlanHelper.StateToValue(dgv.SelectedRows[0].Cells["plan_State"].Value.ToString());
 
                 if (state == PlanState.Terminated)
                 {
@@ -96,7 +96,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.PptPlan
                 #endregion
 
                 #region 修改计划数
-                RT_Plan entity = PlanHelper.GetPlanDataEntity(planId);
+                entity.Base_PlanInfo entity = PlanHelper.getPlanInfoByPlanId(planId);
                 if (entity == null)
                 {
                     LoggingService<ModifyPlanNumAction>.Warn("生产管理-修改计划数-获取当前计划数据失败...");
@@ -104,7 +104,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.PptPlan
                 }
 
                 //已生产数
-                realNum = entity.Real_Num.Value;
+                realNum = entity.real_Amount;
 
                 FrmModifyPlanNum frmModifyPlanNum = new FrmModifyPlanNum(planNum);
                 DialogResult dr = frmModifyPlanNum.ShowDialog();
