@@ -34,3 +34,12 @@ create table SysLog (
     RecordTime datetime null,
     IsUpFlag int null
 );
+
+-- 配方（配方类别、配方、配方物料、配方工艺参数）
+-- 配方类别（recipetype_Id 由数据库生成；SQL Server 上为 identity）
+create table Base_RecipeType (
+    recipetype_Id integer primary key,
+    recipetype_Name nvarchar(50) not null,
+    remark nvarchar(200) null,
+    record_Time datetime null default current_timestamp
+);

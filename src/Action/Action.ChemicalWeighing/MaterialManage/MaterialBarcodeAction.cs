@@ -23,7 +23,7 @@ namespace Zenrolor.Action.ChemicalWeighing.MaterialManage
             RunIni(runtime);
             _runtime = runtime;
 
-            var control = GetDbMCControlByKey(DataSourceFactory.MCDbType.Recipe, "Pmt_material").FirstOrDefault();
+            var control = GetDbMCControlByKey(DataSourceFactory.MCDbType.Recipe, "Base_MaterialInfo").FirstOrDefault();
             if (control == null)
             {
                 LoggingService.Error("预览物料条码信息失败：未找到控件");
@@ -46,7 +46,7 @@ namespace Zenrolor.Action.ChemicalWeighing.MaterialManage
                     for (int i = 0; i < clientGridView.SelectedRows.Count; i++)
                     {
                         Pmt_material entity = new Pmt_material();
-                        entity.Material_code = clientGridView.SelectedRows[i].Cells["Material_code"].Value as string;
+                        entity.Material_code = clientGridView.SelectedRows[i].Cells["material_Id"].Value as string;
                         entity.Material_name = clientGridView.SelectedRows[i].Cells["Material_name"].Value as string;
                         pmtCollectModels.Add(entity);
                     }

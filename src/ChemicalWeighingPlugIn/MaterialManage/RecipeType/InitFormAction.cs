@@ -22,7 +22,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.RecipType
             ModifyAction.OnModify += new EventHandler(Process_Event);
             DeleteAction.OnDelete -= new EventHandler(Process_Event);
             DeleteAction.OnDelete += new EventHandler(Process_Event);
-            DbMCControl _materialUnitGridControl = base.GetDbMCControlByKey(Basic.DataSourceFactory.MCDbType.System, "Base_RecipeType").FirstOrDefault();
+            DbMCControl _materialUnitGridControl = base.GetDbMCControlByKey(DataSourceFactory.MCDbType.System, "Base_RecipeType").FirstOrDefault();
 
 
             this._materialGridControl = _materialUnitGridControl;

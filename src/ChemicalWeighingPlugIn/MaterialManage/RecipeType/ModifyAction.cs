@@ -19,7 +19,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.RecipType
         {
             base.RunIni(runtime);
             _runtime = runtime;
-            DbMCControl _clientGridControl = base.GetDbMCControlByKey(Basic.DataSourceFactory.MCDbType.System, "Base_RecipeType").FirstOrDefault();
+            DbMCControl _clientGridControl = base.GetDbMCControlByKey(DataSourceFactory.MCDbType.System, "Base_RecipeType").FirstOrDefault();
             if (_clientGridControl == null)
             {
                 LoggingService<ModifyAction>.Error("缺少配方类别信息列表控件...");
