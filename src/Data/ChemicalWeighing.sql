@@ -136,4 +136,11 @@ create table Base_RecipeCratParam (
     param_Value nvarchar(50) null,
     edit_User nvarchar(50) null,
     edit_Time datetime null
+-- 配方（配方类别、配方、配方物料、配方工艺参数）
+-- 配方类别（recipetype_Id 由数据库生成；SQL Server 上为 identity）
+create table Base_RecipeType (
+    recipetype_Id integer primary key,
+    recipetype_Name nvarchar(50) not null,
+    remark nvarchar(200) null,
+    record_Time datetime null default current_timestamp
 );
