@@ -7,7 +7,7 @@ using System.Windows.Forms;
 using ICSharpCode.Core;
 using Zenrolor.Action.Base;
 using Zenrolor.Action.ChemicalWeighing.Entity;
-using Zenrolor.Basic.DataSourceFactory;
+using static Zenrolor.Basic.DataSourceFactory;
 using Zenrolor.Controls.Default;
 
 namespace Zenrolor.Action.ChemicalWeighing.Report.ProductionReport

@@ -1,7 +1,7 @@
 using ICSharpCode.Core;
 using Zenrolor.Action.Base;
 using Zenrolor.Basic;
-using Zenrolor.Basic.DataSourceFactory;
+using static Zenrolor.Basic.DataSourceFactory;
 using Zenrolor.Controls.Base;
 using System;
 using System.Data;

@@ -2,7 +2,7 @@ using ICSharpCode.Core;
 using Zenrolor.Action.Base;
 using Zenrolor.Action.ChemicalWeighing.Entity;
 using Zenrolor.Basic;
-using Zenrolor.Basic.DataSourceFactory;
+using static Zenrolor.Basic.DataSourceFactory;
 using Zenrolor.Controls.Base;
 using Zenrolor.Controls.Default;
 using System;
