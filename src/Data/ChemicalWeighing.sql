@@ -34,3 +34,161 @@ create table SysLog (
     RecordTime datetime null,
     IsUpFlag int null
 );
+
+-- 报表
+-- 生产计划（计划区域的表，列同 plan.md §4）
+create table Base_PlanInfo (
+    plan_Id nvarchar(50) not null primary key,
+    recipe_Id nvarchar(50) null,
+    recipe_Name nvarchar(100) null,
+    plan_Amount int null,
+    real_Amount int null,
+    car_Amount int null,
+    grid_Amount int null,
+    line_Amount int null,
+    plan_State int null,
+    plan_Team nvarchar(10) null,
+    plan_order int null,
+    run_Type int null,
+    plan_beginTime nvarchar(19) null,
+    plan_endTime nvarchar(19) null,
+    create_time datetime null,
+    update_Time datetime null
+);
+
+-- 班次（1 早，2 中，3 晚）
+create table Pmt_Shiftime (
+    Shift_id int not null primary key,
+    Shift_name nvarchar(50) null,
+    Shift_st nvarchar(8) null,
+    Shift_et nvarchar(8) null,
+    Shift_class int null
+);
+insert into Pmt_Shiftime (Shift_id, Shift_name, Shift_st, Shift_et, Shift_class) values (1, '早', '08:00:00', '16:00:00', 1);
+insert into Pmt_Shiftime (Shift_id, Shift_name, Shift_st, Shift_et, Shift_class) values (2, '中', '16:00:00', '00:00:00', 2);
+insert into Pmt_Shiftime (Shift_id, Shift_name, Shift_st, Shift_et, Shift_class) values (3, '晚', '00:00:00', '08:00:00', 3);
+
+-- 配方（配方区域的表，列同 recipe.md §4）
+create table Base_RecipeInfo (
+    recipe_Id nvarchar(50) not null primary key,
+    recipe_Name nvarchar(100) not null,
+    recipe_Type nvarchar(50) null,
+    recipe_Weight decimal(18,3) not null default 0,
+    recipe_State int not null default 1,
+    edit_User nvarchar(50) null,
+    edit_Time datetime null,
+    remark nvarchar(200) null
+);
+
+-- 批次保存记录（生产报表）
+create table Record_SaveDataInfo (
+    PlanId nvarchar(50) null,
+    SaveCode nvarchar(50) null,
+    SaveFinishedNum int null,
+    SaveRow int null,
+    SaveCol int null,
+    SaveVCCSet real null,
+    SaveVCCAct real null,
+    SaveGFASet real null,
+    SaveGFAAct real null,
+    Save3thSet real null,
+    Save3thAct real null,
+    SaveLevel real null,
+    SaveFillTime int null,
+    SaveSpeed1 int null,
+    SaveSpeed2 int null,
+    SaveTime int null,
+    Record_Time datetime null,
+    SaveVCC2thSet real null,
+    SaveVCC2thAct real null,
+    SaveGFA2thSet real null,
+    SaveGFA2thAct real null
+);
+
+-- 计划记录（生产分析）
+create table LR_plan (
+    Dosing_Id int null,
+    Plan_Id nvarchar(50) not null primary key,
+    Equip_Code nvarchar(50) null,
+    Plan_Serial int null,
+    Recipe_Code nvarchar(50) null,
+    Recipe_Name nvarchar(100) null,
+    Version nvarchar(50) null,
+    Mixer_Line nvarchar(50) null,
+    Recipe_Type int null,
+    Shift_Id nvarchar(10) null,
+    Shift_Class nvarchar(10) null,
+    Plan_Num int null,
+    Real_Num int null,
+    Duration_Time int null,
+    Start_Date nvarchar(19) null,
+    End_Date nvarchar(19) null,
+    Weight_Man nvarchar(50) null,
+    Stock_Man nvarchar(50) null,
+    Plan_Batch nvarchar(50) null,
+    Plan_State int null,
+    Plan_Date nvarchar(19) null,
+    IF_FLAG int null
+);
+
+-- 批次记录
+create table LR_lot (
+    Dosing_id int null,
+    Plan_id nvarchar(50) null,
+    Equip_code nvarchar(50) null,
+    Serial_Num int null,
+    Prd_date nvarchar(30) null,
+    Real_weight float null,
+    Real_Error float null,
+    Waste_Time int null,
+    Warning_sgn int null,
+    Net_Weight float null,
+    Ng_sgn int null,
+    ResetFlag int null,
+    ResetStationNo int null,
+    Lot_Barcode nvarchar(50) null
+);
+
+-- 称量记录
+create table LR_weigh (
+    Dosing_id int null,
+    Plan_id nvarchar(50) null,
+    Equip_code nvarchar(50) null,
+    Serial_Num int null,
+    Weight_ID int null,
+    Material_Code nvarchar(50) null,
+    Real_Weight float null,
+    Real_Error float null,
+    Over_Weight decimal(18,3) null,
+    Over_Error decimal(18,3) null,
+    Waste_Time int null,
+    Warning_Sign int null,
+    Weight_Time nvarchar(30) null,
+    Batch_Number nvarchar(50) null,
+    Recipe_code nvarchar(50) null
+);
+
+-- 计划的配方明细
+create table LR_recipe (
+    Plan_id nvarchar(50) null,
+    Equip_code nvarchar(50) null,
+    Weight_ID int null,
+    Material_Code nvarchar(50) null,
+    Material_Name nvarchar(100) null,
+    Set_Weight real null,
+    Set_Error real null,
+    CPK_Error decimal(18,3) null,
+    Batch_number nvarchar(50) null,
+    remark nvarchar(200) null
+);
+
+-- 条码扫描记录
+create table LR_BarcodeLog (
+    Equip_Code nvarchar(50) null,
+    Scan_Time nvarchar(30) null,
+    Scan_Bar nvarchar(100) null,
+    Material nvarchar(100) null,
+    Bin int null,
+    Scan_State int null,
+    IF_Flag int null
+);

@@ -192,12 +192,108 @@ namespace Zenrolor.Controls.Default
         public bool IsValid { get { return true; } }
     }
 
+    /// <summary>
+    /// A grid with grouped column headers: the top nodes of myColHeaderTreeView are the header groups, their leaves
+    /// (ColLists) the grid's columns in order; iNodeLevels is the header depth. Without a tree: plain headers.
+    /// </summary>
     public class MultiColHeaderDgv : DataGridView
     {
+        private const int LevelHeight = 23;
+        private TreeView _tree;
+
         public MultiColHeaderDgv() { ColLists = new List<TreeNode>(); AllowUserToAddRows = false; ReadOnly = true; }
-        public TreeView myColHeaderTreeView { get; set; }
+        public TreeView myColHeaderTreeView { get { return _tree; } set { _tree = value; ApplyHeaderTree(); } }
         public int iNodeLevels { get; set; }
         public List<TreeNode> ColLists { get; private set; }
+
+        protected override void OnDataBindingComplete(DataGridViewBindingCompleteEventArgs e)
+        {
+            base.OnDataBindingComplete(e);
+            ApplyHeaderTree();
+        }
+
+        /// <summary>Leaves of the tree, in order, name the columns; the header grows one band per level.</summary>
+        private void ApplyHeaderTree()
+        {
+            ColLists.Clear();
+            if (_tree == null) { Invalidate(); return; }
+            iNodeLevels = 0;
+            foreach (TreeNode node in _tree.Nodes) CollectLeaves(node, 1);
+            for (int i = 0; i < Columns.Count && i < ColLists.Count; i++) Columns[i].HeaderText = ColLists[i].Text;
+            ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.DisableResizing;
+            ColumnHeadersHeight = LevelHeight * Math.Max(1, iNodeLevels);
+            Invalidate();
+        }
+
+        private void CollectLeaves(TreeNode node, int level)
+        {
+            iNodeLevels = Math.Max(iNodeLevels, level);
+            if (node.Nodes.Count == 0) { ColLists.Add(node); return; }
+            foreach (TreeNode child in node.Nodes) CollectLeaves(child, level + 1);
+        }
+
+        private static List<TreeNode> PathOf(TreeNode leaf)
+        {
+            var path = new List<TreeNode>();
+            for (var n = leaf; n != null; n = n.Parent) path.Insert(0, n);
+            return path;
+        }
+
+        /// <summary>Each header cell draws its leaf and its share of every group above it.</summary>
+        protected override void OnCellPainting(DataGridViewCellPaintingEventArgs e)
+        {
+            if (e.RowIndex != -1 || e.ColumnIndex < 0 || _tree == null || e.ColumnIndex >= ColLists.Count || iNodeLevels < 2)
+            {
+                base.OnCellPainting(e);
+                return;
+            }
+            var g = e.Graphics;
+            var cell = e.CellBounds;
+            int band = cell.Height / iNodeLevels;
+            var path = PathOf(ColLists[e.ColumnIndex]);
+            var font = ColumnHeadersDefaultCellStyle.Font ?? Font;
+            var format = new StringFormat { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center, Trimming = StringTrimming.EllipsisCharacter };
+            var state = g.Save();
+            g.SetClip(cell);
+            using (var back = new SolidBrush(ColumnHeadersDefaultCellStyle.BackColor.IsEmpty ? SystemColors.Control : ColumnHeadersDefaultCellStyle.BackColor))
+            using (var fore = new SolidBrush(ColumnHeadersDefaultCellStyle.ForeColor.IsEmpty ? SystemColors.ControlText : ColumnHeadersDefaultCellStyle.ForeColor))
+            using (var line = new Pen(GridColor))
+            {
+                g.FillRectangle(back, cell);
+                for (int level = 0; level < path.Count; level++)
+                {
+                    var node = path[level];
+                    int first = e.ColumnIndex, last = e.ColumnIndex;
+                    if (level < path.Count - 1)
+                    {
+                        while (first > 0 && PathOf(ColLists[first - 1]).Contains(node)) first--;
+                        while (last < ColLists.Count - 1 && PathOf(ColLists[last + 1]).Contains(node)) last++;
+                    }
+                    int left = cell.X, width = 0;
+                    for (int c = first; c < e.ColumnIndex; c++) if (Columns[c].Visible) left -= Columns[c].Width;
+                    for (int c = first; c <= last && c < Columns.Count; c++) if (Columns[c].Visible) width += Columns[c].Width;
+                    int top = cell.Y + level * band;
+                    int height = level == path.Count - 1 ? cell.Bottom - top : band;
+                    var rect = new Rectangle(left, top, width, height);
+                    g.DrawString(node.Text, font, fore, rect, format);
+                    g.DrawRectangle(line, rect.X - 1, rect.Y - 1, rect.Width, rect.Height);
+                }
+            }
+            g.Restore(state);
+            e.Handled = true;
+        }
+
+        protected override void OnColumnWidthChanged(DataGridViewColumnEventArgs e)
+        {
+            base.OnColumnWidthChanged(e);
+            Invalidate();
+        }
+
+        protected override void OnScroll(ScrollEventArgs e)
+        {
+            base.OnScroll(e);
+            Invalidate();
+        }
     }
 
     public class SpecialButton2 : Button

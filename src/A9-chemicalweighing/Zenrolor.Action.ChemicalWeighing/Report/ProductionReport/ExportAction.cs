@@ -146,9 +146,13 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.ProductionReport
             worksheet.Cells[3, 7] = "罐B实配";
             worksheet.Cells[3, 8] = "树脂应配";
             worksheet.Cells[3, 9] = "树脂实配";
-            worksheet.Cells[3, 10] = "混料运行速度";
-            worksheet.Cells[3, 11] = "混合机卸料速度";
-            worksheet.Cells[3, 12] = "混合机运行时间";
+            worksheet.Cells[3, 10] = "罐A二次应配";
+            worksheet.Cells[3, 11] = "罐A二次实配";
+            worksheet.Cells[3, 12] = "罐B二次应配";
+            worksheet.Cells[3, 13] = "罐B二次实配";
+            worksheet.Cells[3, 14] = "混料运行速度";
+            worksheet.Cells[3, 15] = "混合机卸料速度";
+            worksheet.Cells[3, 16] = "混合机运行时间";
 
             for (int i = 0; i < rowNum; i++)
             {

@@ -20,7 +20,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.ProductionReport
             RunIni(runtime);
 
             LoggingService<InitFormAction>.Debug("生产报表-窗体初始化...");
-            var dbMCControls = GetAllDbMCControlsByOption(DbOptionTypes.Form);
+            var dbMCControls = GetAllDbMCControlsByOption(DbOptionTypes.Select);
             var dtp_start = dbMCControls.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "starttime").FirstOrDefault().BaseControl;
             var dtp_end = dbMCControls.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "endtime").FirstOrDefault().BaseControl;
             dtp_start.MCValue = DateTime.Parse("00:00:00");

@@ -45,7 +45,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.MaterialStatisticsReport
                     runtime.IsReturn = false;
                     return;
                 }
-                DataTable _dt = _clientDGV.BaseControl.BindDataSource as DataTable;
+                DataTable _dt = (_clientDGV.BaseControl.BindDataSource as DataTable).Copy();
                 _dt.Columns["Recipe_Name"].ColumnName = "配方名";
                 _dt.Columns["Material_Code"].ColumnName = "物料代码";
                 _dt.Columns["Material_name"].ColumnName = "物料名";

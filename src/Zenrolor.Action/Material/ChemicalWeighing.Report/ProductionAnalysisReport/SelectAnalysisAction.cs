@@ -43,7 +43,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.ProductionAnalysisReport
         {
             RunIni(runtime);
             _runtime = runtime;
-            List<DbMCControl> list = base.GetAllDbMCControlsByOption(DbOptionTypes.MinuteTime);
+            List<DbMCControl> list = base.GetAllDbMCControlsByOption(DbOptionTypes.Select);
             _startdate = list.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "startdate").FirstOrDefault().BaseControl;
             _starttime = list.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "starttime").FirstOrDefault().BaseControl;
 
@@ -226,10 +226,10 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.ProductionAnalysisReport
                         }
                     }
                     newRows["SumSet_Weight"] = lR_Lots[i].Real_weight;
-                    newRows["SumSet_Error"] = lR_Lots[i].Real_weight;
+                    newRows["SumSet_Error"] = lR_Lots[i].Real_Error;
                     newRows["SumWaste_Time"] = WasteSum;
                     newRows["CheckSet_Weight"] = lR_Lots[i].Real_weight;
-                    newRows["CheckSet_Error"] = lR_Lots[i].Real_weight;
+                    newRows["CheckSet_Error"] = lR_Lots[i].Real_Error;
                     newRows["CheckWaste_Time"] = lR_Lots[i].Waste_Time;
                     newRows["CheckNet_Weight"] = lR_Lots[i].Net_Weight;
                     dataTable.Rows.Add(newRows);
