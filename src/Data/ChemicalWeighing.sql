@@ -136,6 +136,8 @@ create table Base_RecipeCratParam (
     param_Value nvarchar(50) null,
     edit_User nvarchar(50) null,
     edit_Time datetime null
+);
+
 -- 配方（配方类别、配方、配方物料、配方工艺参数）
 -- 配方类别（recipetype_Id 由数据库生成；SQL Server 上为 identity）
 create table Base_RecipeType (
@@ -143,4 +145,127 @@ create table Base_RecipeType (
     recipetype_Name nvarchar(50) not null,
     remark nvarchar(200) null,
     record_Time datetime null default current_timestamp
+);
+
+-- 批次保存记录（生产报表）
+create table Record_SaveDataInfo (
+    PlanId nvarchar(50) null,
+    SaveCode nvarchar(50) null,
+    SaveFinishedNum int null,
+    SaveRow int null,
+    SaveCol int null,
+    SaveVCCSet real null,
+    SaveVCCAct real null,
+    SaveGFASet real null,
+    SaveGFAAct real null,
+    Save3thSet real null,
+    Save3thAct real null,
+    SaveLevel real null,
+    SaveFillTime int null,
+    SaveSpeed1 int null,
+    SaveSpeed2 int null,
+    SaveTime int null,
+    Record_Time datetime null,
+    SaveVCC2thSet real null,
+    SaveVCC2thAct real null,
+    SaveGFA2thSet real null,
+    SaveGFA2thAct real null
+);
+
+-- 计划记录（生产分析）
+create table LR_plan (
+    Dosing_Id int null,
+    Plan_Id nvarchar(50) not null primary key,
+    Equip_Code nvarchar(50) null,
+    Plan_Serial int null,
+    Recipe_Code nvarchar(50) null,
+    Recipe_Name nvarchar(100) null,
+    Version nvarchar(50) null,
+    Mixer_Line nvarchar(50) null,
+    Recipe_Type int null,
+    Shift_Id nvarchar(10) null,
+    Shift_Class nvarchar(10) null,
+    Plan_Num int null,
+    Real_Num int null,
+    Duration_Time int null,
+    Start_Date nvarchar(19) null,
+    End_Date nvarchar(19) null,
+    Weight_Man nvarchar(50) null,
+    Stock_Man nvarchar(50) null,
+    Plan_Batch nvarchar(50) null,
+    Plan_State int null,
+    Plan_Date nvarchar(19) null,
+    IF_FLAG int null
+);
+
+-- 批次记录
+create table LR_lot (
+    Dosing_id int null,
+    Plan_id nvarchar(50) null,
+    Equip_code nvarchar(50) null,
+    Serial_Num int null,
+    Prd_date nvarchar(30) null,
+    Real_weight float null,
+    Real_Error float null,
+    Waste_Time int null,
+    Warning_sgn int null,
+    Net_Weight float null,
+    Ng_sgn int null,
+    ResetFlag int null,
+    ResetStationNo int null,
+    Lot_Barcode nvarchar(50) null
+);
+
+-- 称量记录
+create table LR_weigh (
+    Dosing_id int null,
+    Plan_id nvarchar(50) null,
+    Equip_code nvarchar(50) null,
+    Serial_Num int null,
+    Weight_ID int null,
+    Material_Code nvarchar(50) null,
+    Real_Weight float null,
+    Real_Error float null,
+    Over_Weight decimal(18,3) null,
+    Over_Error decimal(18,3) null,
+    Waste_Time int null,
+    Warning_Sign int null,
+    Weight_Time nvarchar(30) null,
+    Batch_Number nvarchar(50) null,
+    Recipe_code nvarchar(50) null
+);
+
+-- 计划的配方明细
+create table LR_recipe (
+    Plan_id nvarchar(50) null,
+    Equip_code nvarchar(50) null,
+    Weight_ID int null,
+    Material_Code nvarchar(50) null,
+    Material_Name nvarchar(100) null,
+    Set_Weight real null,
+    Set_Error real null,
+    CPK_Error decimal(18,3) null,
+    Batch_number nvarchar(50) null,
+    remark nvarchar(200) null
+);
+
+-- 条码扫描记录
+create table LR_BarcodeLog (
+    Equip_Code nvarchar(50) null,
+    Scan_Time nvarchar(30) null,
+    Scan_Bar nvarchar(100) null,
+    Material nvarchar(100) null,
+    Bin int null,
+    Scan_State int null,
+    IF_Flag int null
+);
+
+-- 系统（操作日志、用户、班次）
+-- 用户
+create table Pst_user (
+    UID int not null primary key,
+    UName nvarchar(50) not null,
+    UPwd nvarchar(50) null,
+    URoleName nvarchar(50) null,
+    URoleID int null
 );
