@@ -1,6 +1,5 @@
 using ICSharpCode.Core;
 using Zenrolor.Action.Base;
-using Zenrolor.Action.ChemicalWeighing.ProductManage.entity;
 using Zenrolor.Basic;
 using Zenrolor.Codd;
 using Zenrolor.Controls;

@@ -5,7 +5,6 @@ using Zenrolor.Codd;
 using Zenrolor.Controls;
 using Zenrolor.Controls.Base;
 using System;
-using Zenrolor.Action.ChemicalWeighing.Technical.PmtIngredient.entity;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;

@@ -1,5 +1,4 @@
 using ICSharpCode.Core;
-using Zenrolor.Action.ChemicalWeighing.BasInfo.entity;
 using Zenrolor.Basic;
 using Zenrolor.Codd.Session;
 using Zenrolor.Controls.Base;
