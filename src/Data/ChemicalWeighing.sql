@@ -34,3 +34,25 @@ create table SysLog (
     RecordTime datetime null,
     IsUpFlag int null
 );
+
+-- 系统（操作日志、用户、班次）
+-- 用户
+create table Pst_user (
+    UID int not null primary key,
+    UName nvarchar(50) not null,
+    UPwd nvarchar(50) null,
+    URoleName nvarchar(50) null,
+    URoleID int null
+);
+
+-- 班次（早、中、晚三班）
+create table Pmt_Shiftime (
+    Shift_id int not null primary key,
+    Shift_name nvarchar(50) null,
+    Shift_st varchar(8) null,
+    Shift_et varchar(8) null,
+    Shift_class int null
+);
+insert into Pmt_Shiftime (Shift_id, Shift_name, Shift_st, Shift_et) values (1, '早班', '08:00:00', '16:00:00');
+insert into Pmt_Shiftime (Shift_id, Shift_name, Shift_st, Shift_et) values (2, '中班', '16:00:00', '23:59:59');
+insert into Pmt_Shiftime (Shift_id, Shift_name, Shift_st, Shift_et) values (3, '晚班', '00:00:00', '08:00:00');

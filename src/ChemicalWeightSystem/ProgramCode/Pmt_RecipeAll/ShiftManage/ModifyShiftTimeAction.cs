@@ -30,12 +30,12 @@ namespace Zenrolor.Action.ChemicalWeighing.ShiftManage
             IBaseControl NighStart = dbMCControls.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "nightstart").FirstOrDefault().BaseControl;
             IBaseControl NighEnd = dbMCControls.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "nightend").FirstOrDefault().BaseControl;
 
-            string MornStartTime = MornStart.MCValue.ToString();
-            string MornEndTime = MornEnd.MCValue.ToString();
-            string NoonStartTime = NoonStart.MCValue.ToString();
-            string NoonEndTime = NoonEnd.MCValue.ToString();
-            string NighStartTime = NighStart.MCValue.ToString();
-            string NighEndTime = NighEnd.MCValue.ToString();
+            string MornStartTime = Convert.ToDateTime(MornStart.MCValue).ToString("HH:mm:ss");
+            string MornEndTime = Convert.ToDateTime(MornEnd.MCValue).ToString("HH:mm:ss");
+            string NoonStartTime = Convert.ToDateTime(NoonStart.MCValue).ToString("HH:mm:ss");
+            string NoonEndTime = Convert.ToDateTime(NoonEnd.MCValue).ToString("HH:mm:ss");
+            string NighStartTime = Convert.ToDateTime(NighStart.MCValue).ToString("HH:mm:ss");
+            string NighEndTime = Convert.ToDateTime(NighEnd.MCValue).ToString("HH:mm:ss");
 
             string morningStart = MornStartTime.Substring(MornStartTime.Length - 8);
             string morningEnd = MornEndTime.Substring(MornEndTime.Length - 8);

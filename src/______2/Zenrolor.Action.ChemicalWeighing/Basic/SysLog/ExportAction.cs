@@ -29,7 +29,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Basic.SysLog
             IBaseControl etime = dbList.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "endtime").FirstOrDefault()?.BaseControl;
             if (sdate != null && stime != null)
             {
-                sql.AppendLine(" AND SysLog.Recordtime>='" + Convert.ToDateTime(sdate.MCValue).ToString("yyyy-MM-dd") + " " + Convert.ToDateTime(stime.MCValue).ToShortTimeString() + "' ");
+                sql.AppendLine(" AND SysLog.Recordtime>='" + Convert.ToDateTime(sdate.MCValue).ToString("yyyy-MM-dd") + " " + Convert.ToDateTime(stime.MCValue).ToString("HH:mm:ss") + "' ");
             }
             else
             {
@@ -38,7 +38,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Basic.SysLog
             }
             if (edate != null && etime != null)
             {
-                sql.AppendLine(" AND SysLog.Recordtime<='" + Convert.ToDateTime(edate.MCValue).ToString("yyyy-MM-dd") + " " + Convert.ToDateTime(etime.MCValue).ToShortTimeString() + "' ");
+                sql.AppendLine(" AND SysLog.Recordtime<='" + Convert.ToDateTime(edate.MCValue).ToString("yyyy-MM-dd") + " " + Convert.ToDateTime(etime.MCValue).ToString("HH:mm:ss") + "' ");
             }
             else
             {
