@@ -1,10 +1,13 @@
 using System;
 using System.Data;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using Xunit;
+using Zenrolor.Basic;
+using Zenrolor.Gui;
 
 namespace Zenrolor.Action.ChemicalWeighing.Tests
 {
@@ -31,6 +34,26 @@ namespace Zenrolor.Action.ChemicalWeighing.Tests
                 Assert.Equal("记录时间", grid.Columns["RecordTime"].HeaderText);
                 Assert.Equal("操作描述", grid.Columns["OperDest"].HeaderText);
             }
+        }
+
+        [Fact]
+        public void TheOperationLogIsExportedToAnXlsFile()
+        {
+            string path = Path.Combine(Path.GetTempPath(), "SysLog_" + Guid.NewGuid().ToString("N") + ".xls");
+            using (var line = new Line())
+            {
+                BaseDataHelper.DBLog("MaterialManage", "物料管理", "btnDeleteMaterial", "删除", string.Empty, "物料管理", "删除", "删除物料M01");
+                line.Open("SysLog");
+                line.Answer("Save", f => McScreen.Descendants(f).OfType<ComboBox>().First(c => c.Text.StartsWith("SysLog_")).Text = path);
+                line.Answer("OK");
+                line.Click("btnExport");
+                Assert.Contains("系统日志导出成功！", line.Dialogs[1]);
+                var table = DataToFileHandler.Instance.FromExcel(path).Tables[0];
+                Assert.Equal(new[] { "RecordTime", "UserName", "WorkType", "FunctionText", "Remark" }, table.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
+                Assert.Equal("删除物料M01", table.Rows[0]["Remark"]);
+                Assert.Equal(1, line.Query("select count(*) from SysLog where Remark = '系统日志导出成功！'").Rows[0][0]);
+            }
+            File.Delete(path);
         }
 
         [Fact]
