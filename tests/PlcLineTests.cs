@@ -52,6 +52,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Tests
                        "SaveTime=95", "Sign_Confirm_ConfirmSDReady=1");
                 Assert.True(WaitFor(() => Convert.ToInt32(Plc("RpSaved")) == 1));
                 SetPlc("Sign_Confirm_ConfirmSDReady=0", "RpSaved=0");
+                Assert.True(WaitFor(() => Convert.ToInt32(line.Query("select plan_State from Base_PlanInfo").Rows[0][0]) == 2));
 
                 var batch = line.Query("select * from Record_SaveDataInfo");
                 Assert.Equal(1, batch.Rows.Count);

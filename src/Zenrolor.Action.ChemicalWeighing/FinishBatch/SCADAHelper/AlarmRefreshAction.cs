@@ -129,6 +129,8 @@ namespace Zenrolor.Action.ChemicalWeighing.FinishBatch.SCADAHelper
 
         void Process_Event(object sender, EventArgs e)
         {
+            System.Windows.Forms.Control root = this._runtime.BaseControl.MCRoot as System.Windows.Forms.Control;//报警在PLC读取线程上通知，界面在界面线程上刷新
+            if (root != null && root.InvokeRequired) { if (!root.IsDisposed) root.BeginInvoke(new EventHandler(Process_Event), sender, e); return; }
             if (sender is RuntimeParameter)
             {
                 Run(sender as RuntimeParameter);
