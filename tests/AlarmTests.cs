@@ -61,6 +61,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Tests
                 var combo = (DataTable)line.Get<ComboBox>("cmbAlarmPLC").DataSource;
                 Assert.Equal(new[] { LanguageHelper.PleaseSelect }.Concat(Zenrolor.Equips.Factory.Instance.AllEquips.Keys), combo.Rows.Cast<DataRow>().Select(r => (string)r["ItemValue"]));
                 Assert.Equal(3, Grid(line, "dgvPmtAlarm").Rows.Count);
+                Assert.Equal(Plc, line.Get<ComboBox>("cmbAlarmPLC").SelectedValue);
             }
         }
 
@@ -186,6 +187,22 @@ namespace Zenrolor.Action.ChemicalWeighing.Tests
                 Assert.Equal(new[] { "01|" + Plc + "|DB200|0|1|急停|称量区|4", "01|" + Plc + "|DB200|1|3|气压低|气源|4", "01|PLC2|DB201|0|1|门未关|出料口|4" },
                     rows.Rows.Cast<DataRow>().Select(r => string.Join("|", r.ItemArray)));
                 Assert.Equal(3, Grid(line, "dgvPmtAlarm").Rows.Count);
+            }
+            File.Delete(path);
+        }
+
+        [Fact]
+        public void ExportingAnEmptyListWritesOneBlankTemplateRow()
+        {
+            string path = TempXls();
+            using (var line = new Line("PmtAlarm"))
+            {
+                line.Answer("Save", FileName(path));
+                line.Answer("OK");
+                line.Click("btnExport");
+                Assert.Contains("报警参数导出成功！", line.Dialogs[1]);
+                var row = DataToFileHandler.Instance.FromExcel(path).Tables[0].Rows.Cast<DataRow>().Single();
+                Assert.Equal(new object[] { DBNull.Value, "", "", "0", "0", "", "" }, row.ItemArray);
             }
             File.Delete(path);
         }

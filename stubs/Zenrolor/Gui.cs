@@ -69,6 +69,11 @@ namespace Zenrolor.Gui
             base.OnLoad(e);
             FillFromActionDataSources();
             RunActions(LoadActions, this, this);
+            // the current grid rows are shown again in the fields the load actions have just filled (e.g. a combo's items)
+            foreach (var dc in DbControls.Where(c => c.BaseControl is MCDataGridView).ToList())
+            {
+                ShowRowInFields((DataGridView)dc.BaseControl, dc.DbMCSource != null ? dc.DbMCSource.DataTable : dc.Key);
+            }
         }
 
         /// <summary>Each control with a SELECT is filled from it.</summary>
