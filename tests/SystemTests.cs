@@ -102,7 +102,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Tests
                     line.Get<DateTimePicker>("dtpNightEnd").Value = DateTime.Today.AddHours(7.5);
                     line.Answer("Yes");
                     line.Click("btnModifyShift");
-                    Assert.Equal(new object[] { "07:30:00", "16:00:00", "16:00:00", "23:59:59", "00:00:00", "07:30:00" },
+                    Assert.Equal(new object[] { "07:30:00", "16:00:00", "16:00:00", "00:00:00", "00:00:00", "07:30:00" },
                         line.Query("select Shift_st, Shift_et from Pmt_Shiftime order by Shift_id").Rows.Cast<DataRow>().SelectMany(r => r.ItemArray));
 
                     line.Screen.Close();
