@@ -244,10 +244,11 @@ namespace Zenrolor.Action.ChemicalWeighing.Tests
             }
         }
 
+        /// <summary>An alarm raised (and cleared) as the line's alarm saver writes it: times as DateTime.ToString().</summary>
         private static void AddLog(Line line, int alarmId, DateTime occur, DateTime? clear)
         {
-            line.Execute(string.Format("insert into LR_Alarmlog (Equip_Code, Alarm_ID, Alarm_OccurTime, Alarm_ClearTime, Alarm_Status, Alarm_GUID) values ('01', {0}, '{1:yyyy-MM-dd HH:mm:ss}', {2}, {3}, '{4}')",
-                alarmId, occur, clear == null ? "null" : "'" + clear.Value.ToString("yyyy-MM-dd HH:mm:ss") + "'", clear == null ? 1 : 0, Guid.NewGuid()));
+            ChemicalWeighing.Alarm.AlarmHelper.InsertAlarmLogData(new Entity.LR_Alarmlog { Equip_Code = "01", Alarm_ID = alarmId, Alarm_OccurTime = occur.ToString(), Alarm_ClearTime = string.Empty, Alarm_Status = 1, Alarm_GUID = Guid.NewGuid().ToString() });
+            if (clear != null) ChemicalWeighing.Alarm.AlarmHelper.UpdateAlarmLogData(alarmId, clear.Value.ToString());
         }
 
         [Fact]

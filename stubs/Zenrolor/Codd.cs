@@ -62,6 +62,10 @@ namespace Zenrolor.Codd.Session
         {
             if (value == null || value == DBNull.Value) return DBNull.Value;
             if (value is DateTime) return ((DateTime)value).ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
+            // a time written as DateTime.ToString() (the culture's general form) is kept as SQL Server keeps it in a datetime column
+            DateTime time;
+            if (value is string && DateTime.TryParseExact((string)value, "G", CultureInfo.CurrentCulture, DateTimeStyles.None, out time))
+                return time.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
             if (value is bool) return (bool)value ? 1 : 0;
             if (value is Enum) return Convert.ToInt32(value);
             return value;
@@ -122,7 +126,8 @@ namespace Zenrolor.Codd.Session
 
         private static object ChangeType(object v, Type type)
         {
-            if (type == typeof(DateTime) && v is string) return DateTime.Parse((string)v, CultureInfo.InvariantCulture);
+            // SQL Server stores '' written to a datetime column as 1900-01-01
+            if (type == typeof(DateTime) && v is string) return ((string)v).Length == 0 ? new DateTime(1900, 1, 1) : DateTime.Parse((string)v, CultureInfo.InvariantCulture);
             if (type == typeof(bool)) return Convert.ToInt64(v) != 0;
             return Convert.ChangeType(v, type, CultureInfo.InvariantCulture);
         }
