@@ -297,13 +297,14 @@ namespace Zenrolor.Action.ChemicalWeighing.Tests
                 AddRows(line);
                 AddLog(line, 1, DateTime.Today.AddHours(-10), null);
                 AddLog(line, 2, DateTime.Today.AddDays(-4), null);
+                AddLog(line, 3, DateTime.Today.AddHours(23).AddMinutes(59).AddSeconds(30), null);
                 line.Open("LRAlarmLog");
                 line.Answer("Save", FileName(path));
                 line.Answer("OK");
                 line.Click("btnExport");
                 Assert.Contains("报警记录导出成功！", line.Dialogs[1]);
                 var sheet = DataToFileHandler.Instance.FromExcel(path).Tables[0];
-                Assert.Equal("急停", sheet.Rows.Cast<DataRow>().Single()["Alarm_Cn_Info"]);
+                Assert.Equal(new[] { "门未关", "急停" }, sheet.Rows.Cast<DataRow>().Select(r => (string)r["Alarm_Cn_Info"]));
             }
             File.Delete(path);
         }

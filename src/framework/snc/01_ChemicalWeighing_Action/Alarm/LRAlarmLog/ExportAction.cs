@@ -41,7 +41,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Alarm.LRAlarmLog
                 sqlBuilder.AppendLine("AND LR_Alarmlog.Alarm_OccurTime>='" +
                                           Convert.ToDateTime(bccontrol1.MCValue).ToString("yyyy-MM-dd") +
                                           " " +
-                                          Convert.ToDateTime(bccontrol2.MCValue).ToShortTimeString() + "' ");
+                                          Convert.ToDateTime(bccontrol2.MCValue).ToString("HH:mm:ss") + "' ");
             }
             else
             {
@@ -61,7 +61,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Alarm.LRAlarmLog
                 sqlBuilder.AppendLine("AND LR_Alarmlog.Alarm_OccurTime<='" +
                                           Convert.ToDateTime(bccontrol3.MCValue).ToString("yyyy-MM-dd") +
                                           " " +
-                                          Convert.ToDateTime(bccontrol4.MCValue).ToShortTimeString() + "' ");
+                                          Convert.ToDateTime(bccontrol4.MCValue).ToString("HH:mm:ss") + "' ");
             }
             else
             {
