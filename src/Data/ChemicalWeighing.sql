@@ -90,3 +90,37 @@ create table Base_RecipeType (
     remark nvarchar(200) null,
     record_Time datetime null default current_timestamp
 );
+
+-- 配方（recipe_Type 为配方类别名称）
+create table Base_RecipeInfo (
+    recipe_Id nvarchar(50) not null primary key,
+    recipe_Name nvarchar(100) not null,
+    recipe_Type nvarchar(50) null,
+    recipe_Weight decimal(18,3) not null default 0,
+    recipe_State int not null default 1,
+    edit_User nvarchar(50) null,
+    edit_Time datetime null,
+    remark nvarchar(200) null
+);
+
+-- 配方物料（material_Nme 即物料名称）
+create table Base_RecipeMaterial (
+    recipe_Id nvarchar(50) not null,
+    material_Id nvarchar(50) not null,
+    material_Nme nvarchar(100) not null,
+    material_Weight decimal(18,3) not null default 0,
+    put_Time int not null default 0,
+    edit_User nvarchar(50) null,
+    edit_Time datetime null default current_timestamp
+);
+
+-- 配方工艺参数（列的次序为设置工艺参数窗体所读）
+create table Base_RecipeCratParam (
+    param_Id nvarchar(50) not null primary key,
+    param_Name nvarchar(50) not null,
+    recipe_Id nvarchar(50) not null,
+    material_Id nvarchar(50) null,
+    param_Value nvarchar(50) null,
+    edit_User nvarchar(50) null,
+    edit_Time datetime null default current_timestamp
+);

@@ -80,6 +80,8 @@ namespace Zenrolor.Codd.Session
             s = Regex.Replace(s, @"\bconvert\s*\(\s*\w+(\s*\(\s*\d+\s*\))?\s*,\s*([^,()]+(\([^()]*\))?)\s*(,\s*(\d+)\s*)?\)", m =>
                 m.Groups[5].Value == "23" ? "substr(" + m.Groups[2].Value + ",1,10)" :
                 m.Groups[5].Value == "120" ? "substr(" + m.Groups[2].Value + ",1,19)" : m.Groups[2].Value, RegexOptions.IgnoreCase);
+            // a number run into the next keyword (where 1=1and …): SQL Server reads them apart, SQLite does not
+            s = Regex.Replace(s, @"\b(\d+)(and|or)\b", "$1 $2", RegexOptions.IgnoreCase);
             // select top N … → select … limit N
             var top = Regex.Match(s, @"^\s*select\s+(distinct\s+)?top\s*\(?\s*(\d+)\s*\)?\s", RegexOptions.IgnoreCase);
             if (top.Success)

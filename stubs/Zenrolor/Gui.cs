@@ -71,6 +71,35 @@ namespace Zenrolor.Gui
             RunActions(LoadActions, this, this);
         }
 
+        private readonly List<object> _actions = new List<object>();
+
+        protected override void OnFormClosed(FormClosedEventArgs e)
+        {
+            base.OnFormClosed(e);
+            DetachActions();
+        }
+
+        /// <summary>A closed screen's actions stop listening to the static events of the plug-in and the runtime.</summary>
+        private void DetachActions()
+        {
+            if (_actions.Count == 0) return;
+            var types = (PlugIn == null ? Enumerable.Empty<Type>() : PlugIn.GetTypes()).Concat(typeof(McScreen).Assembly.GetTypes());
+            foreach (var type in types)
+            {
+                foreach (var ev in type.GetEvents(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    var field = type.GetField(ev.Name, BindingFlags.Static | BindingFlags.NonPublic);
+                    var handlers = field == null ? null : field.GetValue(null) as Delegate;
+                    if (handlers == null) continue;
+                    foreach (var handler in handlers.GetInvocationList().Where(h => _actions.Contains(h.Target)))
+                    {
+                        ev.GetRemoveMethod(true).Invoke(null, new object[] { handler });
+                    }
+                }
+            }
+            _actions.Clear();
+        }
+
         /// <summary>Each control with a SELECT is filled from it.</summary>
         public void FillFromActionDataSources()
         {
@@ -98,6 +127,7 @@ namespace Zenrolor.Gui
                 try
                 {
                     var action = (IAction)Activator.CreateInstance(type, true);
+                    _actions.Add(action);
                     action.Run(runtime);
                 }
                 catch (Exception ex)

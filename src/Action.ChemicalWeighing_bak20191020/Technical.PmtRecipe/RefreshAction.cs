@@ -28,8 +28,8 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe
             _runtime = runtime;
             LoggingService<RefreshAction>.Debug("配方管理—刷新配方业务...");
 
-            Basic.InvokeHelper.OnRefreshRecipe -= Process_Event;
-            Basic.InvokeHelper.OnRefreshRecipe += Process_Event;
+            InvokeHelper.OnRefreshRecipe -= Process_Event;
+            InvokeHelper.OnRefreshRecipe += Process_Event;
 
             InsertAction.OnInsertRecipe -= Insert_Event;
             InsertAction.OnInsertRecipe += Insert_Event;
@@ -43,8 +43,8 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe
             SetCratParam.OnSetCratParam -= SetCartPrarm_Event;
             SetCratParam.OnSetCratParam += SetCartPrarm_Event;
 
-            SaveRecipe.SaveAsRecipe -= Process_Event;
-            SaveRecipe.SaveAsRecipe += Process_Event;
+            SaveRecipe.SaveAsRecipe -= Insert_Event;
+            SaveRecipe.SaveAsRecipe += Insert_Event;
 
            IsFirstRun = false;
             List<DbMCControl> list = GetDbMCControlByKey(DataSourceFactory.MCDbType.Sqlserver, "Base_RecipeInfo");
@@ -216,7 +216,6 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe
             TreeView treeView = clientGridControl.BaseControl as TreeView;
             DataGridView materialGridView = cratParamControl.BaseControl as DataGridView;
             string recipeId = treeView.SelectedNode.Name;
-            string materialId = materialGridView.SelectedRows[0].Cells["material_Id"].Value as string;
 
             DataTable dtData = RecipeHelper.GetCratParamByRecipeAndMaterial(recipeId, "");
             lock (string.Empty)

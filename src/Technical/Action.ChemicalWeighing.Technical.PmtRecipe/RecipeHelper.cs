@@ -9,7 +9,6 @@ using ICSharpCode.Core;
 
 using Zenrolor.Action.Base;
 using Zenrolor.Action.ChemicalWeighing.Basic;
-using Zenrolor.Action.ChemicalWeighing.Configuration;
 using Zenrolor.Action.ChemicalWeighing.Entity;
 using Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe.entity;
 using Zenrolor.Basic;
@@ -703,7 +702,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe
         /// <returns>配方</returns>
         public static Base_RecipeInfo GetRecipeById(string recipeId)
         {
-            Base_RecipeInfo newRecipe = new Base_RecipeInfo();
+            Base_RecipeInfo newRecipe = null;
 
             DbHelper dbHelper = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.SERVER);
             if (dbHelper == null)

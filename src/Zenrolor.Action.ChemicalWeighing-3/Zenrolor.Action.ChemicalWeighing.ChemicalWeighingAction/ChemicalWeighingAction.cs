@@ -22,6 +22,14 @@ namespace Zenrolor.Action.ChemicalWeighing
         /// </summary>
         static bool _isFirstRun = true;
 
+        /// <summary>
+        /// 当前机台号
+        /// </summary>
+        protected string CurrEquipCode
+        {
+            get { return Global.PublicVar.Instance.EquipCode; }
+        }
+
         private void Ini(RuntimeParameter runtime)
         {
             if (_isFirstRun)

@@ -2,9 +2,7 @@ using Zenrolor.Action.Base;
 using Zenrolor.Action.ChemicalWeighing.Entity;
 using Zenrolor.Action.ChemicalWeighing.Product.PptPlan;
 using Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe.entity;
-using Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipeForm;
 using Zenrolor.Basic;
-using Zenrolor.Basic.DataSourceFactory;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -27,7 +25,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe
         {
             base.RunIni(runtime);
             _runtime = runtime;
-            List<DbMCControl> MCControls = base.GetDbMCControlByKey(Basic.DataSourceFactory.MCDbType.System, "Base_RecipeInfo");//配方管理
+            List<DbMCControl> MCControls = base.GetDbMCControlByKey(DataSourceFactory.MCDbType.System, "Base_RecipeInfo");//配方管理
             DbMCControl _clientGridControl = MCControls.Where(x => x.BaseControl is TreeView).FirstOrDefault();
             if (_clientGridControl == null || !(_clientGridControl.BaseControl is TreeView))
             {
@@ -55,7 +53,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe
             if (_treeView.SelectedNode != null)
             {
                 //获取配方物料明细
-                DbMCControl _materialGridControlTemp = this.GetDbMCControlByKey(Basic.DataSourceFactory.MCDbType.System, "Base_RecipeMaterial").FirstOrDefault();
+                DbMCControl _materialGridControlTemp = this.GetDbMCControlByKey(DataSourceFactory.MCDbType.System, "Base_RecipeMaterial").FirstOrDefault();
                 if (_materialGridControlTemp == null || !(_materialGridControlTemp.BaseControl is DataGridView))
                 {
                     LoggingService<RefreshAction>.Error("｛配方管理—选择配方｝缺少配方物料显示控件...");

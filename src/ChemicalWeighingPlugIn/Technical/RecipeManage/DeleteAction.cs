@@ -2,9 +2,7 @@ using Zenrolor.Action.Base;
 using Zenrolor.Action.ChemicalWeighing.Entity;
 using Zenrolor.Action.ChemicalWeighing.Product.PptPlan;
 using Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe.entity;
-using Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipeForm;
 using Zenrolor.Basic;
-using Zenrolor.Basic.DataSourceFactory;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -34,7 +32,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe
             _runtime = runtime;
             //删除当前选中的行
             LoggingService<DeleteAction>.Debug("配方管理—删除配方业务...");
-            List<DbMCControl> MCControls = base.GetDbMCControlByKey(Basic.DataSourceFactory.MCDbType.System, "Base_RecipeInfo");//配方管理
+            List<DbMCControl> MCControls = base.GetDbMCControlByKey(DataSourceFactory.MCDbType.System, "Base_RecipeInfo");//配方管理
             DbMCControl _clientGridControl = MCControls.Where(x => x.BaseControl is TreeView).FirstOrDefault();
             if (_clientGridControl == null || !(_clientGridControl.BaseControl is TreeView))
             {

@@ -6,9 +6,7 @@ using Zenrolor.Action.Base;
 using ICSharpCode.Core;
 using Zenrolor.Basic;
 using Zenrolor.Action.ChemicalWeighing.Entity;
-using Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe.BLL;
 using Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe.entity;
-using Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe.utils;
 using System.Data;
 
 namespace Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe

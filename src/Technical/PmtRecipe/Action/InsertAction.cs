@@ -7,8 +7,6 @@ using ICSharpCode.Core;
 using Zenrolor.Action.ChemicalWeighing.Entity;
 using Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe.entity;
 using Zenrolor.Action.ChemicalWeighing.Product.PptPlan;
-using Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe.utils;
-using Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe.BLL;
 using System.Data;
 using Zenrolor.Basic;
 

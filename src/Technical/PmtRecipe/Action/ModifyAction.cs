@@ -6,7 +6,6 @@ using Zenrolor.Action.Base;
 using ICSharpCode.Core;
 using Zenrolor.Basic;
 using Zenrolor.Action.ChemicalWeighing.Product.PptPlan;
-using Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe.BLL;
 using Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe.entity;
 
 namespace Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe

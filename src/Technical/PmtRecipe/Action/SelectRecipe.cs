@@ -7,8 +7,6 @@ using ICSharpCode.Core;
 using Zenrolor.Basic;
 using Zenrolor.Action.ChemicalWeighing.Entity;
 using Zenrolor.Action.ChemicalWeighing.Product.PptPlan;
-using Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe.BLL;
-using Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe.utils;
 using System.Data;
 using Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe.entity;
 
