@@ -52,6 +52,8 @@ namespace Zenrolor.Controls.Default
             set
             {
                 DataSource = value;
+                // a grid with designer columns shows only those (the others stay readable in the cells)
+                foreach (DataGridViewColumn c in Columns) c.Visible = DgvColumn.Count == 0 || DgvColumn.Exists(d => d.FiledData == c.Name);
                 foreach (var column in DgvColumn)
                 {
                     if (Columns.Contains(column.FiledData) && column.DisplayName != null) Columns[column.FiledData].HeaderText = column.DisplayName;
