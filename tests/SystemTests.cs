@@ -68,6 +68,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Tests
                 line.Click("btnDeleteUser");
                 Assert.Contains("确定要删除用户【zhangsan】吗？", line.Dialogs[0]);
                 Assert.Equal(new object[] { "admin" }, line.Query("select UName from Pst_user").Rows.Cast<DataRow>().Select(r => r[0]));
+                Assert.Equal(1, line.Get<DataGridView>("dgvUser").Rows.Count);
             }
         }
 
