@@ -21,8 +21,13 @@ namespace Zenrolor.Action.ChemicalWeighing.Tests
             {
                 line.Execute("insert into SysLog (GUID, UserName, WorkType, OperDest, Remark, RecordTime) values ('OLD', '张三', '物料管理', '删除', '三天前', '"
                     + DateTime.Now.AddDays(-3).ToString("yyyy-MM-dd HH:mm:ss") + "')");
-                // 刚刚在别的画面上做的操作
-                BaseDataHelper.DBLog("MaterialManage", "物料管理", "btnDeleteMaterial", "删除", string.Empty, "物料管理", "删除", "删除物料M01");
+                // 刚刚在别的画面上做的操作：删除一条报警定义
+                line.Execute("insert into Pmt_Alarm (Equip_Code, Alarm_PLC, Alarm_Block, Alarm_Word, Alarm_Bit, Alarm_Cn_Info) values ('01', 'PLC1', 'DB200', 0, 1, '急停')");
+                line.Open("PmtAlarm");
+                line.Select("dgvPmtAlarm", 0);
+                line.Answer("Yes");
+                line.Click("btnDelete");
+                line.Screen.Close();
                 line.Open("SysLog");
                 Assert.Equal("查询", line.Get<Button>("btnSearch").Text);
                 Assert.Equal("开始时间：", line.Get<Label>("lblStart").Text);
@@ -30,7 +35,8 @@ namespace Zenrolor.Action.ChemicalWeighing.Tests
 
                 line.Click("btnSearch");
                 var grid = line.Get<DataGridView>("dgvSysLog");
-                Assert.Equal(new[] { "删除物料M01" }, ((DataTable)grid.DataSource).Rows.Cast<DataRow>().Select(r => (string)r["Remark"]));
+                Assert.Equal(new[] { "删除成功！" }, ((DataTable)grid.DataSource).Rows.Cast<DataRow>().Select(r => (string)r["Remark"]));
+                Assert.Equal("报警参数", ((DataTable)grid.DataSource).Rows[0]["WorkType"]);
                 Assert.Equal("记录时间", grid.Columns["RecordTime"].HeaderText);
                 Assert.Equal("操作描述", grid.Columns["OperDest"].HeaderText);
             }
