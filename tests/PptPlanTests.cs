@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Xunit;
@@ -165,6 +166,33 @@ namespace Zenrolor.Action.ChemicalWeighing.Tests
                 line.Answer("-", f => total = Find<Label>(f, "lblTotal").Text);
                 line.Click("btnProPlanView");
                 Assert.Equal("计划1个，计划数合计10，完成数合计10", total);
+            }
+        }
+            [Fact]
+        public void FeederBinParametersAreReadFromThePlcAndWrittenBack()
+        {
+            using (var line = new Line("PptPlan"))
+            {
+                // the code reads Application.StartupPath\Data\MCProject\PlcSchema.xml: under the test host that is the host's folder
+                string schema = Path.Combine(Application.StartupPath, "Data", "MCProject", "PlcSchema.xml");
+                Directory.CreateDirectory(Path.GetDirectoryName(schema));
+                File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "MCProject", "PlcSchema.xml"), schema, true);
+                Zenrolor.Equips.Factory.Instance.SetValue("FeederParameter2Data", "5,0,0,0,0,0,0,100,10,0,0,3,50,5,0,0,2,0,0");
+                decimal shownHighMax = 0;
+                line.Answer("确定", f =>
+                {
+                    shownHighMax = Find<NumericUpDown>(f, "numericUpDown_HighMax").Value;
+                    Find<NumericUpDown>(f, "numericUpDown_HighMax").Value = 120;
+                    Find<NumericUpDown>(f, "numericUpDown_SmallF").Value = 4;
+                });
+                line.Answer("OK");
+                line.Click("btnFeeder2");
+                int[] words;
+                Zenrolor.Equips.Factory.Instance.ReadByRunName("FeederParameter2Data", out words);
+                Assert.Equal(100, shownHighMax);
+                Assert.StartsWith("2号料仓参数设置", line.Dialogs[0]);
+                Assert.Contains("料仓参数下传成功", line.Dialogs[1]);
+                Assert.Equal(new[] { 5, 120, 10, 3, 50, 5, 4 }, new[] { words[0], words[7], words[8], words[11], words[12], words[13], words[16] });
             }
         }
     }
