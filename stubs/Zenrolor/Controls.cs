@@ -1,5 +1,5 @@
 // Stand-in for Zenrolor.Controls.*: the MC WinForms controls a screen is built of (IBaseControl), the grouped-header
-// grid, the storage-bin button and the SCADA state widgets.
+// grid, the storage-bin button, the screen timer and the SCADA state widgets.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -294,6 +294,35 @@ namespace Zenrolor.Controls.Default
             base.OnScroll(e);
             Invalidate();
         }
+    }
+
+    /// <summary>A screen timer: its bound actions (Click) run every Interval milliseconds while its screen is shown.</summary>
+    public class MCTimer : Control, IBaseControl
+    {
+        private readonly Timer _timer = new Timer { Interval = 1000 };
+        public MCTimer()
+        {
+            _timer.Tick += (o, e) => OnClick(EventArgs.Empty);
+            ParentChanged += (o, e) =>
+            {
+                var form = Parent as Form;
+                if (form == null) return;
+                form.Shown += (s, a) => _timer.Start();
+                form.FormClosed += (s, a) => _timer.Stop();
+            };
+        }
+        public int Interval { get { return _timer.Interval; } set { _timer.Interval = value; } }
+        protected override void Dispose(bool disposing) { if (disposing) _timer.Dispose(); base.Dispose(disposing); }
+        public string MCKey { get; set; }
+        public object MCValue { get { return _timer.Enabled; } set { } }
+        public bool MCEnabled { get { return Enabled; } set { Enabled = value; } }
+        public bool MCVisible { get { return Visible; } set { Visible = value; } }
+        public object MCRoot { get { return FindForm(); } }
+        public object BindDataSource { get; set; }
+        public string ActionDataSource { get; set; }
+        public DbOptionTypes DbOptionType { get; set; }
+        public string MCDataSourceID { get; set; }
+        public bool IsValid { get { return true; } }
     }
 
     public class SpecialButton2 : Button

@@ -205,7 +205,7 @@ namespace Zenrolor.Gui
                     ((DateTimePicker)control).CustomFormat = (string)c.Attribute("Format");
                     ((DateTimePicker)control).ShowUpDown = ((string)c.Attribute("Format")).StartsWith("HH");
                 }
-                foreach (var prop in new[] { "SbvNumber", "StatusName" })
+                foreach (var prop in new[] { "SbvNumber", "StatusName", "Interval" })
                 {
                     if (c.Attribute(prop) != null) control.GetType().GetProperty(prop).SetValue(control, Convert.ChangeType((string)c.Attribute(prop), control.GetType().GetProperty(prop).PropertyType));
                 }

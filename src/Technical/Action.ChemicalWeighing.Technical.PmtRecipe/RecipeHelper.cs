@@ -9,7 +9,6 @@ using ICSharpCode.Core;
 
 using Zenrolor.Action.Base;
 using Zenrolor.Action.ChemicalWeighing.Basic;
-using Zenrolor.Action.ChemicalWeighing.Configuration;
 using Zenrolor.Action.ChemicalWeighing.Entity;
 using Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe.entity;
 using Zenrolor.Basic;

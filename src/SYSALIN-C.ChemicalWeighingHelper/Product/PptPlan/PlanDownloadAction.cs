@@ -4,7 +4,7 @@ using Zenrolor.Action.ChemicalWeighing.Product.PptPlan.entity;
 using Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe;
 using Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe.entity;
 using Zenrolor.Basic;
-using Zenrolor.Basic.DataSourceFactory;
+using static Zenrolor.Basic.DataSourceFactory;
 using Zenrolor.Controls.Base;
 using System;
 using System.Collections.Generic;

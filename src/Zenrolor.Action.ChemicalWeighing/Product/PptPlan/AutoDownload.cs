@@ -1,5 +1,6 @@
 using ICSharpCode.Core;
 using Zenrolor.Action.Base;
+using Zenrolor.Basic;
 using System;
 using System.Data;
 using System.Text;

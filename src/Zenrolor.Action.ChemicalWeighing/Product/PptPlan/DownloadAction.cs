@@ -1,6 +1,7 @@
 using ICSharpCode.Core;
 using Zenrolor.Action.Base;
 using Zenrolor.Basic;
+using static Zenrolor.Basic.DataSourceFactory;
 using System;
 using System.Data;
 using System.Linq;

@@ -312,6 +312,58 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.PptPlan
         }
 
         /// <summary>
+        /// 下传计划：将指定日期、班次中第一个待执行的计划（按执行顺序）下传到PLC，并置为执行中
+        /// </summary>
+        /// <param name="planDate">计划日期</param>
+        /// <param name="shiftId">班次</param>
+        /// <param name="msg">失败原因</param>
+        /// <returns>成功返回true</returns>
+        public static bool DownloadPlanInfo(string planDate, int shiftId, out string msg)
+        {
+            msg = string.Empty;
+            DateTime date;
+            if (!DateTime.TryParse(planDate, out date))
+            {
+                msg = "计划日期不正确：" + planDate;
+                return false;
+            }
+
+            DbHelper dbHelper = GetDbHelper();
+            dbHelper.CommandText = "select top 1 * from Base_PlanInfo where convert(varchar(10), create_time, 23) = @planDate and plan_Team = @plan_Team and plan_State = 0 order by plan_order";
+            dbHelper.AddParameter("@planDate", date.ToString("yyyy-MM-dd"));
+            dbHelper.AddParameter("@plan_Team", shiftId.ToString());
+            DataTable dt = dbHelper.ToDataTable();
+            if (dt == null || dt.Rows.Count == 0)
+            {
+                msg = string.Format("{0:yyyy-MM-dd} 班次{1}没有待执行的计划！", date, shiftId);
+                return false;
+            }
+            Base_PlanInfo plan = ConvertDataRowToBasePlanInfo(dt.Rows[0]);
+
+            //判断下位机信号是否已准备好
+            BasePlcHelper plc = BasePlcHelper.Instance;
+            if (!(plc.GH_PC_ConfirmOnline.NowValue.ToInt() == 1 && plc.GH_PC_ConfirmRemote.NowValue.ToInt() == 1 && plc.GH_PC_ConfirmReady.NowValue.ToInt() == 1 && plc.GH_PC_ConfirmRun.NowValue.ToInt() == 0))
+            {
+                msg = "下位机信号未准备好!!!";
+                return false;
+            }
+
+            if (!PlanDownloadAction.WriteRecipeInfoToPLC(plan))
+            {
+                msg = string.Format("计划{0}下传失败!!!", plan.plan_Id);
+                return false;
+            }
+            plan.plan_State = (int)PlanState.Received;
+            plan.plan_beginTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+            UpdateBasePlanStateInfo(plan);
+
+            //计划已下传，回复PLC的下传请求
+            plc.PlcWriteByDataKey(plc.ChemicalWeighing_PC_LoadingStatus, 1);
+            LoggingService<Base_PlanInfo>.Info("下传计划：" + plan.plan_Id);
+            return true;
+        }
+
+        /// <summary>
         /// 修改计划数
         /// </summary>
         /// <param name="planId">计划号</param>

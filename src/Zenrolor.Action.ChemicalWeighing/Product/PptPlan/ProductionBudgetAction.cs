@@ -4,6 +4,7 @@ using Zenrolor.Action.ChemicalWeighing.Product.PptPlan.entity;
 using Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe;
 using Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe.entity;
 using Zenrolor.Basic;
+using static Zenrolor.Basic.DataSourceFactory;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -1,6 +1,7 @@
 using ICSharpCode.Core;
 using Zenrolor.Action.Base;
 using Zenrolor.Action.ChemicalWeighing.ChemicalWeighingPlc;
+using Zenrolor.Action.ChemicalWeighing.Product;
 using Zenrolor.Basic;
 using Zenrolor.Codd.Session;
 using System;
@@ -53,6 +54,9 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.PptPlan
                 AbstractMoveAction.OnMovePlan += Process_Event;
                 ModifyPlanNumAction.OnModifyPlanNum += Process_Event;
                 StopAction.OnStopPlan += Process_Event;
+                DownloadAction.DownloadPlan += Process_Event;
+                PlanDownloadAction.DownloadPlan += Process_Event;
+                ReloadPlanInfo.ReloadPlan += Process_Event;
                 PlcPlanHelper.OnUpdatePlanStateFromPlc += Process_Event;
             }
 
@@ -66,6 +70,9 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.PptPlan
             AbstractMoveAction.OnMovePlan -= Process_Event;
             ModifyPlanNumAction.OnModifyPlanNum -= Process_Event;
             StopAction.OnStopPlan -= Process_Event;
+            DownloadAction.DownloadPlan -= Process_Event;
+            PlanDownloadAction.DownloadPlan -= Process_Event;
+            ReloadPlanInfo.ReloadPlan -= Process_Event;
             PlcPlanHelper.OnUpdatePlanStateFromPlc -= Process_Event;
         }
 

@@ -109,7 +109,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Product
                     objplanNo[i] = base_PlanInfo.plan_Id.Substring(i, 1);
                 }
                 //配方基础信息
-                bool bPcPlanNo = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_PlanNo, new object[] { objplanNo }); //计划号
+                bool bPcPlanNo = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_PlanNo, iPlanNo.ToSiemensPLCDataArray()); //计划号
                 bool bPcRecipeCode = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_RecipeCode, int.Parse(base_PlanInfo.recipe_Id)); //配方码
                 bool bPcRecipeName = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_RecipeName, int.Parse(base_PlanInfo.recipe_Id)); //配方名
                 bool bPcSetCarNumber = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_SetCarNumber, base_PlanInfo.car_Amount); //设置车数
