@@ -13,6 +13,9 @@ namespace Zenrolor.Action.ChemicalWeighing.Tests
     {
         private static Factory Plc { get { return Factory.Instance; } }
 
+        // the shift of now; the plans are started by hand (run_Type 1), so the line's own automatic download leaves them
+        private static int Shift { get { return Product.ProductHelper.shiftIDAtuoRefresh(); } }
+
         /// <summary>Recipe 1001 with its five weighed materials and its process parameters, and today's plans.</summary>
         private static Line OpenWithPlans(params int[] states)
         {
@@ -30,7 +33,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Tests
             for (int i = 0; i < states.Length; i++)
             {
                 line.Execute(string.Format("insert into Base_PlanInfo (plan_Id, recipe_Id, recipe_Name, plan_Amount, real_Amount, car_Amount, grid_Amount, line_Amount, plan_State, plan_Team, plan_order, run_Type, create_time) "
-                    + "values ('10000000{0}', '1001', '配方A', 10, 0, 2, 3, 4, {1}, '1', {0}, 0, '{2:yyyy-MM-dd HH:mm:ss}')", i + 1, states[i], DateTime.Now));
+                    + "values ('10000000{0}', '1001', '配方A', 10, 0, 2, 3, 4, {1}, '{3}', {0}, 1, '{2:yyyy-MM-dd HH:mm:ss}')", i + 1, states[i], DateTime.Now, Shift));
             }
             line.Open("PptPlan");
             return line;
@@ -100,7 +103,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Tests
             using (var line = OpenWithPlans(2, 0, 0))
             {
                 Ready(true);
-                line.Get<ComboBox>("cmbShift").SelectedValue = 1;
+                line.Get<ComboBox>("cmbShift").SelectedValue = Shift;
                 line.Answer("OK");
                 line.Click("btnDownload");
                 Assert.Contains("操作成功", line.Dialogs[0]);
@@ -117,7 +120,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Tests
             using (var line = OpenWithPlans(0))
             {
                 Ready(true);
-                Global.PublicVar.Instance.globalShiftID = 1;
+                Global.PublicVar.Instance.globalShiftID = Shift;
                 line.Click("tmrAutoDownload");
                 Assert.Equal(0, Plc.GetValue("PlanNo"));
                 Plc.SetValue("PLC_LoadingStatus", "1");

@@ -16,7 +16,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Tests
         private static void Plan(Line line, string id, int order, int state, int amount = 10, int real = 0)
         {
             line.Execute(string.Format("insert into Base_PlanInfo (plan_Id, recipe_Id, recipe_Name, plan_Amount, real_Amount, car_Amount, grid_Amount, line_Amount, plan_State, plan_Team, plan_order, run_Type, create_time) "
-                + "values ('{0}', '1001', '配方A', {3}, {4}, 2, 3, 4, {2}, '1', {1}, 0, '{5}')", id, order, state, amount, real, Today));
+                + "values ('{0}', '1001', '配方A', {3}, {4}, 2, 3, 4, {2}, '1', {1}, 1, '{5}')", id, order, state, amount, real, Today));
         }
 
         private static DataTable Grid(Line line)

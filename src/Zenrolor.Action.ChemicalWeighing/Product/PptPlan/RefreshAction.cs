@@ -1,6 +1,7 @@
 using ICSharpCode.Core;
 using Zenrolor.Action.Base;
 using Zenrolor.Action.ChemicalWeighing.ChemicalWeighingPlc;
+using Zenrolor.Action.ChemicalWeighing.FinishBatch;
 using Zenrolor.Action.ChemicalWeighing.Product;
 using Zenrolor.Basic;
 using Zenrolor.Codd.Session;
@@ -58,6 +59,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.PptPlan
                 PlanDownloadAction.DownloadPlan += Process_Event;
                 ReloadPlanInfo.ReloadPlan += Process_Event;
                 PlcPlanHelper.OnUpdatePlanStateFromPlc += Process_Event;
+                FinishBatchHelper.GHOnUpdatePlanStateFromPlc += Process_Event;
             }
 
             DoWork();
@@ -74,6 +76,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.PptPlan
             PlanDownloadAction.DownloadPlan -= Process_Event;
             ReloadPlanInfo.ReloadPlan -= Process_Event;
             PlcPlanHelper.OnUpdatePlanStateFromPlc -= Process_Event;
+            FinishBatchHelper.GHOnUpdatePlanStateFromPlc -= Process_Event;
         }
 
         /// <summary>
