@@ -1,5 +1,5 @@
 // Stand-in for Zenrolor.Controls.*: the MC WinForms controls a screen is built of (IBaseControl), the grouped-header
-// grid, the storage-bin button and the SCADA state widgets.
+// grid, the storage-bin button, the screen timer and the SCADA state widgets.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -298,6 +298,35 @@ namespace Zenrolor.Controls.Default
         }
     }
 
+    /// <summary>A screen timer: its bound actions (Click) run every Interval milliseconds while its screen is shown.</summary>
+    public class MCTimer : Control, IBaseControl
+    {
+        private readonly Timer _timer = new Timer { Interval = 1000 };
+        public MCTimer()
+        {
+            _timer.Tick += (o, e) => OnClick(EventArgs.Empty);
+            ParentChanged += (o, e) =>
+            {
+                var form = Parent as Form;
+                if (form == null) return;
+                form.Shown += (s, a) => _timer.Start();
+                form.FormClosed += (s, a) => _timer.Stop();
+            };
+        }
+        public int Interval { get { return _timer.Interval; } set { _timer.Interval = value; } }
+        protected override void Dispose(bool disposing) { if (disposing) _timer.Dispose(); base.Dispose(disposing); }
+        public string MCKey { get; set; }
+        public object MCValue { get { return _timer.Enabled; } set { } }
+        public bool MCEnabled { get { return Enabled; } set { Enabled = value; } }
+        public bool MCVisible { get { return Visible; } set { Visible = value; } }
+        public object MCRoot { get { return FindForm(); } }
+        public object BindDataSource { get; set; }
+        public string ActionDataSource { get; set; }
+        public DbOptionTypes DbOptionType { get; set; }
+        public string MCDataSourceID { get; set; }
+        public bool IsValid { get { return true; } }
+    }
+
     public class SpecialButton2 : Button
     {
         public int SbvNumber { get; set; }
@@ -306,16 +335,43 @@ namespace Zenrolor.Controls.Default
 
 namespace Zenrolor.Controls.Default.GCTS
 {
-    public class XC_GCTS : Control
+    /// <summary>A SCADA widget bound to a PLC variable (StatusName = its RunName): shows its name and the variable's value.</summary>
+    public abstract class PlcStatusWidget : Control
     {
+        private readonly Timer _refresh = new Timer { Interval = 1000 };
+
+        protected PlcStatusWidget()
+        {
+            SetStyle(ControlStyles.ResizeRedraw | ControlStyles.OptimizedDoubleBuffer, true);
+            _refresh.Tick += (o, e) => Invalidate();
+            _refresh.Start();
+        }
+
         public string StatusName { get; set; }
-        public object Status { get; set; }
+        /// <summary>The PLC variable's current value.</summary>
+        public object Status { get { return Zenrolor.Equips.Factory.Instance.GetValue(StatusName) ?? 0; } }
+
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            base.OnPaint(e);
+            e.Graphics.FillRectangle(SystemBrushes.Control, ClientRectangle);
+            e.Graphics.DrawRectangle(SystemPens.ControlDark, 0, 0, Width - 1, Height - 1);
+            TextRenderer.DrawText(e.Graphics, Text + "\n" + Status, Font, ClientRectangle, ForeColor,
+                TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter | TextFormatFlags.WordBreak);
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing) _refresh.Dispose();
+            base.Dispose(disposing);
+        }
     }
-    public class ProjectDebugState_GCTS : Control
-    {
-        public string StatusName { get; set; }
-        public object Status { get; set; }
-    }
+
+    /// <summary>Speed widget (click: set a speed).</summary>
+    public class XC_GCTS : PlcStatusWidget { }
+
+    /// <summary>Device state widget (click: set the device's state).</summary>
+    public class ProjectDebugState_GCTS : PlcStatusWidget { }
 }
 
 namespace Zenrolor.Controls.Default.Properties { internal static class NamespaceMarker { } }
