@@ -35,6 +35,7 @@ namespace Zenrolor.Action.ChemicalWeighing
             if (_isFirstRun)
             {
                 Global.PublicVar.Instance.ProjectWizardName = runtime.ProjectWizardName;
+                FinishBatch.FinishBatchService.Instance.Start();
                 _isFirstRun = false;
             }
         }
