@@ -213,17 +213,9 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe
         {
             string recipeId = txtRecipeId.Text.Trim();
             string recipeName = txtRecipeName.Text.Trim();
-            int code = 0;
             if (string.IsNullOrEmpty(recipeId))
             {
                 MessageBox.Show("配方编码不能为空！！");
-                txtRecipeId.Focus();
-                return;
-            }
-            //配方编码作为配方号下传PLC，只能为数字
-            if (!int.TryParse(recipeId, out code))
-            {
-                MessageBox.Show("配方编码只能为数字！！");
                 txtRecipeId.Focus();
                 return;
             }
