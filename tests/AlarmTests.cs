@@ -61,6 +61,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Tests
                 var combo = (DataTable)line.Get<ComboBox>("cmbAlarmPLC").DataSource;
                 Assert.Equal(new[] { LanguageHelper.PleaseSelect }.Concat(Zenrolor.Equips.Factory.Instance.AllEquips.Keys), combo.Rows.Cast<DataRow>().Select(r => (string)r["ItemValue"]));
                 Assert.Equal(3, Grid(line, "dgvPmtAlarm").Rows.Count);
+                Assert.Equal(Plc, line.Get<ComboBox>("cmbAlarmPLC").SelectedValue);
             }
         }
 
@@ -191,6 +192,22 @@ namespace Zenrolor.Action.ChemicalWeighing.Tests
         }
 
         [Fact]
+        public void ExportingAnEmptyListWritesOneBlankTemplateRow()
+        {
+            string path = TempXls();
+            using (var line = new Line("PmtAlarm"))
+            {
+                line.Answer("Save", FileName(path));
+                line.Answer("OK");
+                line.Click("btnExport");
+                Assert.Contains("报警参数导出成功！", line.Dialogs[1]);
+                var row = DataToFileHandler.Instance.FromExcel(path).Tables[0].Rows.Cast<DataRow>().Single();
+                Assert.Equal(new object[] { DBNull.Value, "", "", "0", "0", "", "" }, row.ItemArray);
+            }
+            File.Delete(path);
+        }
+
+        [Fact]
         public void AFileWithoutTheAlarmColumnsIsRefusedAndTheTableKept()
         {
             string path = TempXls();
@@ -227,10 +244,11 @@ namespace Zenrolor.Action.ChemicalWeighing.Tests
             }
         }
 
+        /// <summary>An alarm raised (and cleared) as the line's alarm saver writes it: times as DateTime.ToString().</summary>
         private static void AddLog(Line line, int alarmId, DateTime occur, DateTime? clear)
         {
-            line.Execute(string.Format("insert into LR_Alarmlog (Equip_Code, Alarm_ID, Alarm_OccurTime, Alarm_ClearTime, Alarm_Status, Alarm_GUID) values ('01', {0}, '{1:yyyy-MM-dd HH:mm:ss}', {2}, {3}, '{4}')",
-                alarmId, occur, clear == null ? "null" : "'" + clear.Value.ToString("yyyy-MM-dd HH:mm:ss") + "'", clear == null ? 1 : 0, Guid.NewGuid()));
+            ChemicalWeighing.Alarm.AlarmHelper.InsertAlarmLogData(new Entity.LR_Alarmlog { Equip_Code = "01", Alarm_ID = alarmId, Alarm_OccurTime = occur.ToString(), Alarm_ClearTime = string.Empty, Alarm_Status = 1, Alarm_GUID = Guid.NewGuid().ToString() });
+            if (clear != null) ChemicalWeighing.Alarm.AlarmHelper.UpdateAlarmLogData(alarmId, clear.Value.ToString());
         }
 
         [Fact]
@@ -279,13 +297,14 @@ namespace Zenrolor.Action.ChemicalWeighing.Tests
                 AddRows(line);
                 AddLog(line, 1, DateTime.Today.AddHours(-10), null);
                 AddLog(line, 2, DateTime.Today.AddDays(-4), null);
+                AddLog(line, 3, DateTime.Today.AddHours(23).AddMinutes(59).AddSeconds(30), null);
                 line.Open("LRAlarmLog");
                 line.Answer("Save", FileName(path));
                 line.Answer("OK");
                 line.Click("btnExport");
                 Assert.Contains("报警记录导出成功！", line.Dialogs[1]);
                 var sheet = DataToFileHandler.Instance.FromExcel(path).Tables[0];
-                Assert.Equal("急停", sheet.Rows.Cast<DataRow>().Single()["Alarm_Cn_Info"]);
+                Assert.Equal(new[] { "门未关", "急停" }, sheet.Rows.Cast<DataRow>().Select(r => (string)r["Alarm_Cn_Info"]));
             }
             File.Delete(path);
         }
