@@ -68,6 +68,33 @@ namespace Zenrolor.Action.ChemicalWeighing.Tests
         }
 
         [Fact]
+        public void ReadyLineGetsTheNextAutomaticPlanDownloaded()
+        {
+            using (var line = new Line("AlarmBanner"))
+            {
+                line.Execute("insert into Base_RecipeInfo (recipe_Id, recipe_Name) values ('1001', '配方A')");
+                line.Execute("insert into Base_RecipeMaterial (recipe_Id, material_Id, material_Nme, material_Weight) values "
+                    + "('1001', '202205280001', 'VCC', 12.5), ('1001', '202205280002', 'GFA', 8.25), ('1001', '202205280003', '树脂', 3.5), "
+                    + "('1001', '202205280004', 'VCC二', 1.5), ('1001', '202205280005', 'GFA二', 0.75)");
+                string[] names = { "混料速度1", "混料速度2", "混料速度3", "进料时间", "混料时间", "罐A加料误差", "罐B加料误差", "树脂加料误差" };
+                for (int i = 0; i < names.Length; i++)
+                {
+                    line.Execute(string.Format("insert into Base_RecipeCratParam (param_Id, param_Name, recipe_Id, param_Value) values ('p{0}', '{1}', '1001', '{2}')", i, names[i], 10 + i));
+                }
+                line.Execute("insert into Base_PlanInfo (plan_Id, recipe_Id, recipe_Name, plan_Amount, real_Amount, car_Amount, grid_Amount, line_Amount, plan_State, plan_order, run_Type) values "
+                    + "('100000001', '1001', '配方A', 10, 0, 2, 3, 4, 0, 1, 1), ('100000002', '1001', '配方A', 10, 0, 2, 3, 4, 0, 2, 0), ('100000003', '1001', '配方A', 10, 0, 2, 3, 4, 0, 3, 0)");
+
+                SetPlc("Sign_Confirm_ConfirmOnline=1", "Sign_Confirm_ConfirmRemote=1", "Sign_Confirm_ConfirmReady=1", "Sign_Confirm_ConfirmRun=0");
+                Assert.True(WaitFor(() => Convert.ToInt32(Plc("PlanNo")) == 100000002));
+                Assert.True(WaitFor(() => line.Query("select plan_Id from Base_PlanInfo where plan_State = 1").Rows.Count == 1));
+                Thread.Sleep(1500);
+                Assert.Equal(new[] { "0", "1", "0" }, line.Query("select plan_State from Base_PlanInfo order by plan_order").Rows.Cast<DataRow>().Select(r => r[0].ToString()));
+                Assert.Equal(1, Convert.ToInt32(Plc("PlanDownLoad")));
+                Assert.Equal(12.5f, (float)Plc("vcc_jl"));
+            }
+        }
+
+        [Fact]
         public void RaisedAlarmBitIsLoggedAndShownInTheBannerAndClearedWhenLowered()
         {
             using (var line = new Line("AlarmBanner"))
