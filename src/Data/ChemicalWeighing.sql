@@ -35,11 +35,35 @@ create table SysLog (
     IsUpFlag int null
 );
 
--- 报表
--- 生产计划（计划区域的表，列同 plan.md §4）
+-- 报警参数与报警记录
+-- 报警参数（Alarm_ID 由数据库生成；SQL Server 需为 identity）
+create table Pmt_Alarm (
+    Alarm_ID integer primary key,
+    Equip_Code varchar(50) null,
+    Alarm_PLC nvarchar(50) null,
+    Alarm_Block nvarchar(50) null,
+    Alarm_Word int null,
+    Alarm_Bit int null,
+    Alarm_Cn_Info nvarchar(200) null,
+    Alarm_Other_Info nvarchar(200) null,
+    Plc_Type int null,
+    Save_Flag char(1) null default '1'
+);
+
+-- 报警记录
+create table LR_Alarmlog (
+    Equip_Code varchar(50) null,
+    Alarm_ID int null,
+    Alarm_OccurTime datetime null,
+    Alarm_ClearTime datetime null,
+    Alarm_Status int null,
+    Alarm_GUID varchar(36) null
+);
+
+-- 生产计划（plan）
 create table Base_PlanInfo (
-    plan_Id nvarchar(50) not null primary key,
-    recipe_Id nvarchar(50) null,
+    plan_Id varchar(20) not null primary key,
+    recipe_Id varchar(50) null,
     recipe_Name nvarchar(100) null,
     plan_Amount int null,
     real_Amount int null,
@@ -47,28 +71,42 @@ create table Base_PlanInfo (
     grid_Amount int null,
     line_Amount int null,
     plan_State int null,
-    plan_Team nvarchar(10) null,
+    plan_Team varchar(10) null,
     plan_order int null,
     run_Type int null,
-    plan_beginTime nvarchar(19) null,
-    plan_endTime nvarchar(19) null,
+    plan_beginTime varchar(19) null,
+    plan_endTime varchar(19) null,
     create_time datetime null,
     update_Time datetime null
 );
 
--- 班次（1 早，2 中，3 晚）
 create table Pmt_Shiftime (
     Shift_id int not null primary key,
     Shift_name nvarchar(50) null,
-    Shift_st nvarchar(8) null,
-    Shift_et nvarchar(8) null,
+    Shift_st varchar(20) null,
+    Shift_et varchar(20) null,
     Shift_class int null
 );
 insert into Pmt_Shiftime (Shift_id, Shift_name, Shift_st, Shift_et, Shift_class) values (1, '早', '08:00:00', '16:00:00', 1);
 insert into Pmt_Shiftime (Shift_id, Shift_name, Shift_st, Shift_et, Shift_class) values (2, '中', '16:00:00', '00:00:00', 2);
 insert into Pmt_Shiftime (Shift_id, Shift_name, Shift_st, Shift_et, Shift_class) values (3, '晚', '00:00:00', '08:00:00', 3);
 
--- 配方（配方区域的表，列同 recipe.md §4）
+create table Base_CratParamInfo (
+    uid nvarchar(50) null,
+    param_Id nvarchar(50) not null primary key,
+    param_Name nvarchar(50) not null
+);
+insert into Base_CratParamInfo (uid, param_Id, param_Name) values ('1', '01', '混料速度1');
+insert into Base_CratParamInfo (uid, param_Id, param_Name) values ('2', '02', '混料速度2');
+insert into Base_CratParamInfo (uid, param_Id, param_Name) values ('3', '03', '混料速度3');
+insert into Base_CratParamInfo (uid, param_Id, param_Name) values ('4', '04', '进料时间');
+insert into Base_CratParamInfo (uid, param_Id, param_Name) values ('5', '05', '混料时间');
+insert into Base_CratParamInfo (uid, param_Id, param_Name) values ('6', '06', '罐A加料误差');
+insert into Base_CratParamInfo (uid, param_Id, param_Name) values ('7', '07', '罐B加料误差');
+insert into Base_CratParamInfo (uid, param_Id, param_Name) values ('8', '08', '树脂加料误差');
+insert into Base_CratParamInfo (uid, param_Id, param_Name) values ('9', '09', 'VCC加料误差');
+insert into Base_CratParamInfo (uid, param_Id, param_Name) values ('10', '10', 'GFA加料误差');
+
 create table Base_RecipeInfo (
     recipe_Id nvarchar(50) not null primary key,
     recipe_Name nvarchar(100) not null,
@@ -80,6 +118,34 @@ create table Base_RecipeInfo (
     remark nvarchar(200) null
 );
 
+create table Base_RecipeMaterial (
+    recipe_Id nvarchar(50) not null,
+    material_Id nvarchar(50) not null,
+    material_Nme nvarchar(100) not null,
+    material_Weight decimal(18,3) not null default 0,
+    put_Time int not null default 0,
+    edit_User nvarchar(50) null,
+    edit_Time datetime null
+);
+
+create table Base_RecipeCratParam (
+    param_Id nvarchar(50) not null primary key,
+    param_Name nvarchar(50) not null,
+    recipe_Id nvarchar(50) not null,
+    material_Id nvarchar(50) null,
+    param_Value nvarchar(50) null,
+    edit_User nvarchar(50) null,
+    edit_Time datetime null
+-- 配方（配方类别、配方、配方物料、配方工艺参数）
+-- 配方类别（recipetype_Id 由数据库生成；SQL Server 上为 identity）
+create table Base_RecipeType (
+    recipetype_Id integer primary key,
+    recipetype_Name nvarchar(50) not null,
+    remark nvarchar(200) null,
+    record_Time datetime null default current_timestamp
+);
+
+-- 报表
 -- 批次保存记录（生产报表）
 create table Record_SaveDataInfo (
     PlanId nvarchar(50) null,
