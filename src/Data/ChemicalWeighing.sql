@@ -136,6 +136,8 @@ create table Base_RecipeCratParam (
     param_Value nvarchar(50) null,
     edit_User nvarchar(50) null,
     edit_Time datetime null
+);
+
 -- 配方（配方类别、配方、配方物料、配方工艺参数）
 -- 配方类别（recipetype_Id 由数据库生成；SQL Server 上为 identity）
 create table Base_RecipeType (
@@ -145,7 +147,6 @@ create table Base_RecipeType (
     record_Time datetime null default current_timestamp
 );
 
--- 报表
 -- 批次保存记录（生产报表）
 create table Record_SaveDataInfo (
     PlanId nvarchar(50) null,
@@ -257,4 +258,14 @@ create table LR_BarcodeLog (
     Bin int null,
     Scan_State int null,
     IF_Flag int null
+);
+
+-- 系统（操作日志、用户、班次）
+-- 用户
+create table Pst_user (
+    UID int not null primary key,
+    UName nvarchar(50) not null,
+    UPwd nvarchar(50) null,
+    URoleName nvarchar(50) null,
+    URoleID int null
 );
