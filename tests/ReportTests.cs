@@ -95,7 +95,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Tests
                 line.Click("btnSelectPlan");
                 Assert.Equal(new[] { "P3", "P2", "P1" }, Column(Table(line, "dgvPlan"), "plan_Id"));
                 line.Get<ComboBox>("cmbRecipe").SelectedValue = "配方A";
-                line.Get<ComboBox>("cmbShift").SelectedValue = "早班";
+                line.Get<ComboBox>("cmbShift").SelectedValue = "早";
                 line.Click("btnSelectPlan");
                 var plans = Table(line, "dgvPlan");
                 Assert.Equal(new[] { "P1" }, Column(plans, "plan_Id"));
