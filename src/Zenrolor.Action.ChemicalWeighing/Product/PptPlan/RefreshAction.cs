@@ -1,6 +1,8 @@
 using ICSharpCode.Core;
 using Zenrolor.Action.Base;
 using Zenrolor.Action.ChemicalWeighing.ChemicalWeighingPlc;
+using Zenrolor.Action.ChemicalWeighing.FinishBatch;
+using Zenrolor.Action.ChemicalWeighing.Product;
 using Zenrolor.Basic;
 using Zenrolor.Codd.Session;
 using System;
@@ -53,7 +55,11 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.PptPlan
                 AbstractMoveAction.OnMovePlan += Process_Event;
                 ModifyPlanNumAction.OnModifyPlanNum += Process_Event;
                 StopAction.OnStopPlan += Process_Event;
+                DownloadAction.DownloadPlan += Process_Event;
+                PlanDownloadAction.DownloadPlan += Process_Event;
+                ReloadPlanInfo.ReloadPlan += Process_Event;
                 PlcPlanHelper.OnUpdatePlanStateFromPlc += Process_Event;
+                FinishBatchHelper.GHOnUpdatePlanStateFromPlc += Process_Event;
             }
 
             DoWork();
@@ -66,7 +72,11 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.PptPlan
             AbstractMoveAction.OnMovePlan -= Process_Event;
             ModifyPlanNumAction.OnModifyPlanNum -= Process_Event;
             StopAction.OnStopPlan -= Process_Event;
+            DownloadAction.DownloadPlan -= Process_Event;
+            PlanDownloadAction.DownloadPlan -= Process_Event;
+            ReloadPlanInfo.ReloadPlan -= Process_Event;
             PlcPlanHelper.OnUpdatePlanStateFromPlc -= Process_Event;
+            FinishBatchHelper.GHOnUpdatePlanStateFromPlc -= Process_Event;
         }
 
         /// <summary>
