@@ -210,6 +210,61 @@ namespace Zenrolor.Action.ChemicalWeighing.Tests
             }
         }
 
+        private static string[] Totals(Line line)
+        {
+            return Table(line, "dgvWeigh").Rows.Cast<DataRow>().Select(r => string.Join("|", r.ItemArray.Select(v => Convert.ToString(v, System.Globalization.CultureInfo.InvariantCulture)))).OrderBy(x => x).ToArray();
+        }
+
+        [Fact]
+        public void MaterialStatisticsOpensWithItsListsAndTodaysTotals()
+        {
+            using (var line = Seeded())
+            {
+                line.Open("MaterialStatisticsReport");
+                Assert.Equal(new[] { "--", "早", "中", "晚" }, line.Get<ComboBox>("MCCombobox1").Items.Cast<object>().Select(o => o.ToString()));
+                Assert.Equal(new[] { "--", "配方A", "配方B" }, line.Get<ComboBox>("MCCombobox2").Items.Cast<object>().Select(o => o.ToString()));
+                Assert.Equal(new[] { "--", "VCC", "GFA" }, line.Get<ComboBox>("MCCombobox3").Items.Cast<object>().Select(o => o.ToString()));
+                Assert.Equal(new[] { "配方A|M1|VCC|10.5|早", "配方A|M1|VCC|9|中", "配方A|M2|GFA|20|中", "配方A|M2|GFA|20|早" }, Totals(line));
+            }
+        }
+
+        [Fact]
+        public void MaterialStatisticsQueryTotalsOneShiftAndMaterialOverThePeriod()
+        {
+            using (var line = Seeded())
+            {
+                line.Execute("insert into LR_weigh (Plan_id, Serial_Num, Weight_ID, Material_Code, Real_Weight, Real_Error, Waste_Time, Weight_Time, Recipe_code) values ('P1', 2, 1, 'M1', 11, 1, 30, '" + Today + " 08:45:00', '1')");
+                line.Open("MaterialStatisticsReport");
+                line.Get<DateTimePicker>("dtpStartDate").Value = DateTime.Today.AddDays(-1);
+                line.Get<ComboBox>("MCCombobox1").SelectedItem = "早";
+                line.Get<ComboBox>("MCCombobox2").SelectedItem = "配方A";
+                line.Get<ComboBox>("MCCombobox3").SelectedItem = "VCC";
+                line.Click("btnSelectWeight");
+                Assert.Equal(new[] { "配方A|M1|VCC|120.5|早" }, Totals(line));
+            }
+        }
+
+        [Fact]
+        public void MaterialStatisticsExportWritesTheTotalsUnderChineseHeadersAgainAndAgain()
+        {
+            using (var line = Seeded())
+            {
+                line.Open("MaterialStatisticsReport");
+                string first = SaveAs(line);
+                line.Answer("OK");
+                line.Click("btnExport");
+                string second = SaveAs(line);
+                line.Answer("OK");
+                line.Click("btnExport");
+                Assert.Contains("物料统计报表导出成功！", line.Dialogs[3]);
+                var sheet = Sheet(second);
+                Assert.Equal("配方名|物料代码|物料名|重量(kg)|计划班组", string.Join("|", Enumerable.Range(1, 5).Select(c => Cell(sheet, 1, c))));
+                var rows = Enumerable.Range(2, 4).Select(r => string.Join("|", Enumerable.Range(1, 5).Select(c => Cell(sheet, r, c)))).OrderBy(x => x);
+                Assert.Equal(Totals(line), rows);
+                Assert.True(File.Exists(first));
+            }
+        }
+
         [Fact]
         public void BarcodeLogListsTheScansOfThePeriod()
         {
