@@ -87,9 +87,9 @@ create table Pmt_Shiftime (
     Shift_et varchar(20) null,
     Shift_class int null
 );
-insert into Pmt_Shiftime (Shift_id, Shift_name, Shift_st, Shift_et, Shift_class) values (1, '早班', '08:00:00', '16:00:00', 1);
-insert into Pmt_Shiftime (Shift_id, Shift_name, Shift_st, Shift_et, Shift_class) values (2, '中班', '16:00:00', '00:00:00', 2);
-insert into Pmt_Shiftime (Shift_id, Shift_name, Shift_st, Shift_et, Shift_class) values (3, '夜班', '00:00:00', '08:00:00', 3);
+insert into Pmt_Shiftime (Shift_id, Shift_name, Shift_st, Shift_et, Shift_class) values (1, '早', '08:00:00', '16:00:00', 1);
+insert into Pmt_Shiftime (Shift_id, Shift_name, Shift_st, Shift_et, Shift_class) values (2, '中', '16:00:00', '00:00:00', 2);
+insert into Pmt_Shiftime (Shift_id, Shift_name, Shift_st, Shift_et, Shift_class) values (3, '晚', '00:00:00', '08:00:00', 3);
 
 create table Base_CratParamInfo (
     uid nvarchar(50) null,
