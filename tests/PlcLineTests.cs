@@ -119,6 +119,15 @@ namespace Zenrolor.Action.ChemicalWeighing.Tests
                 log = line.Query("select * from LR_Alarmlog");
                 Assert.Equal(0, Convert.ToInt32(log.Rows[0]["Alarm_Status"]));
                 Assert.NotEqual(DBNull.Value, log.Rows[0]["Alarm_ClearTime"]);
+
+                // the alarm comes again and goes: a second log row, the first keeps its own clear time
+                object firstCleared = log.Rows[0]["Alarm_ClearTime"];
+                SetPlc("Alarm_VCCTimeout=1");
+                Assert.True(WaitFor(() => line.Query("select * from LR_Alarmlog").Rows.Count == 2));
+                Thread.Sleep(1000);
+                SetPlc("Alarm_VCCTimeout=0");
+                Assert.True(WaitFor(() => line.Query("select * from LR_Alarmlog where Alarm_Status = 0").Rows.Count == 2));
+                Assert.Equal(firstCleared, line.Query("select Alarm_ClearTime from LR_Alarmlog where Alarm_GUID = '" + log.Rows[0]["Alarm_GUID"] + "'").Rows[0][0]);
             }
         }
 

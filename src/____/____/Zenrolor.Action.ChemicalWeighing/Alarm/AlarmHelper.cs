@@ -440,7 +440,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Alarm
                 throw new Exception(LanguageHelper.DataBaseConnectError);
             }
 
-            string cmd = @"update LR_Alarmlog set Alarm_Status = 0,Alarm_ClearTime = @Alarm_ClearTime where Alarm_ID = @Alarm_ID";
+            string cmd = @"update LR_Alarmlog set Alarm_Status = 0,Alarm_ClearTime = @Alarm_ClearTime where Alarm_ID = @Alarm_ID and Alarm_Status = 1";
 
             dbhelper.ClearParameter();
             dbhelper.CommandType = CommandType.Text;
