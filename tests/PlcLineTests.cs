@@ -50,9 +50,10 @@ namespace Zenrolor.Action.ChemicalWeighing.Tests
                 SetPlc("SavePlanId=100001", "SaveCode=7", "SaveFinishedNum=2", "SaveRow=1", "SaveCol=5",
                        "SaveVCCSet=12.5", "SaveVCCAct=12.25", "SaveGFASet=8", "SaveGFAAct=8.5", "Save3thSet=3", "Save3thAct=3",
                        "SaveTime=95", "Sign_Confirm_ConfirmSDReady=1");
-                Assert.True(WaitFor(() => Convert.ToInt32(Plc("RpSaved")) == 1));
-                SetPlc("Sign_Confirm_ConfirmSDReady=0", "RpSaved=0");
                 Assert.True(WaitFor(() => Convert.ToInt32(line.Query("select plan_State from Base_PlanInfo").Rows[0][0]) == 2));
+                // the PLC lowers its signal once the program has answered RpSaved=1
+                Assert.True(WaitFor(() => Convert.ToInt32(Plc("Sign_Confirm_ConfirmSDReady")) == 0));
+                Thread.Sleep(1500);
 
                 var batch = line.Query("select * from Record_SaveDataInfo");
                 Assert.Equal(1, batch.Rows.Count);

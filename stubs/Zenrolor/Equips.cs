@@ -156,10 +156,12 @@ namespace Zenrolor.Equips
             lock (_minHZHandlers) { _minHZHandlers.Remove(handler); }
         }
 
-        /// <summary>One cycle: take in the values file, refresh the last values, write the state file, call the handlers.</summary>
+        /// <summary>One cycle: take in the values file, answer the PC's acknowledgements, refresh the last values, write the
+        /// state file, call the handlers.</summary>
         public void RunCycle()
         {
             TakeInValuesFile();
+            AnswerAcknowledgements();
             foreach (var data in AllData.ToList()) data.Refresh();
             WriteStateFile();
             ReadDataHandler[] handlers;
@@ -168,6 +170,19 @@ namespace Zenrolor.Equips
             {
                 try { handler(this, new ReadEventArgs()); }
                 catch (Exception ex) { ICSharpCode.Core.LoggingService.Error("PLC数据读取事件处理异常：" + ex.Message, ex); }
+            }
+        }
+
+        /// <summary>The PLC's side of a handshake: a signal defined with ResetBy="RunName" is lowered, and the PC's
+        /// acknowledgement with it, once the PC has set that acknowledgement.</summary>
+        private void AnswerAcknowledgements()
+        {
+            foreach (var data in AllData.Where(d => !string.IsNullOrEmpty(d.ResetBy)).ToList())
+            {
+                var ack = FindByRunName(data.ResetBy);
+                if (ack == null || Convert.ToInt32(ack.Group.Equip.ReadData(ack)) == 0 || Convert.ToInt32(data.Group.Equip.ReadData(data)) == 0) continue;
+                data.Group.Equip.WriteValue(data, "0");
+                ack.Group.Equip.WriteValue(ack, "0");
             }
         }
 
@@ -453,6 +468,7 @@ namespace Zenrolor.Equips.BaseInfo
             Start = (int?)definition.Attribute("Start") ?? 0;
             Len = (int?)definition.Attribute("Len") ?? 1;
             Method = (string)definition.Attribute("Method") ?? "Default_Int16";
+            ResetBy = (string)definition.Attribute("ResetBy");
         }
 
         public Group Group { get; private set; }
@@ -461,6 +477,8 @@ namespace Zenrolor.Equips.BaseInfo
         public int Start { get; set; }
         public int Len { get; set; }
         public string Method { get; set; }
+        /// <summary>The PC's acknowledgement (RunName) on which the PLC lowers this signal again.</summary>
+        public string ResetBy { get; private set; }
         /// <summary>The value last read from the PLC (or set to be pushed by RefreshEventArgsValue).</summary>
         public object Value { get; set; }
         internal int[] LastWords { get; private set; }
