@@ -18,8 +18,20 @@ namespace Zenrolor.Action.ChemicalWeighing.ProjectDebug
         private readonly Button btnOK = new Button();
         private readonly Button btnCancel = new Button();
 
-        public FrmProjectDebug()
+        private readonly string _variable;
+        private readonly string _item;
+        private readonly string _setting;
+
+        public FrmProjectDebug() : this("器件", "状态", "器件状态") { }
+
+        /// <param name="variable">变量说明</param>
+        /// <param name="item">设定项</param>
+        /// <param name="setting">设置名称</param>
+        protected FrmProjectDebug(string variable, string item, string setting)
         {
+            _variable = variable;
+            _item = item;
+            _setting = setting;
             this.Text = "工程调试";
             this.FormBorderStyle = FormBorderStyle.FixedDialog;
             this.StartPosition = FormStartPosition.CenterParent;
@@ -32,7 +44,7 @@ namespace Zenrolor.Action.ChemicalWeighing.ProjectDebug
             lblPlcValue.Name = "lblPlcValue";
             lblPlcValue.SetBounds(20, 42, 280, 22);
             lblNewValue.Name = "lblNewValue";
-            lblNewValue.Text = "设定状态：";
+            lblNewValue.Text = "设定" + _item + "：";
             lblNewValue.SetBounds(20, 72, 80, 22);
             txtValue.Name = "txtValue";
             txtValue.SetBounds(100, 69, 120, 22);
@@ -67,18 +79,18 @@ namespace Zenrolor.Action.ChemicalWeighing.ProjectDebug
             set
             {
                 _plcName = value;
-                lblPlcName.Text = "器件变量：" + value;
+                lblPlcName.Text = _variable + "变量：" + value;
             }
         }
 
         /// <summary>
-        /// 器件当前状态
+        /// 当前值
         /// </summary>
         public string PlcValue
         {
             set
             {
-                lblPlcValue.Text = "当前状态：" + value;
+                lblPlcValue.Text = "当前" + _item + "：" + value;
                 txtValue.Text = value;
             }
         }
@@ -88,16 +100,16 @@ namespace Zenrolor.Action.ChemicalWeighing.ProjectDebug
             int value;
             if (!int.TryParse(txtValue.Text.Trim(), out value))
             {
-                MessageBox.Show("请输入正确的状态值!", LanguageHelper.Caption, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                MessageBox.Show("请输入正确的" + _item + "值!", LanguageHelper.Caption, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return;
             }
             if (!BasePlcHelper.Instance.PlcWriteByRunName(_plcName, new object[] { value }))
             {
-                LoggingService<DJF_DebugAction>.Warn(string.Format("器件状态设置失败：{0}={1}", _plcName, value));
-                MessageBox.Show("器件状态设置失败!", LanguageHelper.Caption, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                LoggingService<DJF_DebugAction>.Warn(string.Format(_setting + "设置失败：{0}={1}", _plcName, value));
+                MessageBox.Show(_setting + "设置失败!", LanguageHelper.Caption, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return;
             }
-            LoggingService<DJF_DebugAction>.Debug(string.Format("器件状态设置：{0}={1}", _plcName, value));
+            LoggingService<DJF_DebugAction>.Debug(string.Format(_setting + "设置：{0}={1}", _plcName, value));
             this.DialogResult = DialogResult.OK;
         }
     }

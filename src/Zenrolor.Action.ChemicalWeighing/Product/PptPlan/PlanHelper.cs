@@ -44,27 +44,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.PptPlan
         /// <param name="grid">网格控件</param>
         public static void SetDataGridViewStyle(DataGridView grid)
         {
-            lock (string.Empty)
-            {
-                try
-                {
-                    if (grid == null)
-                    {
-                        LoggingService<Base_PlanInfo>.Warn("设置计划背景色失败：网格控件为null");
-                        return;
-                    }
-
-                    grid.RowTemplate.Height = 28;
-                    grid.DefaultCellStyle.Font = new Font("宋体", 12, FontStyle.Bold, GraphicsUnit.Point, (byte)(134));
-                    grid.ColumnHeadersHeight = 28;
-                    grid.ColumnHeadersDefaultCellStyle.Font = new Font("宋体", 10, FontStyle.Regular, GraphicsUnit.Point, (byte)(134));
-                    grid.RowHeadersVisible = false;
-                }
-                catch (Exception err)
-                {
-                    LoggingService<Base_PlanInfo>.Error("【生产计划】设置（网格控件）的表头、字体和行样式SetDataGridViewStyle失败：" + err.Message);
-                }
-            }
+            Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe.RecipeHelper.SetDataGridViewStyle(grid);
         }
 
         /// <summary>
