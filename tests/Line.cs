@@ -24,6 +24,12 @@ namespace Zenrolor.Action.ChemicalWeighing.Tests
         public List<string> Dialogs { get; private set; }
         public McScreen Screen { get; private set; }
 
+        static Line()
+        {
+            // Mono's file dialogs open in the folder they last used, often the desktop: a new machine may have none
+            Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory));
+        }
+
         public Line(string screenName = null)
         {
             Dialogs = new List<string>();
