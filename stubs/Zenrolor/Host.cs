@@ -54,7 +54,7 @@ namespace Zenrolor.Gui
         public static Form MainWindow()
         {
             var form = new Form { Text = "Zenrolor GCS - 化工称量", Width = 420, Height = 520, StartPosition = FormStartPosition.CenterScreen };
-            var list = new ListBox { Dock = DockStyle.Fill, Font = new System.Drawing.Font(FontFamily(), 12f), IntegralHeight = false };
+            var list = new ListBox { Dock = DockStyle.Fill, Font = new System.Drawing.Font(System.Drawing.SystemFonts.DefaultFont.FontFamily, 12f), IntegralHeight = false };
             foreach (var d in ScreenLoader.Definitions())
             {
                 list.Items.Add(new ScreenItem { Name = (string)d.Attribute("Name"), Text = (string)d.Attribute("Text") });
@@ -64,12 +64,6 @@ namespace Zenrolor.Gui
             list.KeyDown += (o, e) => { if (e.KeyCode == Keys.Enter) open(); };
             form.Controls.Add(list);
             return form;
-        }
-
-        private static string FontFamily()
-        {
-            var names = System.Drawing.FontFamily.Families.Select(f => f.Name).ToList();
-            return new[] { "Noto Sans CJK SC", "WenQuanYi Zen Hei", "AR PL UMing CN" }.FirstOrDefault(names.Contains) ?? System.Drawing.SystemFonts.DefaultFont.FontFamily.Name;
         }
 
         private class ScreenItem
