@@ -129,6 +129,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Tests
                 Assert.Contains("操作成功", line.Dialogs[0]);
                 Assert.Equal(100000001, Plc.GetValue("PlanNo"));
                 Assert.Equal(1, Convert.ToInt32(line.Query("select plan_State from Base_PlanInfo").Rows[0][0]));
+                Assert.Equal("执行中", State(line, 0));
             }
         }
 
@@ -145,7 +146,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Tests
         }
 
         [Fact]
-        public void TheProductionBudgetAcceptsOnlyTheRunningPlan()
+        public void TheProductionBudgetSendsOnlyTheRunningPlanAgain()
         {
             using (var line = OpenWithPlans(0, 1))
             {
@@ -157,6 +158,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Tests
                 line.Click("btnProductionBudget");
                 Assert.Contains("仅限重传执行中的计划", line.Dialogs[0]);
                 Assert.Contains("计划重传成功", line.Dialogs[1]);
+                AssertPlanInPlc(100000002);
             }
         }
 
@@ -193,16 +195,22 @@ namespace Zenrolor.Action.ChemicalWeighing.Tests
         }
 
         [Fact]
-        public void UpdatingStatesFromThePlcCompletesTheFinishedPlan()
+        public void UpdatingStatesFromThePlcMarksTheRunningPlanAndCompletesTheFinishedOne()
         {
-            using (var line = OpenWithPlans(1))
+            using (var line = OpenWithPlans(1, 0))
             {
                 Plc.SetValue("PlanNo", "100000001");
                 Plc.SetValue("SaveFinishedNum", "2");
                 Plc.SetValue("SaveCol", "5");
                 line.Click("btnUpdatePlanState");
                 Assert.Equal("已完成", State(line, 0));
-                Assert.Equal(10, Convert.ToInt32(line.Query("select real_Amount from Base_PlanInfo").Rows[0][0]));
+                Assert.Equal(10, Convert.ToInt32(line.Query("select real_Amount from Base_PlanInfo where plan_Id = '100000001'").Rows[0][0]));
+                Plc.SetValue("PlanNo", "100000002");
+                Plc.SetValue("Sign_Confirm_ConfirmRun", "1");
+                Plc.SetValue("SaveCol", "3");
+                line.Click("btnUpdatePlanState");
+                Assert.Equal("执行中", State(line, 1));
+                Assert.Equal(6, Convert.ToInt32(line.Query("select real_Amount from Base_PlanInfo where plan_Id = '100000002'").Rows[0][0]));
             }
         }
     }

@@ -122,6 +122,8 @@ namespace Zenrolor.Action.ChemicalWeighing.Tests
                 Assert.Equal(new[] { "M01 12.5 3", "M03 2 0" }, line.Query("select material_Id, material_Weight, put_Time from Base_RecipeMaterial where recipe_Id = '301' order by material_Id")
                     .Rows.Cast<DataRow>().Select(r => string.Join(" ", r.ItemArray.Select(v => Convert.ToString(v, System.Globalization.CultureInfo.InvariantCulture)))));
                 Assert.Equal("配方C", Tree(line).Nodes.Find("301", true).Single().Text);
+                ClickNode(line, "301");
+                Assert.DoesNotContain("", Column(Grid(line, "dgvRecipeMaterial"), "edit_Time"));
             }
         }
 

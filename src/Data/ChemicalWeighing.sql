@@ -125,7 +125,7 @@ create table Base_RecipeMaterial (
     material_Weight decimal(18,3) not null default 0,
     put_Time int not null default 0,
     edit_User nvarchar(50) null,
-    edit_Time datetime null
+    edit_Time datetime null default current_timestamp
 );
 
 create table Base_RecipeCratParam (
@@ -135,7 +135,7 @@ create table Base_RecipeCratParam (
     material_Id nvarchar(50) null,
     param_Value nvarchar(50) null,
     edit_User nvarchar(50) null,
-    edit_Time datetime null
+    edit_Time datetime null default current_timestamp
 );
 
 -- 配方（配方类别、配方、配方物料、配方工艺参数）

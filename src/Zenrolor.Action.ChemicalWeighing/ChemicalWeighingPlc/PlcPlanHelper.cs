@@ -100,7 +100,7 @@ namespace Zenrolor.Action.ChemicalWeighing.ChemicalWeighingPlc
                         plan.plan_endTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
                     }
                 }
-                else if (run[0] == 1)
+                else if (BasePlcHelper.Instance.GH_PC_ConfirmRun.NowValue.ToInt() == 1)
                 {
                     plan.plan_State = 1;//执行中
                 }

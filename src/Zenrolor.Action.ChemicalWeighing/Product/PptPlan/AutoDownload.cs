@@ -13,6 +13,8 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.PptPlan
     /// </summary>
     public  class AutoDownloadAction : ChemicalWeighingAction, IAction
     {
+        public static event EventHandler DownloadPlan;
+
         public void Run(RuntimeParameter runtime)
         {
             RunIni(runtime);
@@ -33,6 +35,11 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.PptPlan
                 msg = StringParser.Parse(ResourceService.GetString("Zenrolor_Dialog_Msg_Success"));
 
                 MessageBox.Show(msg, LanguageHelper.Caption, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+
+                if (DownloadPlan != null)
+                {
+                    DownloadPlan(runtime.BaseControl.MCRoot, EventArgs.Empty);
+                }
             }
             else
             {

@@ -51,9 +51,15 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.PptPlan
             {
                 //根据计划编号，获取计划信息
                 Base_PlanInfo basePlanInfo = PlanHelper.getPlanInfoByPlanId(selectedPlanId);
-
-                LoggingService<StopAction>.Debug("{生产计划-计划下传}  计划重传成功...");
-                MessageBox.Show("计划重传成功!");
+                if (WriteRecipeInfoToPLC(basePlanInfo))
+                {
+                    LoggingService<StopAction>.Debug("{生产计划-计划下传}  计划重传成功...");
+                    MessageBox.Show("计划重传成功!");
+                }
+                else
+                {
+                    MessageBox.Show("计划重传失败!");
+                }
             }
             else
             {
@@ -74,7 +80,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.PptPlan
                 //计划编号
                 int planId = Convert.ToInt32(base_PlanInfo.plan_Id);
                 object[] planIdToPLCData = planId.ToSiemensPLCDataArray();
-                bool planIdIsSuccess = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_PlanNo, new object[] { planIdToPLCData });
+                bool planIdIsSuccess = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_PlanNo, planIdToPLCData);
 
                 //配方编码
                 bool recpieCodeIsSuccess = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_RecipeCode, int.Parse(base_PlanInfo.recipe_Id));
@@ -146,14 +152,14 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.PptPlan
                 bool SZJLWCIsSuccess = BasePlcHelper.Instance.PlcWriteFloatByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_SZJlWc, (float)SZJLWCValue);
 
                 //配方完成计算
-                object[] rpFinishedData = DataProcessor.ToPLCDataArray("1");
+                object[] rpFinishedData = new object[] { 1 };
                 bool rpFinishedDataIsSuccess = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_RpFinished, rpFinishedData);
 
                 return true;
             }
             catch (Exception)
             {
-                return true;
+                return false;
             }
         }
     }

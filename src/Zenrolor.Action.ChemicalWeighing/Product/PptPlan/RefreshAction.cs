@@ -56,6 +56,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.PptPlan
                 ModifyPlanNumAction.OnModifyPlanNum += Process_Event;
                 StopAction.OnStopPlan += Process_Event;
                 DownloadAction.DownloadPlan += Process_Event;
+                AutoDownloadAction.DownloadPlan += Process_Event;
                 PlanDownloadAction.DownloadPlan += Process_Event;
                 ReloadPlanInfo.ReloadPlan += Process_Event;
                 PlcPlanHelper.OnUpdatePlanStateFromPlc += Process_Event;
@@ -73,6 +74,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.PptPlan
             ModifyPlanNumAction.OnModifyPlanNum -= Process_Event;
             StopAction.OnStopPlan -= Process_Event;
             DownloadAction.DownloadPlan -= Process_Event;
+            AutoDownloadAction.DownloadPlan -= Process_Event;
             PlanDownloadAction.DownloadPlan -= Process_Event;
             ReloadPlanInfo.ReloadPlan -= Process_Event;
             PlcPlanHelper.OnUpdatePlanStateFromPlc -= Process_Event;
