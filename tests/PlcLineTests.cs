@@ -192,7 +192,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Tests
         }
 
         [Fact]
-        public void DeviceParameterWriteRefusesTextThatIsNoNumber()
+        public void DeviceParameterWriteRefusesTextThatIsNoNumberAndReportsAWriteThePlcRejects()
         {
             using (var line = new Line("DeviceParam"))
             {
@@ -200,6 +200,19 @@ namespace Zenrolor.Action.ChemicalWeighing.Tests
                 line.Answer("OK");
                 line.Click("btnWriteDeviceParam");
                 Assert.Contains("修改失败!", line.Dialogs.Last());
+
+                // the PLC takes no writes to its parameter block (read-only): the change is not reported as done
+                line.Get<TextBox>("FanDelay").Text = "5";
+                var block = Factory.Instance.FindByRunName("FanDelay").Group;
+                block.Access = FileAccess.Read;
+                try
+                {
+                    line.Answer("OK");
+                    line.Click("btnWriteDeviceParam");
+                    Assert.Contains("修改失败!", line.Dialogs.Last());
+                    Assert.Equal(2, line.Dialogs.Count);
+                }
+                finally { block.Access = FileAccess.ReadWrite; }
             }
         }
 

@@ -15,6 +15,7 @@ namespace Zenrolor.Action.ChemicalWeighing.DeviceParamManage
             try
             {
                 RunIni(runtime);
+                bool flage = true;
                 foreach (var item in BasePlcHelper.Instance.dataKeyValues)
                 {
                     if (item.Name == "VccHighWei" ||
@@ -32,16 +33,16 @@ namespace Zenrolor.Action.ChemicalWeighing.DeviceParamManage
                     {
                         TextBox txt = GetControlById(item.Name) as TextBox;
                         decimal inpVal = decimal.Parse(txt.Text);
-                        bool flage = BasePlcHelper.Instance.PlcWriteFloatByDataKey(item, (float)inpVal);
+                        flage = BasePlcHelper.Instance.PlcWriteFloatByDataKey(item, (float)inpVal) && flage;
                     }
                     else
                     {
                         TextBox txt = GetControlById(item.Name) as TextBox;
                         int inpVal = int.Parse(txt.Text);
-                        bool flage = BasePlcHelper.Instance.PlcWriteByDataKey(item, inpVal);
+                        flage = BasePlcHelper.Instance.PlcWriteByDataKey(item, inpVal) && flage;
                     }
                 }
-                MessageBox.Show("修改成功!", LanguageHelper.Caption, MessageBoxButtons.OK, MessageBoxIcon.Information);
+                MessageBox.Show(flage ? "修改成功!" : "修改失败!", LanguageHelper.Caption, MessageBoxButtons.OK, MessageBoxIcon.Information);
             }
             catch (Exception)
             {
