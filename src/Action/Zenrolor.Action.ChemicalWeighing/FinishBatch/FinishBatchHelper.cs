@@ -125,6 +125,13 @@ namespace Zenrolor.Action.ChemicalWeighing.FinishBatch
                 {
                     LoggingService<FinishBatchHelper>.Warn(
                         string.Format("基础报表数据存盘失败：读取对应的PLC设备变量[{0}]数据失败！", lr_lotRunName));
+                    if (
+                        !BasePlcHelper.Instance.PlcWriteByDataKey(
+                            BasePlcHelper.Instance.ChemicalWeighing_PC_Request_Save_FeedBack, 3))
+                    {
+                        BasePlcHelper.Instance.PlcWriteByDataKey(
+                            BasePlcHelper.Instance.ChemicalWeighing_PC_Request_Save_FeedBack, 3);
+                    }
                     return;
                 }
 
@@ -134,6 +141,13 @@ namespace Zenrolor.Action.ChemicalWeighing.FinishBatch
                 {
                     LoggingService<FinishBatchHelper>.Warn(
                         string.Format("物料数据存盘失败：读取对应的PLC设备变量[{0}]数据失败！", lr_weighRunName));
+                    if (
+                        !BasePlcHelper.Instance.PlcWriteByDataKey(
+                            BasePlcHelper.Instance.ChemicalWeighing_PC_Request_Save_FeedBack, 3))
+                    {
+                        BasePlcHelper.Instance.PlcWriteByDataKey(
+                            BasePlcHelper.Instance.ChemicalWeighing_PC_Request_Save_FeedBack, 3);
+                    }
                     return;
                 }
                 LoggingService<FinishBatchHelper>.Debug(string.Format("物料数据存盘_读取PLC设备变量[{0}]成功，长度={1}", lr_weighRunName, lr_weighValues.Length));
@@ -181,11 +195,11 @@ namespace Zenrolor.Action.ChemicalWeighing.FinishBatch
                                     #region 补码转换
                                     if (readerItem.SetValue[0] > 32767)
                                     {
-                                        readerItem.SetValue[0] = Math.Abs(readerItem.SetValue[0] - 65536);
+                                        readerItem.SetValue[0] = readerItem.SetValue[0] - 65536;
                                     }
                                     if (readerItem.SetValue[1] > 32767)
                                     {
-                                        readerItem.SetValue[1] = Math.Abs(readerItem.SetValue[1] - 65536);
+                                        readerItem.SetValue[1] = readerItem.SetValue[1] - 65536;
                                     }
 
                                     #endregion
@@ -288,6 +302,13 @@ namespace Zenrolor.Action.ChemicalWeighing.FinishBatch
             catch (Exception e)
             {
                 LoggingService<FinishBatchHelper>.Error(string.Format("数据存盘异常：{0}", e.Message), e);
+                if (
+                    !BasePlcHelper.Instance.PlcWriteByDataKey(
+                        BasePlcHelper.Instance.ChemicalWeighing_PC_Request_Save_FeedBack, 3))
+                {
+                    BasePlcHelper.Instance.PlcWriteByDataKey(
+                        BasePlcHelper.Instance.ChemicalWeighing_PC_Request_Save_FeedBack, 3);
+                }
             }
         }
 
@@ -341,6 +362,13 @@ namespace Zenrolor.Action.ChemicalWeighing.FinishBatch
                         out int[] intGH_PC_SaveGFA2thSet);
                     bool bscGFA2thAct = BasePlcHelper.Instance.PlcRead(BasePlcHelper.Instance.GH_PC_SaveGFA2thAct,
                         out int[] intGH_PC_SaveGFA2thAct);
+                    if (!(bscPlanId && bscCode && bscFinishedNum && bscRow && bscCol && bscVCCSet && bscVCCAct && bscGFASet &&
+                          bscGFAAct && bsc3thSet && bsc3thAct && bscLevel && bscFillTime && bscSpeed1 && bscSpeed2 && bscTime &&
+                          bscVCC2thSet && bscVCC2thAct && bscGFA2thSet && bscGFA2thAct))
+                    {
+                        LoggingService<GHFinshBatchHelper>.Warn("生产数据存盘失败：读取PLC设备变量数据失败！");
+                        return;
+                    }
 
                     entity.PlanId = DataProcessor.ToSiemensInt32(intGH_PC_SavePlanId).ToString();
                     entity.SaveCode = intGH_PC_SaveCode[0].ToString();

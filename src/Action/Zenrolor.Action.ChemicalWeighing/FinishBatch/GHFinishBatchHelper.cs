@@ -53,15 +53,22 @@ namespace Zenrolor.Action.ChemicalWeighing.FinishBatch
                         out int[] intGH_PC_SaveSpeed2);
                     bool bscTime = BasePlcHelper.Instance.PlcRead(BasePlcHelper.Instance.GH_PC_SaveTime,
                         out int[] intGH_PC_SaveTime);
+                    if (!(bscPlanId && bscCode && bscFinishedNum && bscRow && bscCol && bscVCCSet && bscVCCAct && bscGFASet &&
+                          bscGFAAct && bsc3thSet && bsc3thAct && bscLevel && bscFillTime && bscSpeed1 && bscSpeed2 && bscTime))
+                    {
+                        LoggingService<GHFinshBatchHelper>.Warn("数据存盘失败：读取PLC设备变量数据失败！");
+                        return;
+                    }
                     
                     entity.PlanId = DataProcessor.ToSiemensInt32(intGH_PC_SavePlanId).ToString();
-                    entity.SaveCode = DataProcessor.ToSiemensInt32(intGH_PC_SavePlanId).ToString();
+                    entity.SaveCode = DataProcessor.ToSiemensInt32(intGH_PC_SaveCode).ToString();
                     entity.SaveFinishedNum = DataProcessor.ToSiemensInt32(intGH_PC_SaveFinishedNum);
                     entity.SaveRow = DataProcessor.ToSiemensInt32(intGH_PC_SaveRow);
                     entity.SaveCol = DataProcessor.ToSiemensInt32(intGH_PC_SaveCol);
                     entity.SaveVCCSet = DataProcessor.ToSiemensFloat(intGH_PC_SaveVCCSet);
                     entity.SaveVCCAct = DataProcessor.ToSiemensFloat(intGH_PC_SaveVCCAct);
                     entity.SaveGFASet = DataProcessor.ToSiemensFloat(intGH_PC_SaveGFASet);
+                    entity.SaveGFAAct = DataProcessor.ToSiemensFloat(intGH_PC_SaveGFAAct);
                     entity.Save3thSet = DataProcessor.ToSiemensFloat(intGH_PC_Save3thSet);
                     entity.Save3thAct = DataProcessor.ToSiemensFloat(intGH_PC_Save3thAct);
                     entity.SaveLevel = DataProcessor.ToSiemensFloat(intGH_PC_SaveLevel);
