@@ -159,11 +159,11 @@ namespace Zenrolor.Action.ChemicalWeighing
 
         public DataKeyValue GetDataKeyValue(string key)
         {
-            foreach (var item in this.GetType().GetProperties())
+            foreach (var item in this.GetType().GetFields())
             {
-                if (item.PropertyType == typeof(DataKeyValue))
+                if (item.FieldType == typeof(DataKeyValue))
                 {
-                    DataKeyValue dataKeyValue = (DataKeyValue)item.GetValue(this, null);
+                    DataKeyValue dataKeyValue = (DataKeyValue)item.GetValue(this);
                     if (dataKeyValue.FieldKey.ToLower() == key.ToLower())
                     {
                         return dataKeyValue;
@@ -329,6 +329,7 @@ namespace Zenrolor.Action.ChemicalWeighing
                                                 else
                                                 {
                                                     LoggingService<BasePlcHelper>.Warn(string.Format("在进行二进制写入时读取设备变量[{0}]失败!", data.KeyName));
+                                                    return false;
                                                 }
                                             }
                                             else if (data.Len == 2)
@@ -348,6 +349,7 @@ namespace Zenrolor.Action.ChemicalWeighing
                                                 else
                                                 {
                                                     LoggingService<BasePlcHelper>.Warn(string.Format("在进行二进制写入时读取设备变量[{0}]失败!", data.KeyName));
+                                                    return false;
                                                 }
                                             }
 

@@ -169,7 +169,7 @@ namespace Zenrolor.Action.ChemicalWeighing
                     Int32[] mValues = this.SetValue as Int32[];
                     for (int i = 0; i < mValues.Length; i++)
                     {
-                        if(i*2 >= this.ValueLen)
+                        if(i*2+1 >= this.ValueLen)
                         {
                             break;
                         }
@@ -224,7 +224,7 @@ namespace Zenrolor.Action.ChemicalWeighing
                     float[] mValues = this.SetValue as float[];
                     for (int i = 0; i < mValues.Length; i++)
                     {
-                        if (i * 2 >= this.ValueLen)
+                        if (i * 2 + 1 >= this.ValueLen)
                         {
                             break;
                         }
