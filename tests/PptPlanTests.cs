@@ -121,6 +121,19 @@ namespace Zenrolor.Action.ChemicalWeighing.Tests
                 line.Select("dgvPlan", 0);
                 line.Click("btnMoveDown");
                 Assert.Equal(new[] { "100000003", "100000001", "100000002" }, Grid(line).Rows.Cast<DataRow>().Select(r => (string)r["plan_Id"]));
+                // a culture whose times do not start with the short date (2026. 12. 11.)
+                var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+                System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("hu-HU");
+                try
+                {
+                    line.Select("dgvPlan", 1);
+                    line.Click("btnMoveUp");
+                }
+                finally
+                {
+                    System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+                }
+                Assert.Equal(new[] { "100000001", "100000003", "100000002" }, Grid(line).Rows.Cast<DataRow>().Select(r => (string)r["plan_Id"]));
             }
         }
 

@@ -114,7 +114,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.PptPlan
                 //获取下位机实际车数
                 bool success2;
                 int[] RealNumber;
-                success2 = BasePlcHelper.Instance.PlcRead(BasePlcHelper.Instance.ChemicalWeighing_PC_SetCarNumber, out RealNumber);
+                success2 = BasePlcHelper.Instance.PlcRead(BasePlcHelper.Instance.GH_PC_SaveFinishedNum, out RealNumber);
                 //计划号
                 bool success3;
                 int[] PlanNo;
@@ -123,12 +123,12 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.PptPlan
                 bool success4;
                 int[] planStatus;
                 success4 = BasePlcHelper.Instance.PlcRead(BasePlcHelper.Instance.GH_PC_ConfirmRun, out planStatus);
-                string planid = intArrayToStr(PlanNo) == "" ? "030aabf32dbe4f4e8f9eb8bb65b59b69" : intArrayToStr(PlanNo);
+                string planid = DataProcessor.ToSiemensInt32(PlanNo) == 0 ? "" : DataProcessor.ToSiemensInt32(PlanNo).ToString();
                 if (planid != "")
                 {
                     Base_PlanInfo base_PlanInfo = PlanHelper.getPlanInfoByPlanId(planid);
                     //获取下位机实际加工车数
-                    base_PlanInfo.real_Amount = Convert.ToInt32(intArrayToStr(RealNumber));
+                    base_PlanInfo.real_Amount = RealNumber[0];
                     //如果 计划车数===实际完成车数说明计划完成
                     if (base_PlanInfo.plan_Amount == base_PlanInfo.real_Amount)
                     {
@@ -138,7 +138,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.PptPlan
                         LoggingService<StopAction>.Info($"{{生产计划-计划下传}}  计划{planid}执行完成...");
                         Base_PlanInfo b_plan = PlanHelper.getNextPlanInfoByPlanOrder(base_PlanInfo.plan_order);
                         //如果下一个计划的启动类型为自动启动，则下传下一个计划，否则结束循环
-                        if (b_plan.run_Type == 0)
+                        if (b_plan != null && b_plan.run_Type == 0)
                         {
                             writeToPlc(b_plan.recipe_Id, b_plan.plan_Id);
                         }
@@ -249,8 +249,10 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.PptPlan
                 bool success100 = BasePlcHelper.Instance.PlcRead(BasePlcHelper.Instance.ChemicalWeighing_PC_RpFinished, out rpFinished);
 
                 writePLCDataCode = new object[] {1};
-                bool success30 = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_RpFinished, writePLCDataCode);
-               return true;
+                bool success30 = success2 && success && success3 && success4 && success5 && success6 && successVcc && success7 && success8 && success9 && success10
+                    && success15 && success16 && success17 && success18 && success19 && success20 && success21 && success22
+                    && BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_RpFinished, writePLCDataCode);
+               return success30;
             }
             catch (Exception e)
             {
@@ -273,9 +275,9 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.PptPlan
             int planid = Convert.ToInt32(planId);
             object[] writePLCDataCode = planid.ToSiemensPLCDataArray();
             //计划号
-            bool success2 = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_PlanNo, new object[] { writePLCDataCode });
+            bool success2 = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_PlanNo, writePLCDataCode);
             //配方号recipeId
-            bool success = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_RecipeCode, writePLCDataCode);
+            bool success = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_RecipeCode, new object[] { int.Parse(recipe) });
             //配方名称
             bool success3 = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_RecipeName, recipeCode);
             //设定车辆
@@ -285,16 +287,17 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.PptPlan
             //设定线数
             bool success6 = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_SetLineNumber, new object[] { plan.line_Amount });
             List<Base_RecipeMaterial> recipeMaterial = RecipeHelper.GetRecipeMaterialInfoByRecipeId(recipe_.recipeId);
+            List<Base_RecipeCratParam> cratParamList = RecipeHelper.GerCratParamListByRecipeAndMaterial(recipe_.recipeId, string.Empty);
             //混料速度1
-            bool success15 = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_Hlsd1, new object[] { 18 });
+            bool success15 = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_Hlsd1, new object[] { int.Parse(cratParamList.Where(x => x.paramName.Contains("混料速度1")).FirstOrDefault().paramValue) });
             //混料速度2
-            bool success16 = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_Hlsd2, new object[] { 20 });
+            bool success16 = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_Hlsd2, new object[] { int.Parse(cratParamList.Where(x => x.paramName.Contains("混料速度2")).FirstOrDefault().paramValue) });
             //混料速度3
-            bool success17 = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_Hlsd3, new object[] { 22 });
+            bool success17 = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_Hlsd3, new object[] { int.Parse(cratParamList.Where(x => x.paramName.Contains("混料速度3")).FirstOrDefault().paramValue) });
             //进料时间
-            bool success18 = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_Jlsj, new object[] { 12 });
+            bool success18 = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_Jlsj, new object[] { int.Parse(cratParamList.Where(x => x.paramName.Contains("进料时间")).FirstOrDefault().paramValue) });
             //混料时间
-            bool success19 = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_Hlsj, new object[] { 17 });
+            bool success19 = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_Hlsj, new object[] { int.Parse(cratParamList.Where(x => x.paramName.Contains("混料时间")).FirstOrDefault().paramValue) });
             //获取配方工艺参数
             Base_RecipeMaterial VCCMaterial = recipeMaterial.Where(x => x.materialId.Contains("202205280001")).FirstOrDefault();
             decimal vccjl = VCCMaterial.materialWeight;
@@ -302,8 +305,8 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.PptPlan
             //VCC称量      
             bool successVcc = BasePlcHelper.Instance.PlcWriteFloatByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_VCCJl, (float)vccjl);
 
-            List<Base_RecipeCratParam> VCCParamlist = RecipeHelper.GerCratParamListByRecipeAndMaterial(recipe_.recipeId, "202205280001");
-            Base_RecipeCratParam VCCjlwc = VCCParamlist.Where(x => x.materialId.Equals(VCCMaterial.materialId) && x.paramName.Contains("VCC加料误差")).FirstOrDefault();
+            List<Base_RecipeCratParam> VCCParamlist = RecipeHelper.GerCratParamListByRecipeAndMaterial(recipe_.recipeId, string.Empty);
+            Base_RecipeCratParam VCCjlwc = VCCParamlist.Where(x => x.paramName.Contains("VCC加料误差")).FirstOrDefault();
             decimal vccjlwc = Convert.ToDecimal(VCCjlwc.paramValue);
             bool success20 = BasePlcHelper.Instance.PlcWriteFloatByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_VCCJlWc, (float)vccjlwc);
             Base_RecipeMaterial GFAMaterial = recipeMaterial.Where(x => x.materialId.Contains("202205280002")).FirstOrDefault();
@@ -312,8 +315,8 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.PptPlan
             //GFA称量
             bool success7 = BasePlcHelper.Instance.PlcWriteFloatByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_GFAJl, (float)gfajl);
 
-            List<Base_RecipeCratParam> GFAParamlist = RecipeHelper.GerCratParamListByRecipeAndMaterial(recipe_.recipeId, "202205280002");
-            Base_RecipeCratParam GFAjlwc = GFAParamlist.Where(x => x.materialId.Equals(GFAMaterial.materialId) && x.paramName.Contains("GFA加料误差")).FirstOrDefault();
+            List<Base_RecipeCratParam> GFAParamlist = RecipeHelper.GerCratParamListByRecipeAndMaterial(recipe_.recipeId, string.Empty);
+            Base_RecipeCratParam GFAjlwc = GFAParamlist.Where(x => x.paramName.Contains("GFA加料误差")).FirstOrDefault();
             decimal gfajlwc = Convert.ToDecimal(GFAjlwc.paramValue);
             bool success21 = BasePlcHelper.Instance.PlcWriteFloatByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_GFAJlWc, (float)gfajlwc);
             Base_RecipeMaterial SZMaterial = recipeMaterial.Where(x => x.materialId.Contains("202205280003")).FirstOrDefault();
@@ -321,8 +324,8 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.PptPlan
 
             //SZ称量                
             bool success8 = BasePlcHelper.Instance.PlcWriteFloatByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_SZJl, (float)szjl);
-            List<Base_RecipeCratParam> SZParamlist = RecipeHelper.GerCratParamListByRecipeAndMaterial(recipe_.recipeId, "202205280003");
-            Base_RecipeCratParam SZjlwc = SZParamlist.Where(x => x.materialId.Equals(SZMaterial.materialId) && x.paramName.Contains("树脂加料误差")).FirstOrDefault();
+            List<Base_RecipeCratParam> SZParamlist = RecipeHelper.GerCratParamListByRecipeAndMaterial(recipe_.recipeId, string.Empty);
+            Base_RecipeCratParam SZjlwc = SZParamlist.Where(x => x.paramName.Contains("树脂加料误差")).FirstOrDefault();
             decimal szjlwc = Convert.ToDecimal(SZjlwc.paramValue);
             bool success22 = BasePlcHelper.Instance.PlcWriteFloatByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_SZJlWc, (float)szjlwc);
         }

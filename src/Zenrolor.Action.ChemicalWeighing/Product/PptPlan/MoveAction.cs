@@ -49,7 +49,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.PptPlan
                 string createTime = (clientGrid.SelectedRows[0].Cells["create_time"].Value).ToString();
                 int planOrder = Convert.ToInt32(clientGrid.SelectedRows[0].Cells["plan_order"].Value);
                 //与当前时间对比不在今天时间，不允许移动
-                if (!createTime.Substring(0, 10).Equals(dtNow.ToShortDateString()))
+                if (!Convert.ToDateTime(createTime).ToShortDateString().Equals(dtNow.ToShortDateString()))
                 {
                     string order = "不可移动非当前日期的计划！！";
                     MessageBox.Show(order, LanguageHelper.Caption, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);

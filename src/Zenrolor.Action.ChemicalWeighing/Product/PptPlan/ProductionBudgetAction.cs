@@ -153,12 +153,16 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.PptPlan
 
                 //配方完成计算
                 object[] rpFinishedData = new object[] { 1 };
-                bool rpFinishedDataIsSuccess = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_RpFinished, rpFinishedData);
+                bool rpFinishedDataIsSuccess = planIdIsSuccess && recpieCodeIsSuccess && recpieNameIsSuccess && rCarNumberIsSuccess && rGeNumberIsSuccess && rLineNumberIsSuccess
+                    && VCCJlIsSuccess && GFAJlIsSuccess && SZJlIsSuccess && HLSD1IsSuccess && HLSD2IsSuccess && HLSD3IsSuccess && JLSJIsSuccess && HLSJIsSuccess
+                    && VCCJLWCIsSuccess && GFAJLWCIsSuccess && SZJLWCIsSuccess
+                    && BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_RpFinished, rpFinishedData);
 
-                return true;
+                return rpFinishedDataIsSuccess;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                LoggingService<ProductionBudgetAction>.Error("{生产计划-重传计划信息}  计划重传失败..." + ex);
                 return false;
             }
         }

@@ -176,7 +176,14 @@ namespace Zenrolor.Action.ChemicalWeighing.Product
                 #endregion
 
                 //写入配方完成
-                bool bPcRpFinished = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_RpFinished, true);
+                bool bPcRpFinished = bPcPlanNo && bPcRecipeCode && bPcRecipeName && bPcSetCarNumber && bPcSetGeNumber && bPcSetLineNumber && bPcVccJl && bPcGfaJl && bPcSzJl
+                    && ChemicalWeighing_PC_Hlsd1 && ChemicalWeighing_PC_Hlsd2 && ChemicalWeighing_PC_Hlsd3 && ChemicalWeighing_PC_Jlsj && ChemicalWeighing_PC_Hlsj
+                    && ChemicalWeighing_PC_VCCJlWc && ChemicalWeighing_PC_GFAJlWc && ChemicalWeighing_PC_SZJlWc
+                    && BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_RpFinished, true);
+                if (!bPcRpFinished)
+                {
+                    return false;
+                }
             }
             catch (Exception ex)
             {

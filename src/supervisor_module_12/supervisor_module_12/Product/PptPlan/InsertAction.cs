@@ -104,6 +104,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.PptPlan
                     //计划添加成功，记录操作日志
                     string insertPlanlogtext = StringParser.Parse(ResourceService.GetString("Zenrolor_Action_ChemicalWeighing_Product_PptPlan_InsertAction_logContent_10"));
                     insertPlanlogtext = string.Format(insertPlanlogtext, batchID);
+                    DBLog(insertPlanlogtext);
                 }
 
                 frmPlan.Dispose();

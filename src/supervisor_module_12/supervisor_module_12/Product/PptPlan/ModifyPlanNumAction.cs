@@ -156,6 +156,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.PptPlan
 
                         //控制全局服务，修改计划数
                         PlanHelper.UpdatePlanNum(planId, newPlanNum);
+                        DBLog(msgText);
 
                         //触发修改计划数事件
                         if (OnModifyPlanNum != null)

@@ -56,6 +56,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.StorageBinViewDio
             if (sbvReaderList == null || sbvReaderList.Count == 0)
             {
                 LoggingService<SBVSetFromViewAction>.Warn(string.Format("设置料仓时读取PLC数据结构失败：PlcSchema.xml中没有对应WeighDataInfo的配置节!"));
+                frmSBVSet.Dispose();
                 return;
             }
 
@@ -75,6 +76,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.StorageBinViewDio
             if (!plchelper.PlcReadByRunName(runName, out values))
             {
                 LoggingService<SBVSetFromViewAction>.Warn(string.Format("基础报表数据存盘失败：读取对应的PLC设备变量[{0}]数据失败！", runName));
+                frmSBVSet.Dispose();
                 return;
             }
             LoggingService<SBVSetFromViewAction>.Debug(string.Format("基础报表数据存盘_读取PLC设备变量[{0}]成功，长度={1}", runName, values.Length));
@@ -154,7 +156,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.StorageBinViewDio
                     MessageBox.Show(ex.Message, LanguageHelper.ErrorCaption, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 }
             }
-            
+            frmSBVSet.Dispose();
             return;
         }
     }
