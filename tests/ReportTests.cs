@@ -91,9 +91,10 @@ namespace Zenrolor.Action.ChemicalWeighing.Tests
         {
             using (var line = Seeded())
             {
+                line.Execute("insert into Base_PlanInfo (plan_Id, recipe_Id, recipe_Name, plan_Amount, real_Amount, plan_State, plan_Team, plan_beginTime) values ('P4', '2', '配方B', 1, 0, 0, '2', '" + Today + " 23:59:30')");
                 line.Open("ProductionReport");
                 line.Click("btnSelectPlan");
-                Assert.Equal(new[] { "P3", "P2", "P1" }, Column(Table(line, "dgvPlan"), "plan_Id"));
+                Assert.Equal(new[] { "P4", "P3", "P2", "P1" }, Column(Table(line, "dgvPlan"), "plan_Id"));
                 line.Get<ComboBox>("cmbRecipe").SelectedValue = "配方A";
                 line.Get<ComboBox>("cmbShift").SelectedValue = "早";
                 line.Click("btnSelectPlan");
@@ -117,6 +118,11 @@ namespace Zenrolor.Action.ChemicalWeighing.Tests
                 Assert.Equal("最大值|最小值|平均值|合计", string.Join("|", Column(batches, "记录时间").Skip(2)));
                 Assert.Equal(new[] { "10.5", "9.5", "10.5", "9.5", "10.0", "20.0" }, Column(batches, "罐A实配"));
                 Assert.Equal(new[] { "60", "80", "80", "60", "70", "140" }, Column(batches, "混料运行时间"));
+                // 记录时间为空的批次也列出
+                line.Execute("insert into Record_SaveDataInfo (PlanId, SaveFinishedNum, SaveCol, SaveVCCAct) values ('P2', 1, 3, 7.5)");
+                ClickRow(line, "dgvPlan", 1);
+                batches = (DataTable)line.Get<MultiColHeaderDgv>("MultiColHeaderDgvRecord").DataSource;
+                Assert.Equal(new[] { "7.5", "7.5", "7.5", "7.5", "7.5" }, Column(batches, "罐A实配"));
             }
         }
 
@@ -141,6 +147,12 @@ namespace Zenrolor.Action.ChemicalWeighing.Tests
                 Assert.Equal("60", Cell(sheet, 4, 16));
                 Assert.Equal("合计", Cell(sheet, 9, 3));
                 Assert.Equal("140", Cell(sheet, 9, 16));
+                // 查询期间没有计划，未选计划就导出
+                line.Get<DateTimePicker>("dtpStartDate").Value = DateTime.Today.AddDays(1);
+                line.Click("btnSelectPlan");
+                line.Answer("OK");
+                line.Click("btnExport");
+                Assert.Contains("请选择一条要导出的计划", line.Dialogs[2]);
             }
         }
 
@@ -175,6 +187,19 @@ namespace Zenrolor.Action.ChemicalWeighing.Tests
         }
 
         [Fact]
+        public void ProductionAnalysisTakesAPlanStartedInThePeriodsLastMinute()
+        {
+            using (var line = Seeded())
+            {
+                line.Execute("update LR_plan set Start_Date = '" + Today + " 23:59:30' where Plan_Id = 'P3'");
+                line.Open("ProductionAnalysisReport");
+                line.Get<ComboBox>("cmbRecipe").SelectedValue = "配方A";
+                line.Click("btnSelectAnalysis");
+                Assert.Equal(new[] { "1", "2", "", "", "", "" }, Column((DataTable)line.Get<MultiColHeaderDgv>("MultiColHeaderDgvAnalysis").DataSource, "Serial_Num"));
+            }
+        }
+
+        [Fact]
         public void ProductionAnalysisOfAPeriodWithNoPlansSaysSo()
         {
             using (var line = Seeded())
@@ -185,6 +210,9 @@ namespace Zenrolor.Action.ChemicalWeighing.Tests
                 line.Click("btnSelectAnalysis");
                 Assert.Contains("未查询到该时间段的配方计划信息", line.Dialogs.Single());
                 Assert.Null(line.Get<MultiColHeaderDgv>("MultiColHeaderDgvAnalysis").DataSource);
+                line.Answer("OK");
+                line.Click("btnExport");
+                Assert.Contains("未查询到该时间段的配方计划信息", line.Dialogs[1]);
             }
         }
 
@@ -220,11 +248,12 @@ namespace Zenrolor.Action.ChemicalWeighing.Tests
         {
             using (var line = Seeded())
             {
+                line.Execute("insert into LR_weigh (Plan_id, Serial_Num, Weight_ID, Material_Code, Real_Weight, Real_Error, Waste_Time, Weight_Time, Recipe_code) values ('P1', 2, 1, 'M1', 1, 0, 30, '" + Today + " 23:59:30', '1')");
                 line.Open("MaterialStatisticsReport");
                 Assert.Equal(new[] { "--", "早", "中", "晚" }, line.Get<ComboBox>("MCCombobox1").Items.Cast<object>().Select(o => o.ToString()));
                 Assert.Equal(new[] { "--", "配方A", "配方B" }, line.Get<ComboBox>("MCCombobox2").Items.Cast<object>().Select(o => o.ToString()));
                 Assert.Equal(new[] { "--", "VCC", "GFA" }, line.Get<ComboBox>("MCCombobox3").Items.Cast<object>().Select(o => o.ToString()));
-                Assert.Equal(new[] { "配方A|M1|VCC|10.5|早", "配方A|M1|VCC|9|中", "配方A|M2|GFA|20|中", "配方A|M2|GFA|20|早" }, Totals(line));
+                Assert.Equal(new[] { "配方A|M1|VCC|11.5|早", "配方A|M1|VCC|9|中", "配方A|M2|GFA|20|中", "配方A|M2|GFA|20|早" }, Totals(line));
             }
         }
 
@@ -233,14 +262,14 @@ namespace Zenrolor.Action.ChemicalWeighing.Tests
         {
             using (var line = Seeded())
             {
-                line.Execute("insert into LR_weigh (Plan_id, Serial_Num, Weight_ID, Material_Code, Real_Weight, Real_Error, Waste_Time, Weight_Time, Recipe_code) values ('P1', 2, 1, 'M1', 11, 1, 30, '" + Today + " 08:45:00', '1')");
+                line.Execute("insert into LR_weigh (Plan_id, Serial_Num, Weight_ID, Material_Code, Real_Weight, Real_Error, Waste_Time, Weight_Time, Recipe_code) values ('P1', 2, 1, 'M1', 11, 1, 30, '" + Today + " 08:45:00', '1'), ('P1', 3, 1, 'M1', 1, 0, 30, '" + Today + " 23:59:30', '1')");
                 line.Open("MaterialStatisticsReport");
                 line.Get<DateTimePicker>("dtpStartDate").Value = DateTime.Today.AddDays(-1);
                 line.Get<ComboBox>("MCCombobox1").SelectedItem = "早";
                 line.Get<ComboBox>("MCCombobox2").SelectedItem = "配方A";
                 line.Get<ComboBox>("MCCombobox3").SelectedItem = "VCC";
                 line.Click("btnSelectWeight");
-                Assert.Equal(new[] { "配方A|M1|VCC|120.5|早" }, Totals(line));
+                Assert.Equal(new[] { "配方A|M1|VCC|121.5|早" }, Totals(line));
             }
         }
 
@@ -271,7 +300,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Tests
             using (var line = new Line())
             {
                 line.Execute("insert into LR_BarcodeLog (Equip_Code, Scan_Time, Scan_Bar, Material, Bin, Scan_State) values " +
-                    "('01', '" + Today + " 09:00:00', 'B001', 'VCC', 1, 1), ('01', '" + Today + " 09:05:00', 'B002', 'GFA', 2, 0), ('01', '" + Yesterday + " 09:00:00', 'B000', 'VCC', 1, 1)");
+                    "('01', '" + Today + " 09:00:00', 'B001', 'VCC', 1, 1), ('01', '" + Today + " 09:05:00', 'B002', 'GFA', 2, 0), ('01', '" + Yesterday + " 09:00:00', 'B000', 'VCC', 1, 1), ('01', '" + Today + " 23:59:30', 'B003', 'VCC', 1, 1)");
                 line.Open("BarcodeReport");
                 line.Get<DateTimePicker>("dtpStartDate").Value = DateTime.Today;
                 line.Get<DateTimePicker>("dtpStartTime").Value = DateTime.Today;
@@ -281,6 +310,9 @@ namespace Zenrolor.Action.ChemicalWeighing.Tests
                 var scans = Table(line, "dgvBarcode");
                 Assert.Equal(new[] { "B001", "B002" }, Column(scans, "Scan_Bar"));
                 Assert.Equal(new[] { "通过", "不通过" }, Column(scans, "state"));
+                line.Get<DateTimePicker>("dtpEndTime").Value = DateTime.Today.AddSeconds(86399);
+                line.Click("btnSelectBarcode");
+                Assert.Equal(new[] { "B001", "B002", "B003" }, Column(Table(line, "dgvBarcode"), "Scan_Bar"));
             }
         }
     }

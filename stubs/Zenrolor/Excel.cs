@@ -1,5 +1,5 @@
 // Stand-in for Microsoft.Office.Interop.Excel (Excel is a host program): the members the two report exports call,
-// handing on to NPOI, so that SaveAs writes a real .xls (BIFF8) workbook.
+// handing on to NPOI, so that SaveAs writes a real .xls (BIFF8) workbook; Close and Quit close the open workbooks.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -19,6 +19,8 @@ namespace Microsoft.Office.Interop.Excel
         /// <summary>The cells of the active sheet.</summary>
         public Range Cells { get { return ActiveSheet == null ? null : ActiveSheet.Cells; } }
         internal WorksheetImpl ActiveSheet { get; set; }
+        /// <summary>Excel quits: the workbooks still open are closed unsaved.</summary>
+        public void Quit() { _workbooks.CloseAll(); }
     }
     public class ApplicationClass : Application { }
 
@@ -30,6 +32,7 @@ namespace Microsoft.Office.Interop.Excel
     public interface Workbook
     {
         Sheets Worksheets { get; }
+        void Close(object SaveChanges, object Filename, object RouteWorkbook);
     }
     public interface Sheets
     {
@@ -64,22 +67,32 @@ namespace Microsoft.Office.Interop.Excel
     internal class WorkbooksImpl : Workbooks
     {
         private readonly Application _application;
+        private readonly List<WorkbookImpl> _open = new List<WorkbookImpl>();
         public WorkbooksImpl(Application application) { _application = application; }
         public Workbook Add() { return Add(Type.Missing); }
         public Workbook Add(object Template)
         {
-            var workbook = new WorkbookImpl();
+            var workbook = new WorkbookImpl(this);
+            _open.Add(workbook);
             _application.ActiveSheet = workbook.First;
             return workbook;
         }
+        internal void Closed(WorkbookImpl workbook)
+        {
+            _open.Remove(workbook);
+            if (_application.ActiveSheet != null && _application.ActiveSheet.Workbook == workbook) _application.ActiveSheet = _open.Count == 0 ? null : _open[_open.Count - 1].First;
+        }
+        public void CloseAll() { foreach (var workbook in _open.ToArray()) workbook.Close(false, Type.Missing, Type.Missing); }
     }
 
     /// <summary>A new workbook: one sheet, as Excel opens it.</summary>
     internal class WorkbookImpl : Workbook, Sheets
     {
         private readonly List<WorksheetImpl> _sheets = new List<WorksheetImpl>();
-        public WorkbookImpl()
+        private readonly WorkbooksImpl _workbooks;
+        public WorkbookImpl(WorkbooksImpl workbooks)
         {
+            _workbooks = workbooks;
             Book = new HSSFWorkbook();
             _sheets.Add(new WorksheetImpl(this, Book.CreateSheet("Sheet1")));
         }
@@ -88,6 +101,13 @@ namespace Microsoft.Office.Interop.Excel
         public Sheets Worksheets { get { return this; } }
         // Excel counts sheets from 1
         public object this[object Index] { get { return _sheets[Convert.ToInt32(Index) - 1]; } }
+        /// <summary>Closes the workbook; with SaveChanges true it is first written to Filename.</summary>
+        public void Close(object SaveChanges, object Filename, object RouteWorkbook)
+        {
+            if (SaveChanges is bool && (bool)SaveChanges && Filename is string) First.SaveAs((string)Filename, null, null, null, null, null, null, null, null, null);
+            Book.Close();
+            _workbooks.Closed(this);
+        }
     }
 
     internal class WorksheetImpl : Worksheet

@@ -258,7 +258,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Report
             {
                 tmpCmd.Append("OR Plan_id = @Plan_id" + i + " ");
             }
-            tmpCmd.Append(" ORDER BY Plan_id");
+            tmpCmd.Append(" ORDER BY Plan_id,Serial_Num");
             db.CommandText = tmpCmd.ToString();
             db.CommandType = CommandType.Text;
             for (int i = 0; i < PlanIds.Count; i++)
@@ -302,7 +302,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Report
             {
                 tmpCmd.Append("OR Plan_id = @Plan_id" + i + " ");
             }
-            tmpCmd.Append(" ORDER BY Plan_id");
+            tmpCmd.Append(" ORDER BY Plan_id,Serial_Num,Weight_ID");
             db.CommandText = tmpCmd.ToString();
             db.CommandType = CommandType.Text;
             for (int i = 0; i < PlanIds.Count; i++)
@@ -375,7 +375,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Report
                 mInfo.SaveSpeed1 = DataProcessor.RowValue<int>(dr, "SaveSpeed1", 0);
                 mInfo.SaveSpeed2 = DataProcessor.RowValue<int>(dr, "SaveSpeed2", 0);
                 mInfo.SaveTime = DataProcessor.RowValue<int>(dr, "SaveTime", 0);
-                mInfo.RecordTime = DateTime.Parse(DataProcessor.RowValue<string>(dr, "Record_Time", string.Empty));
+                mInfo.RecordTime = DataProcessor.RowValue<DateTime>(dr, "Record_Time", DateTime.MinValue);
                 mInfo.SaveVCC2thSet = DataProcessor.RowValue<float>(dr, "SaveVCC2thSet", 0);
                 mInfo.SaveVCC2thAct = DataProcessor.RowValue<float>(dr, "SaveVCC2thAct", 0);
                 mInfo.SaveGFA2thSet = DataProcessor.RowValue<float>(dr, "SaveGFA2thSet", 0);

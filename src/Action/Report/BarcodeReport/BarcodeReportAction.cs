@@ -43,15 +43,15 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.BarcodeReport
 
             _startdate = (from t in allDbMCControls
                           where t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "startdate"
-                          select t).FirstOrDefault().BaseControl;
+                          select t).FirstOrDefault()?.BaseControl;
             _starttime = (from t in allDbMCControls
                           where t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "starttime"
-                          select t).FirstOrDefault().BaseControl;
+                          select t).FirstOrDefault()?.BaseControl;
 
             if (_startdate != null && _starttime != null)
             {
                 strSql.AppendLine("And Scan_Time >= '" + Convert.ToDateTime(_startdate.MCValue).ToString("yyyy-MM-dd") + " " +
-                Convert.ToDateTime(_starttime.MCValue).ToShortTimeString() + "' ");
+                Convert.ToDateTime(_starttime.MCValue).ToString("HH:mm:ss") + "' ");
             }
             else
             {
@@ -61,15 +61,15 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.BarcodeReport
 
             _enddate = (from t in allDbMCControls
                         where t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "enddate"
-                        select t).FirstOrDefault().BaseControl;
+                        select t).FirstOrDefault()?.BaseControl;
             _endtime = (from t in allDbMCControls
                         where t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "endtime"
-                        select t).FirstOrDefault().BaseControl;
+                        select t).FirstOrDefault()?.BaseControl;
 
             if (_enddate != null && _endtime != null)
             {
                 strSql.AppendLine("And Scan_Time <= '" + Convert.ToDateTime(_enddate.MCValue).ToString("yyyy-MM-dd") + " " +
-                    Convert.ToDateTime(_endtime.MCValue).ToShortTimeString() + "' ");
+                    Convert.ToDateTime(_endtime.MCValue).ToString("HH:mm:ss") + "' ");
             }
             else
             {

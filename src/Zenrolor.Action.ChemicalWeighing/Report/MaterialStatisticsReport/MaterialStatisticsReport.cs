@@ -111,15 +111,15 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.MaterialStatisticsReport
             //开始时间
             _startdate = (from t in allDbMCControls
                           where t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "startdate"
-                          select t).FirstOrDefault().BaseControl;
+                          select t).FirstOrDefault()?.BaseControl;
             _starttime = (from t in allDbMCControls
                           where t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "starttime"
-                          select t).FirstOrDefault().BaseControl;
+                          select t).FirstOrDefault()?.BaseControl;
 
             if (_startdate != null && _starttime != null)
             {
                 strSql.AppendLine("And LR_Weigh.Weight_Time >= '" + Convert.ToDateTime(_startdate.MCValue).ToString("yyyy-MM-dd") + " " +
-                Convert.ToDateTime(_starttime.MCValue).ToShortTimeString() + "' ");
+                Convert.ToDateTime(_starttime.MCValue).ToString("HH:mm:ss") + "' ");
             }
             else
             {
@@ -130,15 +130,15 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.MaterialStatisticsReport
             //结束时间
             _enddate = (from t in allDbMCControls
                         where t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "enddate"
-                        select t).FirstOrDefault().BaseControl;
+                        select t).FirstOrDefault()?.BaseControl;
             _endtime = (from t in allDbMCControls
                         where t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "endtime"
-                        select t).FirstOrDefault().BaseControl;
+                        select t).FirstOrDefault()?.BaseControl;
 
             if (_enddate != null && _endtime != null)
             {
                 strSql.AppendLine("And LR_Weigh.Weight_Time <= '" + Convert.ToDateTime(_enddate.MCValue).ToString("yyyy-MM-dd") + " " +
-                    Convert.ToDateTime(_endtime.MCValue).ToShortTimeString() + "' ");
+                    Convert.ToDateTime(_endtime.MCValue).ToString("HH:mm:ss") + "' ");
             }
             else
             {
@@ -214,15 +214,15 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.MaterialStatisticsReport
 
             _startdate = (from t in allDbMCControls
                           where t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "startdate"
-                          select t).FirstOrDefault().BaseControl;
+                          select t).FirstOrDefault()?.BaseControl;
             _starttime = (from t in allDbMCControls
                           where t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "starttime"
-                          select t).FirstOrDefault().BaseControl;
+                          select t).FirstOrDefault()?.BaseControl;
 
             if (_startdate != null && _starttime != null)
             {
                 strSql.AppendLine("And LR_Weigh.Weight_Time >= '" + Convert.ToDateTime(_startdate.MCValue).ToString("yyyy-MM-dd") + " " +
-                Convert.ToDateTime(_starttime.MCValue).ToShortTimeString() + "' ");
+                Convert.ToDateTime(_starttime.MCValue).ToString("HH:mm:ss") + "' ");
             }
             else
             {
@@ -232,15 +232,15 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.MaterialStatisticsReport
 
             _enddate = (from t in allDbMCControls
                         where t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "enddate"
-                        select t).FirstOrDefault().BaseControl;
+                        select t).FirstOrDefault()?.BaseControl;
             _endtime = (from t in allDbMCControls
                         where t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "endtime"
-                        select t).FirstOrDefault().BaseControl;
+                        select t).FirstOrDefault()?.BaseControl;
 
             if (_enddate != null && _endtime != null)
             {
                 strSql.AppendLine("And LR_Weigh.Weight_Time <= '" + Convert.ToDateTime(_enddate.MCValue).ToString("yyyy-MM-dd") + " " +
-                    Convert.ToDateTime(_endtime.MCValue).ToShortTimeString() + "' ");
+                    Convert.ToDateTime(_endtime.MCValue).ToString("HH:mm:ss") + "' ");
             }
             else
             {

@@ -31,6 +31,12 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.ProductionReport
                 .FirstOrDefault();
             
             var selectdgv = _dgvLRPlan.BaseControl as DataGridView;
+            if (selectdgv.SelectedRows.Count == 0)
+            {
+                MessageBox.Show("请选择一条要导出的计划！", Zenrolor.Basic.LanguageHelper.Caption, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                runtime.IsReturn = true;
+                return;
+            }
             var planId = selectdgv.SelectedRows[0].Cells["plan_Id"].Value as string;
             var recipeName = selectdgv.SelectedRows[0].Cells["recipe_Name"].Value as string;
             var startTime = selectdgv.SelectedRows[0].Cells["plan_beginTime"].Value as string;
@@ -119,51 +125,65 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.ProductionReport
             Microsoft.Office.Interop.Excel.Workbook workbook = app.Workbooks.Add(Type.Missing);
             Worksheet worksheet = (Worksheet)workbook.Worksheets[1];
 
-            worksheet.Cells[1, 1] = "计划号";
-            worksheet.Cells[1, 2] = "配方名";
-            worksheet.Cells[1, 3] = "计划数量";
-            worksheet.Cells[1, 4] = "完成数量";
-            worksheet.Cells[1, 5] = "计划状态";
-            worksheet.Cells[1, 6] = "开始时间";
-            worksheet.Cells[1, 7] = "完成时间";
-            worksheet.Cells[1, 8] = "计划班组";
-
-            worksheet.Cells[2, 1] = lR_planID;
-            worksheet.Cells[2, 2] = reName;
-            worksheet.Cells[2, 3] = plan_count;
-            worksheet.Cells[2, 4] = real_count;
-            worksheet.Cells[2, 5] = plan_State;
-            worksheet.Cells[2, 6] = startTime;
-            worksheet.Cells[2, 7] = plan_endTime;
-            worksheet.Cells[2, 8] = Shift_Name;
-
-            worksheet.Cells[3, 1] = "车数";
-            worksheet.Cells[3, 2] = "格数";
-            worksheet.Cells[3, 3] = "完成时间";
-            worksheet.Cells[3, 4] = "罐A应配";
-            worksheet.Cells[3, 5] = "罐A实配";
-            worksheet.Cells[3, 6] = "罐B应配";
-            worksheet.Cells[3, 7] = "罐B实配";
-            worksheet.Cells[3, 8] = "树脂应配";
-            worksheet.Cells[3, 9] = "树脂实配";
-            worksheet.Cells[3, 10] = "罐A二次应配";
-            worksheet.Cells[3, 11] = "罐A二次实配";
-            worksheet.Cells[3, 12] = "罐B二次应配";
-            worksheet.Cells[3, 13] = "罐B二次实配";
-            worksheet.Cells[3, 14] = "混料运行速度";
-            worksheet.Cells[3, 15] = "混合机卸料速度";
-            worksheet.Cells[3, 16] = "混合机运行时间";
-
-            for (int i = 0; i < rowNum; i++)
+            try
             {
-                for (int j = 0; j < columnNum; j++)
+                worksheet.Cells[1, 1] = "计划号";
+                worksheet.Cells[1, 2] = "配方名";
+                worksheet.Cells[1, 3] = "计划数量";
+                worksheet.Cells[1, 4] = "完成数量";
+                worksheet.Cells[1, 5] = "计划状态";
+                worksheet.Cells[1, 6] = "开始时间";
+                worksheet.Cells[1, 7] = "完成时间";
+                worksheet.Cells[1, 8] = "计划班组";
+
+                worksheet.Cells[2, 1] = lR_planID;
+                worksheet.Cells[2, 2] = reName;
+                worksheet.Cells[2, 3] = plan_count;
+                worksheet.Cells[2, 4] = real_count;
+                worksheet.Cells[2, 5] = plan_State;
+                worksheet.Cells[2, 6] = startTime;
+                worksheet.Cells[2, 7] = plan_endTime;
+                worksheet.Cells[2, 8] = Shift_Name;
+
+                worksheet.Cells[3, 1] = "车数";
+                worksheet.Cells[3, 2] = "格数";
+                worksheet.Cells[3, 3] = "完成时间";
+                worksheet.Cells[3, 4] = "罐A应配";
+                worksheet.Cells[3, 5] = "罐A实配";
+                worksheet.Cells[3, 6] = "罐B应配";
+                worksheet.Cells[3, 7] = "罐B实配";
+                worksheet.Cells[3, 8] = "树脂应配";
+                worksheet.Cells[3, 9] = "树脂实配";
+                worksheet.Cells[3, 10] = "罐A二次应配";
+                worksheet.Cells[3, 11] = "罐A二次实配";
+                worksheet.Cells[3, 12] = "罐B二次应配";
+                worksheet.Cells[3, 13] = "罐B二次实配";
+                worksheet.Cells[3, 14] = "混料运行速度";
+                worksheet.Cells[3, 15] = "混合机卸料速度";
+                worksheet.Cells[3, 16] = "混合机运行时间";
+
+                for (int i = 0; i < rowNum; i++)
                 {
-                    app.Cells[i + 4, j + 1] = tmpDataTable.Rows[i][j].ToString();
+                    for (int j = 0; j < columnNum; j++)
+                    {
+                        app.Cells[i + 4, j + 1] = tmpDataTable.Rows[i][j].ToString();
+                    }
                 }
-            }
             
-            worksheet.SaveAs(strFileName, Type.Missing, Type.Missing, Type.Missing,
-                Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
+                worksheet.SaveAs(strFileName, Type.Missing, Type.Missing, Type.Missing,
+                    Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
+            }
+            finally
+            {
+                //关闭工作簿、退出Excel并释放COM对象，不留下Excel进程
+                workbook.Close(false, Type.Missing, Type.Missing);
+                app.Quit();
+                worksheet = null;
+                workbook = null;
+                app = null;
+                GC.Collect();
+                GC.WaitForPendingFinalizers();
+            }
         }
 
         /// <summary>

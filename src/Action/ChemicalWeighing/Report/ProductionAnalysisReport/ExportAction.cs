@@ -29,23 +29,23 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.ProductionAnalysisReport
             RunIni(runtime);
             LoggingService<ExportAction>.Debug("生产分析报表-导出...");
             List<DbMCControl> dbMcControla = GetAllDbMCControlsByOption(DbOptionTypes.Select);
-            _startdate = dbMcControla.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "startdate").FirstOrDefault().BaseControl;
-            _starttime = dbMcControla.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "starttime").FirstOrDefault().BaseControl;
-            if (_startdate == null && _starttime == null)
+            _startdate = dbMcControla.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "startdate").FirstOrDefault()?.BaseControl;
+            _starttime = dbMcControla.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "starttime").FirstOrDefault()?.BaseControl;
+            if (_startdate == null || _starttime == null)
             {
                 LoggingService<SelectAnalysisAction>.Debug("{生产分析报表} 缺少key值为startdate或者starttime的时间查询条件...");
                 return;
             }
-            string startDate = Convert.ToDateTime(_startdate.MCValue).ToString("yyyy-MM-dd") + " " + Convert.ToDateTime(_starttime.MCValue).ToShortTimeString();
-            _enddate = dbMcControla.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "enddate").FirstOrDefault().BaseControl;
-            _endtime = dbMcControla.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "endtime").FirstOrDefault().BaseControl;
+            string startDate = Convert.ToDateTime(_startdate.MCValue).ToString("yyyy-MM-dd") + " " + Convert.ToDateTime(_starttime.MCValue).ToString("HH:mm:ss");
+            _enddate = dbMcControla.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "enddate").FirstOrDefault()?.BaseControl;
+            _endtime = dbMcControla.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "endtime").FirstOrDefault()?.BaseControl;
 
-            if (_enddate == null && _endtime == null)
+            if (_enddate == null || _endtime == null)
             {
                 LoggingService<SelectAnalysisAction>.Debug("{生产分析报表} 缺少key值为enddate或者enddate的时间查询条件...");
                 return;
             }
-            string endDate = Convert.ToDateTime(_enddate.MCValue).ToString("yyyy-MM-dd") + " " + Convert.ToDateTime(_endtime.MCValue).ToShortTimeString();
+            string endDate = Convert.ToDateTime(_enddate.MCValue).ToString("yyyy-MM-dd") + " " + Convert.ToDateTime(_endtime.MCValue).ToString("HH:mm:ss");
             _recipeNameControl = GetDbMCControlByKey(DataSourceFactory.MCDbType.MCOracleDbType, "[Pmt_recipe].[Recipe_Name]")
                 .FirstOrDefault();
             if (_recipeNameControl == null)
@@ -56,6 +56,11 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.ProductionAnalysisReport
             }
             ComboBox cbob_ProductNameValue = _recipeNameControl.BaseControl as ComboBox;
             List<string> IDList = ReportHelper.GetPlanIDList(startDate, endDate, cbob_ProductNameValue.Text);
+            if (IDList.Count == 0)
+            {
+                MessageBox.Show("未查询到该时间段的配方计划信息", LanguageHelper.Caption, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                return;
+            }
             string planIds = IDList[0];
             string reName = cbob_ProductNameValue.Text;
             #region
@@ -124,51 +129,65 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.ProductionAnalysisReport
             Excel.Application myExcel = new Excel.Application();
             Excel.Workbook myWorkBook = myExcel.Workbooks.Add();
             Excel._Worksheet myWorkSheet = (Excel._Worksheet)myWorkBook.Worksheets[1];
-            myWorkSheet.Cells[1, 1] = "配方名";
-            myWorkSheet.Cells[1, 2] = reName;
-            RangeBuild(myWorkSheet, myWorkSheet.Cells[2, 1], myWorkSheet.Cells[2, 2], "物料");
-            myWorkSheet.Cells[3, 1] = "车次";
-            myWorkSheet.Cells[3, 2] = "检量时间";
-            decimal Set_Total_Weight_sum = 0.0M;
-            decimal Set_Total_Error_sum = 0.0M;
-            int print_Col_No = 3;
-            if (lR_Recipes != null && lR_Recipes.Count > 0)
+            try
             {
-                for (int a = 0; a < lR_Recipes.Count; a++)
+                myWorkSheet.Cells[1, 1] = "配方名";
+                myWorkSheet.Cells[1, 2] = reName;
+                RangeBuild(myWorkSheet, myWorkSheet.Cells[2, 1], myWorkSheet.Cells[2, 2], "物料");
+                myWorkSheet.Cells[3, 1] = "车次";
+                myWorkSheet.Cells[3, 2] = "检量时间";
+                decimal Set_Total_Weight_sum = 0.0M;
+                decimal Set_Total_Error_sum = 0.0M;
+                int print_Col_No = 3;
+                if (lR_Recipes != null && lR_Recipes.Count > 0)
                 {
-                    Set_Total_Weight_sum += (decimal)lR_Recipes[a].Set_Weight;
-                    Set_Total_Error_sum += (decimal)lR_Recipes[a].Set_Error;
-                    RangeBuild(myWorkSheet, myWorkSheet.Cells[2, print_Col_No], myWorkSheet.Cells[2, print_Col_No + 2], lR_Recipes[a].Material_Name);//合并单元格，第2行第一个称量物料
-                    myWorkSheet.Cells[3, print_Col_No] = lR_Recipes[a].Set_Weight.ToString("0.000");
-                    myWorkSheet.Cells[3, print_Col_No + 1] = lR_Recipes[a].Set_Error.ToString("0.000");
+                    for (int a = 0; a < lR_Recipes.Count; a++)
+                    {
+                        Set_Total_Weight_sum += (decimal)lR_Recipes[a].Set_Weight;
+                        Set_Total_Error_sum += (decimal)lR_Recipes[a].Set_Error;
+                        RangeBuild(myWorkSheet, myWorkSheet.Cells[2, print_Col_No], myWorkSheet.Cells[2, print_Col_No + 2], lR_Recipes[a].Material_Name);//合并单元格，第2行第一个称量物料
+                        myWorkSheet.Cells[3, print_Col_No] = lR_Recipes[a].Set_Weight.ToString("0.000");
+                        myWorkSheet.Cells[3, print_Col_No + 1] = lR_Recipes[a].Set_Error.ToString("0.000");
+                        myWorkSheet.Cells[3, print_Col_No + 2] = "T(s)";
+                        print_Col_No += 3;
+                    }
+                    RangeBuild(myWorkSheet, myWorkSheet.Cells[2, print_Col_No], myWorkSheet.Cells[2, print_Col_No + 2], "加和重量");//合并单元格，第2行加和
+                    myWorkSheet.Cells[3, print_Col_No] = Set_Total_Weight_sum.ToString();
+                    myWorkSheet.Cells[3, print_Col_No + 1] = Set_Total_Error_sum.ToString();
                     myWorkSheet.Cells[3, print_Col_No + 2] = "T(s)";
-                    print_Col_No += 3;
+                    print_Col_No = print_Col_No + 3;
+                    RangeBuild(myWorkSheet, myWorkSheet.Cells[2, print_Col_No], myWorkSheet.Cells[2, print_Col_No + 3], "检量重量");
+                    myWorkSheet.Cells[3, print_Col_No] = Set_Total_Weight_sum.ToString();
+                    myWorkSheet.Cells[3, print_Col_No + 1] = Set_Total_Error_sum.ToString();
+                    myWorkSheet.Cells[3, print_Col_No + 2] = "T(s)";
+                    myWorkSheet.Cells[3, print_Col_No + 3] = "皮重";
+
+                    print_Col_No = print_Col_No + 4;
                 }
-                RangeBuild(myWorkSheet, myWorkSheet.Cells[2, print_Col_No], myWorkSheet.Cells[2, print_Col_No + 2], "加和重量");//合并单元格，第2行加和
-                myWorkSheet.Cells[3, print_Col_No] = Set_Total_Weight_sum.ToString();
-                myWorkSheet.Cells[3, print_Col_No + 1] = Set_Total_Error_sum.ToString();
-                myWorkSheet.Cells[3, print_Col_No + 2] = "T(s)";
-                print_Col_No = print_Col_No + 3;
-                RangeBuild(myWorkSheet, myWorkSheet.Cells[2, print_Col_No], myWorkSheet.Cells[2, print_Col_No + 3], "检量重量");
-                myWorkSheet.Cells[3, print_Col_No] = Set_Total_Weight_sum.ToString();
-                myWorkSheet.Cells[3, print_Col_No + 1] = Set_Total_Error_sum.ToString();
-                myWorkSheet.Cells[3, print_Col_No + 2] = "T(s)";
-                myWorkSheet.Cells[3, print_Col_No + 3] = "皮重";
 
-                print_Col_No = print_Col_No + 4;
-            }
-
-            //写入数值
-            for (int r = 0; r < rowNum; r++)
-            {
-                for (int i = 0; i < columnNum; i++)
+                //写入数值
+                for (int r = 0; r < rowNum; r++)
                 {
-                    myExcel.Cells[r + 4, i + 1] = tmpDataTable.Rows[r][i].ToString();
+                    for (int i = 0; i < columnNum; i++)
+                    {
+                        myExcel.Cells[r + 4, i + 1] = tmpDataTable.Rows[r][i].ToString();
+                    }
                 }
+                myWorkSheet.SaveAs(strFileName, Type.Missing, Type.Missing,
+                   Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing,
+                   Type.Missing);
             }
-            myWorkSheet.SaveAs(strFileName, Type.Missing, Type.Missing,
-               Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing,
-               Type.Missing);
+            finally
+            {
+                //关闭工作簿、退出Excel并释放COM对象，不留下Excel进程
+                myWorkBook.Close(false, Type.Missing, Type.Missing);
+                myExcel.Quit();
+                myWorkSheet = null;
+                myWorkBook = null;
+                myExcel = null;
+                GC.Collect();
+                GC.WaitForPendingFinalizers();
+            }
         }
 
         #region 合并单元格及样式

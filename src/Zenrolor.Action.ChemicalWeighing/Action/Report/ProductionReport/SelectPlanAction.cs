@@ -46,12 +46,12 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.ProductionReport
             // 获取用户的输入条件开始日期控件-结束日期控件-配方长编码
             List<DbMCControl> dbMcControla = GetAllDbMCControlsByOption(DbOptionTypes.Select);
             //开始日期控件
-            _startdate = dbMcControla.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "startdate").FirstOrDefault().BaseControl;
+            _startdate = dbMcControla.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "startdate").FirstOrDefault()?.BaseControl;
             //开始时间控件
-            _starttime = dbMcControla.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "starttime").FirstOrDefault().BaseControl;
+            _starttime = dbMcControla.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "starttime").FirstOrDefault()?.BaseControl;
             if (_startdate != null && _starttime != null )
             {
-                sql.AppendLine("And A.plan_beginTime >= '" + Convert.ToDateTime(_startdate.MCValue).ToString("yyyy-MM-dd") + " " + Convert.ToDateTime(_starttime.MCValue).ToShortTimeString() + "' ");
+                sql.AppendLine("And A.plan_beginTime >= '" + Convert.ToDateTime(_startdate.MCValue).ToString("yyyy-MM-dd") + " " + Convert.ToDateTime(_starttime.MCValue).ToString("HH:mm:ss") + "' ");
 
             }
             else
@@ -60,12 +60,12 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.ProductionReport
                 return;
             }
             //结束日期控件
-            _enddate = dbMcControla.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "enddate").FirstOrDefault().BaseControl;
+            _enddate = dbMcControla.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "enddate").FirstOrDefault()?.BaseControl;
             //结束时间控件
-            _endtime = dbMcControla.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "endtime").FirstOrDefault().BaseControl;
+            _endtime = dbMcControla.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "endtime").FirstOrDefault()?.BaseControl;
             if (_enddate != null && _endtime != null)
             {
-                sql.AppendLine("And A.plan_beginTime <= '" + Convert.ToDateTime(_enddate.MCValue).ToString("yyyy-MM-dd") + " " + Convert.ToDateTime(_endtime.MCValue).ToShortTimeString() + "' ");
+                sql.AppendLine("And A.plan_beginTime <= '" + Convert.ToDateTime(_enddate.MCValue).ToString("yyyy-MM-dd") + " " + Convert.ToDateTime(_endtime.MCValue).ToString("HH:mm:ss") + "' ");
 
             }
             else
@@ -74,15 +74,15 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.ProductionReport
                 return;
             }
             //配方名控件
-           _recipeName = dbMcControla.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey == "[DataSource1].[Base_RecipeInfo].[recipe_Name]").FirstOrDefault().BaseControl;
+           _recipeName = dbMcControla.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey == "[DataSource1].[Base_RecipeInfo].[recipe_Name]").FirstOrDefault()?.BaseControl;
             //班次名控件
-            _shiftName = dbMcControla.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey == "[DataSource1].[Pmt_Shiftime].[Shift_name]").FirstOrDefault().BaseControl;
-            if (!string.IsNullOrEmpty(_recipeName.MCValue.ToString()))
+            _shiftName = dbMcControla.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey == "[DataSource1].[Pmt_Shiftime].[Shift_name]").FirstOrDefault()?.BaseControl;
+            if (!string.IsNullOrEmpty(Convert.ToString(_recipeName?.MCValue)))
             {
                 sql.AppendLine("And A.Recipe_Name = @RecipeName ");
                 db.AddParameter("@RecipeName", _recipeName.MCValue.ToString(), DbType.String);
             }
-            if (!string.IsNullOrEmpty(_shiftName.MCValue.ToString()))
+            if (!string.IsNullOrEmpty(Convert.ToString(_shiftName?.MCValue)))
             {
                 sql.AppendLine("And Shift_Name = @ShiftName ");
                 db.AddParameter("@ShiftName", _shiftName.MCValue.ToString(), DbType.String);

@@ -57,8 +57,14 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.MaterialStatisticsReport
                     try
                     {
                         Stream stream = new FileStream(filePath, FileMode.Create, FileAccess.ReadWrite);
-                        DataToFileHandler.Instance.ToExcel(_dt, ref stream);
-                        stream.Close();
+                        try
+                        {
+                            DataToFileHandler.Instance.ToExcel(_dt, ref stream);
+                        }
+                        finally
+                        {
+                            stream.Close();
+                        }
 
                         string s = ResourceService.GetString("Zenrolor_Action_ChemicalWeighing_Report_MaterialStatisticsReport_ExportAction_msg1");
                         s = StringParser.Parse(s);
