@@ -147,7 +147,8 @@ namespace Zenrolor.Action.ChemicalWeighing.Tests
                 Assert.Equal("60", Cell(sheet, 4, 16));
                 Assert.Equal("合计", Cell(sheet, 9, 3));
                 Assert.Equal("140", Cell(sheet, 9, 16));
-                // 再查询后未点选计划就导出：不导出上次点选计划的称量明细
+                // 查询期间没有计划，未选计划就导出
+                line.Get<DateTimePicker>("dtpStartDate").Value = DateTime.Today.AddDays(1);
                 line.Click("btnSelectPlan");
                 line.Answer("OK");
                 line.Click("btnExport");

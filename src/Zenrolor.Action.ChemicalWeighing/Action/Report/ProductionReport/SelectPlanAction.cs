@@ -102,8 +102,6 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.ProductionReport
             }
             _dgvLRPlan.BaseControl.BindDataSource = null;
             _dgvLRPlan.BaseControl.BindDataSource = dt;
-            //新查询后不默认选中计划：称量明细仍是上次点选的计划，点选计划后才可导出
-            (_dgvLRPlan.BaseControl as System.Windows.Forms.DataGridView).ClearSelection();
         }
         #endregion
 
