@@ -74,6 +74,28 @@ namespace Zenrolor.Action.ChemicalWeighing.Tests
         }
 
         [Fact]
+        public void AWriteTheDatabaseRefusesIsShownAndTheAddButtonStaysUsable()
+        {
+            using (var line = new Line())
+            {
+                line.Execute("insert into Base_MaterialInfo (material_Id, material_Name) values ('M01', '炭黑')");
+                line.Execute("create trigger refuse_insert before insert on Base_MaterialInfo begin select raise(abort, '数据库拒绝写入'); end");
+                line.Execute("create trigger refuse_update before update on Base_MaterialInfo begin select raise(abort, '数据库拒绝写入'); end");
+                line.Open("MaterialManage");
+                line.Answer("确认", f => Fill(f, "硫磺", "M02"));
+                line.Answer("OK");
+                line.Click("btnInsertMaterial");
+                Assert.True(line.Get<Button>("btnInsertMaterial").Enabled);
+                line.Select("dgvMaterial", 0);
+                line.Answer("确认", f => Fill(f, "炭黑N330", "M01"));
+                line.Answer("Yes");
+                line.Answer("OK");
+                line.Click("btnModifyMaterial");
+                Assert.Contains("数据库拒绝写入", line.Dialogs[4]);
+            }
+        }
+
+        [Fact]
         public void ModifyOrDeleteWithNoRowSelectedSaysSo()
         {
             using (var line = new Line("MaterialManage"))

@@ -216,8 +216,12 @@ namespace Zenrolor.Action.ChemicalWeighing.Tests
         {
             using (var line = WithRecipes())
             {
+                // a second recipe screen, with no recipe selected in the first
+                var first = line.Screen;
+                line.Open("RecipeManage");
                 ClickNode(line, "201");
                 line.Select("dgvRecipeMaterial", 0);
+                object typed = null;
                 line.Answer("确定", f =>
                 {
                     var grid = McFind<DataGridView>(f, "DGVMaterialSet");
@@ -226,13 +230,24 @@ namespace Zenrolor.Action.ChemicalWeighing.Tests
                     grid.Rows.Add();
                     grid.Rows[1].Cells[1].Value = "进料时间";
                     grid.Rows[1].Cells[2].Value = "15";
+                    // a name not in the list, typed into the cell's box
+                    grid.Rows.Add();
+                    grid.CurrentCell = grid.Rows[2].Cells[1];
+                    grid.BeginEdit(false);
+                    grid.EditingControl.Text = "搅拌温度";
+                    typeof(Control).GetMethod("OnValidating", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(grid.EditingControl, new object[] { new System.ComponentModel.CancelEventArgs() });
+                    grid.EndEdit();
+                    grid.Rows[2].Cells[2].Value = "1";
+                    typed = grid.Rows[2].Cells[1].FormattedValue;
                 });
                 line.Answer("OK");
                 line.Click("btnSetCratParam");
+                first.Close();
                 Assert.Contains("配方参数修改成功！", line.Dialogs[1]);
-                Assert.Equal(new[] { "混料速度1=30", "进料时间=15" }, line.Query("select param_Name, param_Value from Base_RecipeCratParam where recipe_Id = '201' order by param_Value desc")
+                Assert.Equal("搅拌温度", typed);
+                Assert.Equal(new[] { "混料速度1=30", "进料时间=15", "搅拌温度=1" }, line.Query("select param_Name, param_Value from Base_RecipeCratParam where recipe_Id = '201' order by param_Value desc")
                     .Rows.Cast<DataRow>().Select(r => r[0] + "=" + r[1]));
-                Assert.Equal(2, Grid(line, "dgvCratParam").Rows.Count);
+                Assert.Equal(3, Grid(line, "dgvCratParam").Rows.Count);
             }
         }
 

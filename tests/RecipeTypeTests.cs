@@ -80,6 +80,21 @@ namespace Zenrolor.Action.ChemicalWeighing.Tests
         }
 
         [Fact]
+        public void AModifyTheDatabaseRefusesIsShown()
+        {
+            using (var line = WithTypes())
+            {
+                line.Execute("create trigger refuse_update before update on Base_RecipeType begin select raise(abort, '数据库拒绝写入'); end");
+                line.Select("dgvRecipeType", 1);
+                line.Answer("确认", f => Fill(f, "母炼胶", "C"));
+                line.Answer("Yes");
+                line.Answer("OK");
+                line.Click("btnModifyRecipeType");
+                Assert.Contains("数据库拒绝写入", line.Dialogs[2]);
+            }
+        }
+
+        [Fact]
         public void DeletingTheSelectedRecipeTypeAfterConfirmationRemovesIt()
         {
             using (var line = WithTypes())

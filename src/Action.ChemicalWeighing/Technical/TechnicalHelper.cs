@@ -65,16 +65,16 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical
                 _entity.Mid2Low_Value = (DataProcessor.RowValue(dr, "Mid2Low_Value", 0));
                 _entity.PreCLoseDoor_Value = (DataProcessor.RowValue(dr, "PreCloseDoor_Value", 0));
                 _entity.Big_MaxSpeed = (DataProcessor.RowValue(dr, "Big_MaxSpeed", 0));
-                _entity.Big_MinSpeed = (DataProcessor.RowValue(dr, "MinSpeed", 0));
-                _entity.Big_Delay = (DataProcessor.RowValue(dr, "DefautHighSpeed", 0));
-                _entity.Big_Gain = (DataProcessor.RowValue(dr, "DefautMiddleSpeed", 0));
-                _entity.Big_F = (DataProcessor.RowValue(dr, "DefautLowSpeed", 0));
-                _entity.Small_MaxSpeed = (DataProcessor.RowValue(dr, "HighSpeedUpperLimit", 0));
-                _entity.Small_MinSpeed = (DataProcessor.RowValue(dr, "HighSpeedLowerLimit", 0));
-                _entity.Small_Delay = (DataProcessor.RowValue(dr, "MidSpeedUpperLimit", 0));
-                _entity.Small_Gain = (DataProcessor.RowValue(dr, "MidSpeedLowerLimit", 0));
-                _entity.Small_F = (DataProcessor.RowValue(dr, "LowSpeedUpperLimit", 0));
-                _entity.LowSpeedLowerlimit = (DataProcessor.RowValue(dr, "LowSpeedLowLimit", 0));
+                _entity.Big_MinSpeed = (DataProcessor.RowValue(dr, "Big_MinSpeed", 0));
+                _entity.Big_Delay = (DataProcessor.RowValue(dr, "Big_Delay", 0));
+                _entity.Big_Gain = (DataProcessor.RowValue(dr, "Big_Gain", 0));
+                _entity.Big_F = (DataProcessor.RowValue(dr, "Big_F", 0));
+                _entity.Small_MaxSpeed = (DataProcessor.RowValue(dr, "Small_MaxSpeed", 0));
+                _entity.Small_MinSpeed = (DataProcessor.RowValue(dr, "Small_MinSpeed", 0));
+                _entity.Small_Delay = (DataProcessor.RowValue(dr, "Small_Delay", 0));
+                _entity.Small_Gain = (DataProcessor.RowValue(dr, "Small_Gain", 0));
+                _entity.Small_F = (DataProcessor.RowValue(dr, "Small_F", 0));
+                _entity.LowSpeedLowerlimit = (DataProcessor.RowValue(dr, "LowSpeedLowerlimit", 0));
                 _entity.Arch_Breaking = (DataProcessor.RowValue(dr, "Arch_breaking", 0));
                 return _entity;
             }
@@ -124,7 +124,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical
                 _entity.Shift_Class = DataProcessor.RowValue(row, "Shift_Class", string.Empty); ;
                 _entity.Plan_Num = DataProcessor.RowValue(row, "Plan_Num", 0);
                 _entity.Real_Num = DataProcessor.RowValue(row, "Real_Num", 0);
-                _entity.Duration_Time = DataProcessor.RowValue(row, "Plan_Id", 0);
+                _entity.Duration_Time = DataProcessor.RowValue(row, "Duration_Time", 0);
                 _entity.Start_Date = DataProcessor.RowValue(row, "Start_Date", string.Empty); ;
                 _entity.End_Date = DataProcessor.RowValue(row, "End_Date", string.Empty); ;
                 _entity.Weight_Man = DataProcessor.RowValue(row, "Weight_Man", string.Empty); ;
@@ -227,7 +227,8 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical
                 {
                     DateTime _start = Convert.ToDateTime(sf.Shift_st);
                     DateTime _end = Convert.ToDateTime(sf.Shift_et);
-                    if (DateTime.Now > _start && DateTime.Now < _end)
+                    //结束时间不晚于开始时间的班次跨零点：开始之后或结束之前都在班内
+                    if (_end <= _start ? (DateTime.Now > _start || DateTime.Now < _end) : (DateTime.Now > _start && DateTime.Now < _end))
                     {
                         shiftTime = sf.Shift_id.Value;
                     }
@@ -389,6 +390,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical
                 _dh.AddParameter("@Small_Delay", entity.Small_Delay);
                 _dh.AddParameter("@Small_Gain", entity.Small_Gain);
                 _dh.AddParameter("@Small_F", entity.Small_F);
+                _dh.AddParameter("@Bin_Serial", binNum);
                 _dh.ExecuteNonQuery();
             }
             catch (Exception ex)
@@ -490,6 +492,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical
             catch (Exception ex)
             {
                 LoggingService<TechnicalHelper>.Error("修改物料类别信息异常：" + ex.Message, ex);
+                throw;
             }
             return;
 

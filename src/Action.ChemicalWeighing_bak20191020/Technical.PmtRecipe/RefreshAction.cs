@@ -215,6 +215,11 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe
 
             TreeView treeView = clientGridControl.BaseControl as TreeView;
             DataGridView materialGridView = cratParamControl.BaseControl as DataGridView;
+            //本界面未选中配方（如另一个配方管理界面设置了工艺参数），无参数可刷新
+            if (treeView.SelectedNode == null)
+            {
+                return;
+            }
             string recipeId = treeView.SelectedNode.Name;
 
             DataTable dtData = RecipeHelper.GetCratParamByRecipeAndMaterial(recipeId, "");

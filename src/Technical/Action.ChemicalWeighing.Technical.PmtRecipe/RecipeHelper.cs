@@ -235,8 +235,11 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe
                     DataGridView dgv = (DataGridView)sender;
                     dgv.ClearSelection();
                     dgv.Rows[e.RowIndex].Selected = true;
-                    //让点击的这个cell成为当前cell
-                    dgv.CurrentCell = dgv.Rows[e.RowIndex].Cells[e.ColumnIndex];
+                    //让点击的这个cell成为当前cell（点击行头时列号为-1，没有cell）
+                    if (e.ColumnIndex >= 0)
+                    {
+                        dgv.CurrentCell = dgv.Rows[e.RowIndex].Cells[e.ColumnIndex];
+                    }
                 }
             }
         }

@@ -189,7 +189,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe
 
                     foreach (var item in base_CratParams)
                     {
-                        item.editUser = "admin";
+                        item.editUser = UserInfo.Instance.UserName;
                         RecipeHelper.InsertCratParam(item);
                     }
 

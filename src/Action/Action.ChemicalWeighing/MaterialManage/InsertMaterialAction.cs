@@ -25,19 +25,25 @@ namespace Zenrolor.Action.ChemicalWeighing.MaterialManage
             _runtime.BaseControl.MCEnabled = false;
 
             FrmMaterial frmMaterial = new FrmMaterial(ActionType.Add);
-            frmMaterial.ShowDialog(_runtime.BaseControl.MCRoot as Control);
-            if (frmMaterial.DialogResult == DialogResult.OK)
+            try
             {
-                Base_MaterialInfo material = frmMaterial.Material;
-                MaterialHelper.addMaterial(material);
-                if (OnInsertMaterial != null)
+                frmMaterial.ShowDialog(_runtime.BaseControl.MCRoot as Control);
+                if (frmMaterial.DialogResult == DialogResult.OK)
                 {
-                    OnInsertMaterial(_runtime.BaseControl.MCRoot, EventArgs.Empty);
+                    Base_MaterialInfo material = frmMaterial.Material;
+                    MaterialHelper.addMaterial(material);
+                    if (OnInsertMaterial != null)
+                    {
+                        OnInsertMaterial(_runtime.BaseControl.MCRoot, EventArgs.Empty);
+                    }
                 }
             }
-            frmMaterial.Dispose();
+            finally
+            {
+                frmMaterial.Dispose();
 
-            _runtime.BaseControl.MCEnabled = true;
+                _runtime.BaseControl.MCEnabled = true;
+            }
         }
     }
 }

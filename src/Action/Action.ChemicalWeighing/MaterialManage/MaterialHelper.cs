@@ -70,6 +70,7 @@ namespace Zenrolor.Action.ChemicalWeighing.MaterialManage
             catch (Exception ex)
             {
                 LoggingService.Error("修改物料信息异常：" + ex.Message, ex);
+                throw;
             }
         }
 

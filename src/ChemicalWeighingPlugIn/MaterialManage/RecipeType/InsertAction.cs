@@ -28,22 +28,28 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.RecipType
             this._runtime.BaseControl.MCEnabled = false;
             //弹出界面
             FrmRecipeTypeInfo frmInfo = new FrmRecipeTypeInfo(ActionType.Add,null);
-            frmInfo.ShowDialog(this._runtime.BaseControl.MCRoot as Control);
-            //判断结果
-            if (frmInfo.DialogResult == DialogResult.OK)
+            try
             {
-                Base_RecipeType _recipeType = frmInfo.RecipeType;
-
-                TechnicalHelper.addRecipeType(_recipeType);
-                //Send Message [刷新系统维护界面配方类型]
-                if (OnInsert != null)
+                frmInfo.ShowDialog(this._runtime.BaseControl.MCRoot as Control);
+                //判断结果
+                if (frmInfo.DialogResult == DialogResult.OK)
                 {
-                    OnInsert(_runtime.BaseControl.MCRoot, EventArgs.Empty);
+                    Base_RecipeType _recipeType = frmInfo.RecipeType;
+
+                    TechnicalHelper.addRecipeType(_recipeType);
+                    //Send Message [刷新系统维护界面配方类型]
+                    if (OnInsert != null)
+                    {
+                        OnInsert(_runtime.BaseControl.MCRoot, EventArgs.Empty);
+                    }
                 }
             }
-            frmInfo.Dispose();
-            //启用
-            this._runtime.BaseControl.MCEnabled = true;
+            finally
+            {
+                frmInfo.Dispose();
+                //启用
+                this._runtime.BaseControl.MCEnabled = true;
+            }
         }
 
         #endregion

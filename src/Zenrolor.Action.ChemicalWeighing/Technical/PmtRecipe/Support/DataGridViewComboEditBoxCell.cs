@@ -17,6 +17,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe
 
                 comboBox.AutoCompleteMode = AutoCompleteMode.Suggest;
 
+                comboBox.Validating -= new CancelEventHandler(comboBox_Validating);
                 comboBox.Validating += new CancelEventHandler(comboBox_Validating);
             }
         }
@@ -33,7 +34,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe
             return base.GetFormattedValue(value, rowIndex, ref cellStyle, valueTypeConverter, formattedValueTypeConverter, context);
         }
 
-        private void comboBox_Validating(object sender, CancelEventArgs e)
+        private static void comboBox_Validating(object sender, CancelEventArgs e)
         {
             DataGridViewComboBoxEditingControl comboBox = ((DataGridViewComboBoxEditingControl)sender);
             if (comboBox.Text.Trim() == string.Empty) return;
@@ -43,6 +44,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe
             {
                 DataGridViewComboBoxColumn comboColumn = (DataGridViewComboBoxColumn)dataGridView.Columns[dataGridView.CurrentCell.ColumnIndex];
                 //动态添加  
+                ((DataGridViewComboBoxCell)dataGridView.CurrentCell).Items.Add(newValue);
                 dataGridView.CurrentCell.Value = newValue;
             }
         }
