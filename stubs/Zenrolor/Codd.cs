@@ -35,14 +35,35 @@ namespace Zenrolor.Codd.Session
         public int ExecuteNonQuery() { return Execute(CommandText, c => c.ExecuteNonQuery()); }
         public DataTable GetDataTableBySql(string sql) { return Execute(sql, c => Fill(c.ExecuteReader()), false); }
 
+        // a transaction: this helper's commands run on one connection until it is committed or rolled back
+        private SqliteConnection _connection;
+        private SqliteTransaction _transaction;
+        public void BeginTransaction() { _connection = Open(); _transaction = _connection.BeginTransaction(); }
+        public void CommitTransaction() { if (_transaction != null) _transaction.Commit(); EndTransaction(); }
+        public void RollbackTransaction() { if (_transaction != null) _transaction.Rollback(); EndTransaction(); }
+        private void EndTransaction()
+        {
+            if (_connection != null) _connection.Dispose();
+            _connection = null;
+            _transaction = null;
+        }
+
+        private SqliteConnection Open()
+        {
+            var connection = new SqliteConnection("Data Source=" + _file);
+            connection.Open();
+            connection.CreateFunction("substr_left", (string text, long n) => text == null ? null : text.Substring(0, (int)Math.Min(n, text.Length)));
+            return connection;
+        }
+
         private T Execute<T>(string sql, Func<SqliteCommand, T> run, bool withParameters = true)
         {
-            using (var connection = new SqliteConnection("Data Source=" + _file))
+            var connection = _connection ?? Open();
+            try
             {
-                connection.Open();
-                connection.CreateFunction("substr_left", (string text, long n) => text == null ? null : text.Substring(0, (int)Math.Min(n, text.Length)));
                 using (var command = connection.CreateCommand())
                 {
+                    command.Transaction = _transaction;
                     command.CommandText = ToSqlite(sql);
                     if (withParameters)
                     {
@@ -55,6 +76,10 @@ namespace Zenrolor.Codd.Session
                     }
                     return run(command);
                 }
+            }
+            finally
+            {
+                if (connection != _connection) connection.Dispose();
             }
         }
 

@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using System.Linq;
 using ICSharpCode.Core;
 using Zenrolor.Action.Base;
+using Zenrolor.Action.ChemicalWeighing.Cache;
 using Zenrolor.Basic;
 using Zenrolor.Codd.Session;
 using Zenrolor.Controls.Base;
@@ -55,6 +56,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Alarm.PmtAlarm
                             return;
                         }
 
+                        dbHelper.BeginTransaction();
                         string sql = "truncate table Pmt_Alarm";
                         dbHelper.ClearParameter();
                         dbHelper.CommandType = CommandType.Text;
@@ -79,6 +81,8 @@ namespace Zenrolor.Action.ChemicalWeighing.Alarm.PmtAlarm
                                 dbHelper.AddParameter("@PlcType", 4);
                                 dbHelper.ExecuteNonQuery();
                             }
+                            dbHelper.CommitTransaction();
+                            CacheHelper.ClearAlarmInfo();
                             string msg2 = StringParser.Parse(ResourceService.GetString("Zenrolor_Action_ChemicalWeighing_Alarm_PmtAlarm_ImportAction_msg1"));
                             LoggingService<ImportAction>.Info(msg2);
                             this.DBLog(msg2);
@@ -95,6 +99,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Alarm.PmtAlarm
                 }
                 catch (Exception ex)
                 {
+                    dbHelper.RollbackTransaction();
                     string msg2 = StringParser.Parse(ResourceService.GetString("Zenrolor_Action_ChemicalWeighing_Alarm_PmtAlarm_ImportAction_msg3"));
                     msg2 = string.Format(msg2, ex.Message);
                     LoggingService<ImportAction>.Error(msg2);
