@@ -116,7 +116,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Alarm.PmtAlarm
 
                         if (dc.DataField.Equals("Alarm_ID", StringComparison.CurrentCultureIgnoreCase))
                             continue;
-                        if (DbOptionTypesIsModify(key.BaseControl))
+                        if (DbOptionTypesIsModify(dc.BaseControl))
                         {
                             paraIndex++;
                             string paraName = "@" + dc.DataField + "_Para" + paraIndex.ToString();
