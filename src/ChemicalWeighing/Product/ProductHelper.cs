@@ -60,7 +60,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Product
                 entity.Shift_id = (int?)(short)DataProcessor.RowValue(dr, "Shift_id", 0);
                 entity.Shift_name = DataProcessor.RowValue(dr, "Shift_name", string.Empty);
                 entity.Shift_st = DataProcessor.RowValue(dr, "Shift_st", string.Empty);
-                entity.Shift_st = DataProcessor.RowValue(dr, "Shift_st", string.Empty);
+                entity.Shift_et = DataProcessor.RowValue(dr, "Shift_et", string.Empty);
                 entity.Shift_class = DataProcessor.RowValue(dr, "Shift_class", 0);
                 return entity;
             }
@@ -130,7 +130,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Product
             DbHelper dbHelper = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.MesPlus);
             if (dbHelper == null)
                 throw new Exception(LanguageHelper.DataBaseConnectError);
-            string sql = "SELECT COUNT(GUID) FROM Pmt_Shiftime WHERE ShiftID = @ShiftID";
+            string sql = "SELECT COUNT(Shift_id) FROM Pmt_Shiftime WHERE Shift_id = @ShiftID";
             dbHelper.ClearParameter();
             dbHelper.CommandType = CommandType.Text;
             dbHelper.CommandText = sql;
@@ -157,7 +157,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Product
             DbHelper dbHelper = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.MesPlus);
             if (dbHelper == null)
                 throw new Exception(LanguageHelper.DataBaseConnectError);
-            string sql = "SELECT COUNT(GUID) FROM Pmt_Shiftime WHERE ShiftName = @ShiftName";
+            string sql = "SELECT COUNT(Shift_id) FROM Pmt_Shiftime WHERE Shift_name = @ShiftName";
             dbHelper.ClearParameter();
             dbHelper.CommandType = CommandType.Text;
             dbHelper.CommandText = sql;

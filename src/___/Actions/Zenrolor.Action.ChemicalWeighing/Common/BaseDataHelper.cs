@@ -225,6 +225,7 @@ namespace Zenrolor.Action.ChemicalWeighing
                 if (dbhelper == null)
                 {
                     LoggingService<BaseDataHelper>.Error("更新SysKeyValue表中对应键的值失败：获取本地数据连接失败！");
+                    return;
                 }
                 dbhelper.CommandType = CommandType.Text;
                 dbhelper.ClearParameter();
@@ -923,7 +924,7 @@ namespace Zenrolor.Action.ChemicalWeighing
             DataGridViewRow dr = grid.SelectedRows[0];
             for (int i = dr.Index; i < grid.Rows.Count; i++)
             {
-                grid.Rows[i].Cells[0].Value = i + 1;//序号编排
+                grid.Rows[i].Cells[0].Value = i;//序号编排
 
             }
             for (int i = 1; i < grid.ColumnCount; i++)

@@ -234,7 +234,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Alarm
                 throw new Exception(LanguageHelper.DataBaseConnectError);
             }
 
-            string cmd = @"select * from Pmt_Alarm where Alarm_PLC = @AlarmPLC and Alarm_Word = @AlarmAddress and Alarm_Bit = @AlarmBit";
+            string cmd = @"select * from Pmt_Alarm where Alarm_PLC = @AlarmPLC and Alarm_Block = @AlarmBlock and Alarm_Word = @AlarmAddress and Alarm_Bit = @AlarmBit";
 
 
             dbhelper.CommandType = CommandType.Text;

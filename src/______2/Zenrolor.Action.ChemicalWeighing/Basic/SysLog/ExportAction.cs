@@ -74,8 +74,14 @@ namespace Zenrolor.Action.ChemicalWeighing.Basic.SysLog
                     try
                     {
                         Stream stream = new FileStream(path, FileMode.Create, FileAccess.ReadWrite);
-                        DataToFileHandler.Instance.ToExcel(data, ref stream);
-                        stream.Close();
+                        try
+                        {
+                            DataToFileHandler.Instance.ToExcel(data, ref stream);
+                        }
+                        finally
+                        {
+                            stream.Close();
+                        }
                         string msg = StringParser.Parse(ResourceService.GetString("Zenrolor_Action_ChemicalWeighing_Basic_SysLog_ExportAction_msg1"));
                         LoggingService<ExportAction>.Info(msg);
                         DBLog(msg);

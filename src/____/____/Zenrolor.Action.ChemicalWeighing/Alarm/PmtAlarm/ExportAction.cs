@@ -71,8 +71,14 @@ namespace Zenrolor.Action.ChemicalWeighing.Alarm.PmtAlarm
                         try
                         {
                             Stream stream = new FileStream(fileDir, FileMode.Create, FileAccess.ReadWrite);
-                            DataToFileHandler.Instance.ToExcel(dt, ref stream);
-                            stream.Close();
+                            try
+                            {
+                                DataToFileHandler.Instance.ToExcel(dt, ref stream);
+                            }
+                            finally
+                            {
+                                stream.Close();
+                            }
 
                             string msg = StringParser.Parse(ResourceService.GetString("Zenrolor_Action_ChemicalWeighing_Alarm_PmtAlarm_ExportAction_msg1"));
 

@@ -30,10 +30,10 @@ namespace Zenrolor.Action.ChemicalWeighing.Alarm.LRAlarmLog
             var dbControls = GetAllDbMCControlsByOption(DbOptionTypes.Load);
 
             var bccontrol1 = dbControls.Where(t =>
-                (t.BaseControl.MCKey != null) && t.BaseControl.MCKey.ToLower() == "startdate").FirstOrDefault().
+                (t.BaseControl.MCKey != null) && t.BaseControl.MCKey.ToLower() == "startdate").FirstOrDefault()?.
                 BaseControl;
             var bccontrol2 = dbControls.Where(t =>
-                (t.BaseControl.MCKey != null) && t.BaseControl.MCKey.ToLower() == "starttime").FirstOrDefault().
+                (t.BaseControl.MCKey != null) && t.BaseControl.MCKey.ToLower() == "starttime").FirstOrDefault()?.
                 BaseControl;
 
             if (bccontrol1 != null && bccontrol2 != null)
@@ -50,10 +50,10 @@ namespace Zenrolor.Action.ChemicalWeighing.Alarm.LRAlarmLog
             }
 
             var bccontrol3 = dbControls.Where(t =>
-                (t.BaseControl.MCKey != null) && t.BaseControl.MCKey.ToLower() == "enddate").FirstOrDefault().
+                (t.BaseControl.MCKey != null) && t.BaseControl.MCKey.ToLower() == "enddate").FirstOrDefault()?.
                 BaseControl;
             var bccontrol4 = dbControls.Where(t =>
-                (t.BaseControl.MCKey != null) && t.BaseControl.MCKey.ToLower() == "endtime").FirstOrDefault().
+                (t.BaseControl.MCKey != null) && t.BaseControl.MCKey.ToLower() == "endtime").FirstOrDefault()?.
                 BaseControl;
 
             if (bccontrol3 != null && bccontrol4 != null)
@@ -101,8 +101,14 @@ namespace Zenrolor.Action.ChemicalWeighing.Alarm.LRAlarmLog
                     try
                     {
                         Stream stream = new FileStream(path, FileMode.Create, FileAccess.ReadWrite);
-                        DataToFileHandler.Instance.ToExcel(data, ref stream);
-                        stream.Close();
+                        try
+                        {
+                            DataToFileHandler.Instance.ToExcel(data, ref stream);
+                        }
+                        finally
+                        {
+                            stream.Close();
+                        }
                         string msg1 = StringParser.Parse(ResourceService.GetString("Zenrolor_Action_ChemicalWeighing_Alarm_LRAlarmLog_ExportAction_msg1"));
                         LoggingService<ExportAction>.Info(msg1);
                         this.DBLog(msg1);
