@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using Xunit;
 using Zenrolor.Action.ChemicalWeighing.Cache;
 using Zenrolor.Basic;
+using Zenrolor.Controls.Base;
 using Zenrolor.Gui;
 
 namespace Zenrolor.Action.ChemicalWeighing.Tests
@@ -135,6 +136,8 @@ namespace Zenrolor.Action.ChemicalWeighing.Tests
                 Assert.Equal("气压低", line.Get<TextBox>("txtAlarmName").Text);
                 line.Get<TextBox>("txtAlarmName").Text = "气压过低";
                 line.Get<TextBox>("txtAlarmBit").Text = "4";
+                ((IBaseControl)line.Get<TextBox>("txtAlarmWord")).DbOptionType = DbOptionTypes.NoModify;    // a bound field not to be written
+                line.Get<TextBox>("txtAlarmWord").Text = "9";
                 line.Answer("Yes");
                 line.Click("btnModify");
                 var row = line.Query("select * from Pmt_Alarm where Alarm_ID = 2").Rows[0];
@@ -178,6 +181,8 @@ namespace Zenrolor.Action.ChemicalWeighing.Tests
                 Assert.Equal(3, sheet.Rows.Count);
 
                 line.Execute("delete from Pmt_Alarm; insert into Pmt_Alarm (Alarm_PLC, Alarm_Cn_Info) values ('X', '旧')");
+                CacheHelper.ClearAlarmInfo();
+                Assert.Null(CacheHelper.GetPmtAlarmInfoFromCache(Plc, "DB200", 1, 3));
                 line.Answer("Yes");
                 line.Answer("Open", FileName(path));
                 line.Answer("OK");
@@ -187,6 +192,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Tests
                 Assert.Equal(new[] { "01|" + Plc + "|DB200|0|1|急停|称量区|4", "01|" + Plc + "|DB200|1|3|气压低|气源|4", "01|PLC2|DB201|0|1|门未关|出料口|4" },
                     rows.Rows.Cast<DataRow>().Select(r => string.Join("|", r.ItemArray)));
                 Assert.Equal(3, Grid(line, "dgvPmtAlarm").Rows.Count);
+                Assert.Equal("气压低", CacheHelper.GetPmtAlarmInfoFromCache(Plc, "DB200", 1, 3)?.AlarmName);
             }
             File.Delete(path);
         }
@@ -225,6 +231,31 @@ namespace Zenrolor.Action.ChemicalWeighing.Tests
                 line.Click("btnImport");
                 Assert.Contains("文件格式不正确", line.Dialogs[2]);
                 Assert.Equal(3, line.Query("select count(*) from Pmt_Alarm").Rows[0][0]);
+            }
+            File.Delete(path);
+        }
+
+        [Fact]
+        public void AFileWithARowTheDatabaseRejectsKeepsTheOldDefinitions()
+        {
+            string path = TempXls();
+            var table = new DataTable();
+            foreach (string c in new[] { "Alarm_PLC", "Alarm_Block", "Alarm_Word", "Alarm_Bit", "Alarm_Cn_Info", "Alarm_Other_Info" }) table.Columns.Add(c);
+            table.Rows.Add(Plc, "DB200", "2", "0", "温度高", "混合机");
+            table.Rows.Add(Plc, "DB200", "三", "1", "液位低", "料仓");
+            using (Stream stream = new FileStream(path, FileMode.Create)) { Stream s = stream; DataToFileHandler.Instance.ToExcel(table, ref s); }
+            using (var line = new Line())
+            {
+                AddRows(line);
+                // SQL Server refuses text in the int column Alarm_Word
+                line.Execute("create trigger IntWord before insert on Pmt_Alarm when typeof(new.Alarm_Word) = 'text' begin select raise(abort, 'Alarm_Word'); end");
+                line.Open("PmtAlarm");
+                line.Answer("Yes");
+                line.Answer("Open", FileName(path));
+                line.Answer("OK");
+                line.Click("btnImport");
+                Assert.Contains("报警参数导入失败", line.Dialogs[2]);
+                Assert.Equal(new object[] { "急停", "气压低", "门未关" }, line.Query("select Alarm_Cn_Info from Pmt_Alarm order by Alarm_ID").Rows.Cast<DataRow>().Select(r => r[0]));
             }
             File.Delete(path);
         }
