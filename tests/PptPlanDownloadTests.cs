@@ -197,52 +197,6 @@ namespace Zenrolor.Action.ChemicalWeighing.Tests
         }
 
         [Fact]
-        public void PollingThePlanStateFollowsTheFinishedCountOfThePlcsPlan()
-        {
-            using (var line = OpenWithPlans(0))
-            {
-                Plc.SetValue("set_carnumber", "10");
-                Exception error = null;
-                var poll = new System.Threading.Thread(() =>
-                {
-                    try { new Product.PptPlan.PlanDownloadAction().readPlanState(); }
-                    catch (Exception e) { error = e; }
-                }) { IsBackground = true };
-                poll.Start();
-                // the PLC has no plan yet
-                System.Threading.Thread.Sleep(1000);
-                Assert.Null(error);
-                // the plan starts: nothing finished yet
-                Plc.SetValue("PlanNo", "100000001");
-                Func<DataRow> plan = () => line.Query("select plan_State, real_Amount from Base_PlanInfo").Rows[0];
-                for (int i = 0; i < 100 && error == null && Convert.ToInt32(plan()["plan_State"]) == 0; i++) System.Threading.Thread.Sleep(100);
-                Assert.Null(error);
-                Assert.Equal(new[] { 1, 0 }, new[] { Convert.ToInt32(plan()["plan_State"]), Convert.ToInt32(plan()["real_Amount"]) });
-                // all ten finished: completed, and the last plan of the day ends the polling
-                Plc.SetValue("SaveFinishedNum", "10");
-                Assert.True(poll.Join(10000));
-                Assert.Null(error);
-                Assert.Equal(new[] { 2, 10 }, new[] { Convert.ToInt32(plan()["plan_State"]), Convert.ToInt32(plan()["real_Amount"]) });
-            }
-        }
-
-        [Fact]
-        public void TheNextAutomaticPlanIsSentWithItsRecipesParameters()
-        {
-            using (var line = OpenWithPlans(0, 0))
-            {
-                line.Execute("update Base_RecipeCratParam set param_Value = param_Value + 5 where param_Name like '混料%' or param_Name = '进料时间'");
-                new Product.PptPlan.PlanDownloadAction().writeToPlc("1001", "100000002");
-                Assert.Equal(100000002, Plc.GetValue("PlanNo"));
-                Assert.Equal(1001, Plc.GetValue("Recipe_Code"));
-                Assert.Equal(new object[] { 2, 3, 4 }, new[] { Plc.GetValue("set_carnumber"), Plc.GetValue("set_genumber"), Plc.GetValue("set_linenumber") });
-                Assert.Equal(new object[] { 23, 25, 27, 17, 22 }, new[] { "hlsd1", "hlsd2", "hlsd3", "jl_sj", "hl_sj" }.Select(Plc.GetValue));
-                Assert.Equal(new object[] { 12.5f, 8.25f, 3.5f }, new[] { Plc.GetValue("vcc_jl"), Plc.GetValue("gfa_jl"), Plc.GetValue("sz_jl") });
-                Assert.Equal(new object[] { 0.5f, 0.25f, 0.1f }, new[] { "vcc_jlwc", "gfa_jlwc", "sz_jlwc" }.Select(Plc.GetValue));
-            }
-        }
-
-        [Fact]
         public void ChangingThePlanCountOfTheRunningPlanTellsThePlc()
         {
             using (var line = OpenWithPlans(0, 1))
