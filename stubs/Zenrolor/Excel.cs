@@ -80,7 +80,7 @@ namespace Microsoft.Office.Interop.Excel
         internal void Closed(WorkbookImpl workbook)
         {
             _open.Remove(workbook);
-            if (_application.ActiveSheet != null && _application.ActiveSheet.Workbook == workbook) _application.ActiveSheet = _open.Count == 0 ? null : _open[_open.Count - 1].First;
+            if (_application.ActiveSheet != null && _application.ActiveSheet.Workbook == workbook) _application.ActiveSheet = null;
         }
         public void CloseAll() { foreach (var workbook in _open.ToArray()) workbook.Close(false, Type.Missing, Type.Missing); }
     }
@@ -101,10 +101,9 @@ namespace Microsoft.Office.Interop.Excel
         public Sheets Worksheets { get { return this; } }
         // Excel counts sheets from 1
         public object this[object Index] { get { return _sheets[Convert.ToInt32(Index) - 1]; } }
-        /// <summary>Closes the workbook; with SaveChanges true it is first written to Filename.</summary>
+        /// <summary>Closes the workbook unsaved (the exports save it with SaveAs first).</summary>
         public void Close(object SaveChanges, object Filename, object RouteWorkbook)
         {
-            if (SaveChanges is bool && (bool)SaveChanges && Filename is string) First.SaveAs((string)Filename, null, null, null, null, null, null, null, null, null);
             Book.Close();
             _workbooks.Closed(this);
         }

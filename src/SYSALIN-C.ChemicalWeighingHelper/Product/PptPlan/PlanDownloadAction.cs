@@ -305,8 +305,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.PptPlan
             //VCC称量      
             bool successVcc = BasePlcHelper.Instance.PlcWriteFloatByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_VCCJl, (float)vccjl);
 
-            List<Base_RecipeCratParam> VCCParamlist = RecipeHelper.GerCratParamListByRecipeAndMaterial(recipe_.recipeId, string.Empty);
-            Base_RecipeCratParam VCCjlwc = VCCParamlist.Where(x => x.paramName.Contains("VCC加料误差")).FirstOrDefault();
+            Base_RecipeCratParam VCCjlwc = cratParamList.Where(x => x.paramName.Contains("VCC加料误差")).FirstOrDefault();
             decimal vccjlwc = Convert.ToDecimal(VCCjlwc.paramValue);
             bool success20 = BasePlcHelper.Instance.PlcWriteFloatByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_VCCJlWc, (float)vccjlwc);
             Base_RecipeMaterial GFAMaterial = recipeMaterial.Where(x => x.materialId.Contains("202205280002")).FirstOrDefault();
@@ -315,8 +314,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.PptPlan
             //GFA称量
             bool success7 = BasePlcHelper.Instance.PlcWriteFloatByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_GFAJl, (float)gfajl);
 
-            List<Base_RecipeCratParam> GFAParamlist = RecipeHelper.GerCratParamListByRecipeAndMaterial(recipe_.recipeId, string.Empty);
-            Base_RecipeCratParam GFAjlwc = GFAParamlist.Where(x => x.paramName.Contains("GFA加料误差")).FirstOrDefault();
+            Base_RecipeCratParam GFAjlwc = cratParamList.Where(x => x.paramName.Contains("GFA加料误差")).FirstOrDefault();
             decimal gfajlwc = Convert.ToDecimal(GFAjlwc.paramValue);
             bool success21 = BasePlcHelper.Instance.PlcWriteFloatByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_GFAJlWc, (float)gfajlwc);
             Base_RecipeMaterial SZMaterial = recipeMaterial.Where(x => x.materialId.Contains("202205280003")).FirstOrDefault();
@@ -324,8 +322,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.PptPlan
 
             //SZ称量                
             bool success8 = BasePlcHelper.Instance.PlcWriteFloatByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_SZJl, (float)szjl);
-            List<Base_RecipeCratParam> SZParamlist = RecipeHelper.GerCratParamListByRecipeAndMaterial(recipe_.recipeId, string.Empty);
-            Base_RecipeCratParam SZjlwc = SZParamlist.Where(x => x.paramName.Contains("树脂加料误差")).FirstOrDefault();
+            Base_RecipeCratParam SZjlwc = cratParamList.Where(x => x.paramName.Contains("树脂加料误差")).FirstOrDefault();
             decimal szjlwc = Convert.ToDecimal(SZjlwc.paramValue);
             bool success22 = BasePlcHelper.Instance.PlcWriteFloatByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_SZJlWc, (float)szjlwc);
         }
