@@ -179,6 +179,11 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe
         }
 
         private void Insert_Event(object sender, EventArgs e) {
+            //Run 因缺少控件提前返回时事件已订阅，无配方树可刷新
+            if (_clientGridControl == null)
+            {
+                return;
+            }
             DoWork();
         }
         private void SetCartPrarm_Event(object sender, EventArgs e) {
@@ -279,8 +284,10 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe
                   }
               }
           }
-          catch (Exception)
-          { }
+          catch (Exception ex)
+          {
+              LoggingService<RefreshAction>.Warn("刷新配方物料信息失败：" + ex.Message);
+          }
         }
     }
 }

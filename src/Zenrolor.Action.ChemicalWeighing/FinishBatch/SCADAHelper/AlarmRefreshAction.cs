@@ -158,13 +158,17 @@ namespace Zenrolor.Action.ChemicalWeighing.FinishBatch.SCADAHelper
                 newDt.Columns.Add(dc);
                 newDt.Columns.Add(dc2);
 
-                for (int i = 0; i < Global.PublicVar.Instance.AlarmStrList.Count;i++ )
+                //报警容器在PLC读取线程上增删，加锁读取
+                lock (Global.PublicVar.Instance.AlarmStrList)
                 {
-                    DataRow dr = newDt.NewRow();
-                    dr["SerialNum"] = (i+1).ToString();
-                    dr["ShowText"] = Global.PublicVar.Instance.AlarmStrList[i];
-                    newDt.Rows.Add(dr);
-                }                
+                    for (int i = 0; i < Global.PublicVar.Instance.AlarmStrList.Count;i++ )
+                    {
+                        DataRow dr = newDt.NewRow();
+                        dr["SerialNum"] = (i+1).ToString();
+                        dr["ShowText"] = Global.PublicVar.Instance.AlarmStrList[i];
+                        newDt.Rows.Add(dr);
+                    }                
+                }
             }
 
             return newDt;

@@ -63,13 +63,16 @@ namespace Zenrolor.Action.ChemicalWeighing.FinishBatch.SaveHelper
                         if (alarmInfo != null)
                         {
                             AlarmHelper.UpdateAlarmLogData(alarmInfo.Alarm_ID, DateTime.Now.ToString());
-                            //把报警的那一条信息，从容器中清除，由于需要闪烁提示员工，所以设置为修改闪烁标记
-                            if (Global.PublicVar.Instance.AlarmStrList.Exists(x => x == alarmInfo.AlarmName))
+                            //把报警的那一条信息，从容器中清除，由于需要闪烁提示员工，所以设置为修改闪烁标记（容器在界面线程上读取，加锁）
+                            lock (Global.PublicVar.Instance.AlarmStrList)
                             {
-                                Global.PublicVar.Instance.AlarmStrList.Remove(alarmInfo.AlarmName);
-                                Global.PublicVar.Instance.isFlashFlag = true;
+                                if (Global.PublicVar.Instance.AlarmStrList.Exists(x => x == alarmInfo.AlarmName))
+                                {
+                                    Global.PublicVar.Instance.AlarmStrList.Remove(alarmInfo.AlarmName);
+                                    Global.PublicVar.Instance.isFlashFlag = true;
 
-                                Global.PublicVar.Instance.isFlashFlagExtend = true;
+                                    Global.PublicVar.Instance.isFlashFlagExtend = true;
+                                }
                             }
                         }
                     }
@@ -97,7 +100,10 @@ namespace Zenrolor.Action.ChemicalWeighing.FinishBatch.SaveHelper
                             tmpAlarmData.Alarm_GUID = Guid.NewGuid().ToString().ToUpper();
                             AlarmHelper.InsertAlarmLogData(tmpAlarmData);
                             //更新AlarmStrList容器
-                            Global.PublicVar.Instance.AlarmStrList.Add(alarmInfo.AlarmName);
+                            lock (Global.PublicVar.Instance.AlarmStrList)
+                            {
+                                Global.PublicVar.Instance.AlarmStrList.Add(alarmInfo.AlarmName);
+                            }
                             Global.PublicVar.Instance.isFlashFlag = true;
 
                             Global.PublicVar.Instance.isFlashFlagExtend = true;

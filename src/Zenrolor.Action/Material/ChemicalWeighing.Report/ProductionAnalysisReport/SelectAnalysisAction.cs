@@ -117,6 +117,11 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.ProductionAnalysisReport
                 }
                 string planId = aList[0];
                 List<LR_recipe> lR_Recipes = ReportHelper.GetLR_recipeList(planId);
+                if (lR_Recipes.Count == 0)
+                {
+                    MessageBox.Show("未查询到该配方计划的物料信息");
+                    return;
+                }
                 TreeView treeView = new TreeView();
                 List<LR_lot> lR_Lots = ReportHelper.GetAllLR_lotList(aList);
                 List<LR_weigh> lR_Weighs = ReportHelper.GetAllLR_weighList(aList, lR_Recipes.Count);
