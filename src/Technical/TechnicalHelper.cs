@@ -440,7 +440,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical
             return _result;
         }
 
-        public static void addRecipeType(Base_RecipeType material)
+        public static void addRecipeType(Base_RecipeType recipeType)
         {
             DbHelper _dh = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Master);
             if (_dh == null)
@@ -455,8 +455,8 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical
                                  + "VALUES (@recipetype_Name,@remark)";
             _dh.CommandText = _sql;
 
-            _dh.AddParameter("@recipetype_Name", material.recipetype_Name);
-            _dh.AddParameter("@remark", material.remark);
+            _dh.AddParameter("@recipetype_Name", recipeType.recipetype_Name);
+            _dh.AddParameter("@remark", recipeType.remark);
 
             _dh.ExecuteNonQuery();
 
@@ -464,7 +464,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical
 
         }
 
-        public static void updateRecipeType(Base_RecipeType material)
+        public static void updateRecipeType(Base_RecipeType recipeType)
         {
             try
             {
@@ -483,9 +483,9 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical
                 _dh.CommandText = _sql;
 
 
-                _dh.AddParameter("@recipetype_Id", material.recipetype_Id);
-                _dh.AddParameter("@recipetype_Name", material.recipetype_Name);
-                _dh.AddParameter("@remark", material.remark);
+                _dh.AddParameter("@recipetype_Id", recipeType.recipetype_Id);
+                _dh.AddParameter("@recipetype_Name", recipeType.recipetype_Name);
+                _dh.AddParameter("@remark", recipeType.remark);
 
                 _dh.ExecuteNonQuery();
             }
@@ -498,7 +498,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical
 
         }
 
-        public static void deleteMaterial(int id)
+        public static void deleteRecipeType(int id)
         {
 
             DbHelper _dh = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Master);

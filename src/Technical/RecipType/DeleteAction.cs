@@ -38,14 +38,14 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.RecipType
                 DataGridView _dgv = _clientGridControl.BaseControl as DataGridView;
                 if (_dgv.SelectedRows.Count == 1)
                 {
-                    int id = Convert.ToInt32(Convert.ToInt32(_dgv.SelectedRows[0].Cells["recipetype_Id"].Value));
+                    int id = Convert.ToInt32(_dgv.SelectedRows[0].Cells["recipetype_Id"].Value);
                     string _name = _dgv.SelectedRows[0].Cells["recipetype_Name"].Value as string;
                     string _msg = StringParser.Parse(ResourceService.GetString("Zenrolor_Action_ChemicalWeighing_FrmRecipeType_DeleteAction_msg1"));
                     _msg = string.Format(_msg, _name);
                     DialogResult result = MessageBox.Show(_msg, LanguageHelper.Caption, MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                     if (result == DialogResult.Yes)
                     {
-                        TechnicalHelper.deleteMaterial(id);
+                        TechnicalHelper.deleteRecipeType(id);
                         if (OnDelete != null)
                         {
                             OnDelete(_runtime.BaseControl.MCRoot, EventArgs.Empty);

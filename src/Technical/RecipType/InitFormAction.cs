@@ -9,7 +9,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.RecipType
 {
     public class InitFormAction : ChemicalWeighingAction, IAction
     {
-        private DbMCControl _materialGridControl = null;
+        private DbMCControl _recipeTypeGridControl = null;
         private RuntimeParameter _runtime;
         public static event EventHandler OnRefreshRecipeType;
         public void Run(RuntimeParameter runtime)
@@ -22,10 +22,10 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.RecipType
             ModifyAction.OnModify += new EventHandler(Process_Event);
             DeleteAction.OnDelete -= new EventHandler(Process_Event);
             DeleteAction.OnDelete += new EventHandler(Process_Event);
-            DbMCControl _materialUnitGridControl = base.GetDbMCControlByKey(DataSourceFactory.MCDbType.System, "Base_RecipeType").FirstOrDefault();
+            DbMCControl recipeTypeGridControl = base.GetDbMCControlByKey(DataSourceFactory.MCDbType.System, "Base_RecipeType").FirstOrDefault();
 
 
-            this._materialGridControl = _materialUnitGridControl;
+            this._recipeTypeGridControl = recipeTypeGridControl;
 
             requestRecipeTypeInfo();
         }
@@ -37,10 +37,10 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.RecipType
             DataTable recipeTypeInfo = TechnicalHelper.getRecipeType();
             lock (string.Empty)
             {
-                if (this._materialGridControl != null && this._materialGridControl.BaseControl != null)
+                if (this._recipeTypeGridControl != null && this._recipeTypeGridControl.BaseControl != null)
                 {
-                    this._materialGridControl.BaseControl.BindDataSource = null;
-                    this._materialGridControl.BaseControl.BindDataSource = recipeTypeInfo;
+                    this._recipeTypeGridControl.BaseControl.BindDataSource = null;
+                    this._recipeTypeGridControl.BaseControl.BindDataSource = recipeTypeInfo;
                 }
                 else
                 {
