@@ -17,13 +17,9 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical
 
         public static RT_Parameter GetRT_ParameterEntity(int binNum)
         {
-            int _binNum = binNum;
+            DataRow _dr = GetRT_ParameterDataRow(binNum);
 
-            DataRow _dr = GetRT_ParameterDataRow(_binNum);
-
-            RT_Parameter _Rp = ConvertDataToRT_Parameter(_dr);
-
-            return _Rp;
+            return ConvertDataToRT_Parameter(_dr);
         }
 
         public static DataRow GetRT_ParameterDataRow(int binNum)
@@ -100,7 +96,6 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical
             _dh.CommandType = CommandType.Text;
 
             string _sql = "select * from RT_plan where Start_Date >=convert(varchar(10),Getdate(),120)";
-            _sql = string.Format(_sql, LanguageHelper.PleaseSelect);
             _dh.CommandText = _sql;
 
             DataTable _dt = _dh.ToDataTable();
@@ -111,28 +106,28 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical
             {
                 var _entity = new RT_Plan();
                 _entity.Dosing_Id = DataProcessor.RowValue(row, "Dosing_Id", 0);
-                _entity.Plan_Id = DataProcessor.RowValue(row, "Plan_Id", string.Empty); ;
-                _entity.Equip_Code = DataProcessor.RowValue(row, "Equip_Code", string.Empty); ;
+                _entity.Plan_Id = DataProcessor.RowValue(row, "Plan_Id", string.Empty);
+                _entity.Equip_Code = DataProcessor.RowValue(row, "Equip_Code", string.Empty);
                 _entity.Plan_Serial = DataProcessor.RowValue(row, "Plan_Serial", 0);
-                _entity.Recipe_ID = DataProcessor.RowValue(row, "Recipe_ID", string.Empty); ;
-                _entity.Recipe_Code = DataProcessor.RowValue(row, "Recipe_Code", string.Empty); ;
-                _entity.Recipe_Name = DataProcessor.RowValue(row, "Recipe_Name", string.Empty); ;
-                _entity.Version = DataProcessor.RowValue(row, "Version", string.Empty); ;
-                _entity.Mixer_Line = DataProcessor.RowValue(row, "Mixer_Line", string.Empty); ;
+                _entity.Recipe_ID = DataProcessor.RowValue(row, "Recipe_ID", string.Empty);
+                _entity.Recipe_Code = DataProcessor.RowValue(row, "Recipe_Code", string.Empty);
+                _entity.Recipe_Name = DataProcessor.RowValue(row, "Recipe_Name", string.Empty);
+                _entity.Version = DataProcessor.RowValue(row, "Version", string.Empty);
+                _entity.Mixer_Line = DataProcessor.RowValue(row, "Mixer_Line", string.Empty);
                 _entity.Recipe_Type = DataProcessor.RowValue(row, "Recipe_Type", 0);
-                _entity.Shift_Id = DataProcessor.RowValue(row, "Shift_Id", string.Empty); ;
-                _entity.Shift_Class = DataProcessor.RowValue(row, "Shift_Class", string.Empty); ;
+                _entity.Shift_Id = DataProcessor.RowValue(row, "Shift_Id", string.Empty);
+                _entity.Shift_Class = DataProcessor.RowValue(row, "Shift_Class", string.Empty);
                 _entity.Plan_Num = DataProcessor.RowValue(row, "Plan_Num", 0);
                 _entity.Real_Num = DataProcessor.RowValue(row, "Real_Num", 0);
                 _entity.Duration_Time = DataProcessor.RowValue(row, "Duration_Time", 0);
-                _entity.Start_Date = DataProcessor.RowValue(row, "Start_Date", string.Empty); ;
-                _entity.End_Date = DataProcessor.RowValue(row, "End_Date", string.Empty); ;
-                _entity.Weight_Man = DataProcessor.RowValue(row, "Weight_Man", string.Empty); ;
-                _entity.Stock_Man = DataProcessor.RowValue(row, "Stock_Man", string.Empty); ;
-                _entity.Plan_Batch = DataProcessor.RowValue(row, "Plan_Batch", string.Empty); ;
+                _entity.Start_Date = DataProcessor.RowValue(row, "Start_Date", string.Empty);
+                _entity.End_Date = DataProcessor.RowValue(row, "End_Date", string.Empty);
+                _entity.Weight_Man = DataProcessor.RowValue(row, "Weight_Man", string.Empty);
+                _entity.Stock_Man = DataProcessor.RowValue(row, "Stock_Man", string.Empty);
+                _entity.Plan_Batch = DataProcessor.RowValue(row, "Plan_Batch", string.Empty);
                 _entity.Plan_State = DataProcessor.RowValue(row, "Plan_State", 0);
-                _entity.Plan_StateText = DataProcessor.RowValue(row, "Plan_StateText", string.Empty); ;
-                _entity.Plan_Date = DataProcessor.RowValue(row, "Plan_Date", string.Empty); ;
+                _entity.Plan_StateText = DataProcessor.RowValue(row, "Plan_StateText", string.Empty);
+                _entity.Plan_Date = DataProcessor.RowValue(row, "Plan_Date", string.Empty);
                 _entity.IF_FLAG = DataProcessor.RowValue(row, "IF_FLAG", 0);
 
                 _entities.Add(_entity);
@@ -152,7 +147,6 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical
             _dh.CommandType = CommandType.Text;
 
             string _sql = "select * from Pmt_recipe";
-            _sql = string.Format(_sql, LanguageHelper.PleaseSelect);
             _dh.CommandText = _sql;
 
             DataTable _dt = _dh.ToDataTable();
@@ -196,7 +190,6 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical
             _dh.CommandType = CommandType.Text;
 
             string _sql = "select * from Pmt_Shiftime";
-            _sql = string.Format(_sql, LanguageHelper.PleaseSelect);
             _dh.CommandText = _sql;
 
             DataTable _dt = _dh.ToDataTable();
@@ -253,14 +246,14 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical
 
             DataTable _dt = _dh.ToDataTable();
             List<Base_RecipeInfo> _result = new List<Base_RecipeInfo>();
-            Base_RecipeInfo _otherInfo = null;
+            Base_RecipeInfo recipe = null;
             foreach (DataRow row in _dt.Rows)
             {
-                _otherInfo = new Base_RecipeInfo();
-                _otherInfo.recipeId = DataProcessor.RowValue(row, "recipe_Id", string.Empty);
-                _otherInfo.recipeName = DataProcessor.RowValue(row, "recipe_Name", string.Empty);
-                _otherInfo.recipeType = DataProcessor.RowValue(row, "recipe_Type", string.Empty);
-                _result.Add(_otherInfo);
+                recipe = new Base_RecipeInfo();
+                recipe.recipeId = DataProcessor.RowValue(row, "recipe_Id", string.Empty);
+                recipe.recipeName = DataProcessor.RowValue(row, "recipe_Name", string.Empty);
+                recipe.recipeType = DataProcessor.RowValue(row, "recipe_Type", string.Empty);
+                _result.Add(recipe);
             }
             return _result;
         }
