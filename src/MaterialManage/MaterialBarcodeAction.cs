@@ -42,16 +42,16 @@ namespace Zenrolor.Action.ChemicalWeighing.MaterialManage
             {
                 if (clientGridView.SelectedRows.Count >= 1)
                 {
-                    List<Pmt_material> pmtCollectModels = new List<Pmt_material>();
+                    List<Pmt_material> labelMaterials = new List<Pmt_material>();
                     for (int i = 0; i < clientGridView.SelectedRows.Count; i++)
                     {
                         Pmt_material entity = new Pmt_material();
                         entity.Material_code = clientGridView.SelectedRows[i].Cells["material_Id"].Value as string;
                         entity.Material_name = clientGridView.SelectedRows[i].Cells["Material_name"].Value as string;
-                        pmtCollectModels.Add(entity);
+                        labelMaterials.Add(entity);
                     }
                     BarcodeReport report = new BarcodeReport();
-                    report.DataSource = pmtCollectModels;
+                    report.DataSource = labelMaterials;
                     DevExpress.XtraReports.UI.ReportPrintTool tool = new DevExpress.XtraReports.UI.ReportPrintTool(report);
                     tool.ShowPreview();
                 }

@@ -107,7 +107,7 @@ namespace Zenrolor.Action.ChemicalWeighing.MaterialManage
             return materialList;
         }
 
-        public static List<Base_MaterialInfo> GetBaseMaterilaInfo(int canid)
+        public static List<Base_MaterialInfo> GetBaseMaterialInfo(int canid)
         {
             try
             {
@@ -127,9 +127,8 @@ namespace Zenrolor.Action.ChemicalWeighing.MaterialManage
                 {
                     foreach (DataRow dr in dt.Rows)
                     {
-                        Base_MaterialInfo baseRecipeInfo = new Base_MaterialInfo();
-                        baseRecipeInfo = ConvertDataRowToBaseRecipeInfo(dr);
-                        model.Add(baseRecipeInfo);
+                        Base_MaterialInfo material = ConvertDataRowToMaterialInfo(dr);
+                        model.Add(material);
                     }
                 }
                 return model;
@@ -140,14 +139,14 @@ namespace Zenrolor.Action.ChemicalWeighing.MaterialManage
             }
         }
 
-        public static Base_MaterialInfo ConvertDataRowToBaseRecipeInfo(DataRow dr)
+        public static Base_MaterialInfo ConvertDataRowToMaterialInfo(DataRow dr)
         {
             if (dr != null)
             {
-                Base_MaterialInfo materials = new Base_MaterialInfo();
-                materials.materialId = DataProcessor.RowValue(dr, "material_Id", string.Empty);
-                materials.materialName = DataProcessor.RowValue(dr, "material_Name", string.Empty);
-                return materials;
+                Base_MaterialInfo material = new Base_MaterialInfo();
+                material.materialId = DataProcessor.RowValue(dr, "material_Id", string.Empty);
+                material.materialName = DataProcessor.RowValue(dr, "material_Name", string.Empty);
+                return material;
             }
             else
             {

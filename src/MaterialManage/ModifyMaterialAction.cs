@@ -50,8 +50,8 @@ namespace Zenrolor.Action.ChemicalWeighing.MaterialManage
             DialogResult result = buildForm.ShowDialog();
             if (result == DialogResult.OK)
             {
-                Base_MaterialInfo form = buildForm.Material;
-                form.uid = material.materialId;
+                Base_MaterialInfo modifiedMaterial = buildForm.Material;
+                modifiedMaterial.uid = material.materialId;
                 buildForm.Dispose();
 
                 string msg = StringParser.Parse(ResourceService.GetString("Zenrolor_Action_ChemicalWeighing_MaterialManage_ModifyMaterialAction_msg2"));
@@ -59,7 +59,7 @@ namespace Zenrolor.Action.ChemicalWeighing.MaterialManage
 
                 if (MessageBox.Show(msg, LanguageHelper.Caption, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
                 {
-                    MaterialHelper.updateMaterial(form);
+                    MaterialHelper.updateMaterial(modifiedMaterial);
                     if (OnModifyMaterial != null)
                     {
                         OnModifyMaterial(_runtime.BaseControl.MCRoot, EventArgs.Empty);
