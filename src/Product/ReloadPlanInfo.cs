@@ -133,7 +133,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Product
                 #endregion 初始化数据
 
                 #region 参数
-                var cratParamList = RecipeHelper.GerCratParamListByRecipeAndMaterial(recipeInfo.recipeId, string.Empty);
+                var cratParamList = RecipeHelper.GetCratParamListByRecipeAndMaterial(recipeInfo.recipeId, string.Empty);
                 //40-混料速度1
                 var baseRecipeCratParam40 = cratParamList.Where(x => x.paramName.Contains("混料速度1")).FirstOrDefault();
                 int paramValue40 = int.Parse(baseRecipeCratParam40.paramValue);

@@ -207,7 +207,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.PptPlan
 
                 //GFA称量二
                 bool success10 = BasePlcHelper.Instance.PlcWriteFloatByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_GFA_2th, (float)gfajl2);
-                List<Base_RecipeCratParam> VCCParamlist = RecipeHelper.GerCratParamListByRecipeAndMaterial(recipe.recipeId, string.Empty);
+                List<Base_RecipeCratParam> VCCParamlist = RecipeHelper.GetCratParamListByRecipeAndMaterial(recipe.recipeId, string.Empty);
 
                 //----工艺参数----
                 //混料速度1
@@ -287,7 +287,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.PptPlan
             //设定线数
             bool success6 = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_SetLineNumber, new object[] { plan.line_Amount });
             List<Base_RecipeMaterial> recipeMaterial = RecipeHelper.GetRecipeMaterialInfoByRecipeId(recipe_.recipeId);
-            List<Base_RecipeCratParam> cratParamList = RecipeHelper.GerCratParamListByRecipeAndMaterial(recipe_.recipeId, string.Empty);
+            List<Base_RecipeCratParam> cratParamList = RecipeHelper.GetCratParamListByRecipeAndMaterial(recipe_.recipeId, string.Empty);
             //混料速度1
             bool success15 = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_Hlsd1, new object[] { int.Parse(cratParamList.Where(x => x.paramName.Contains("混料速度1")).FirstOrDefault().paramValue) });
             //混料速度2

@@ -111,7 +111,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.PptPlan
                 bool SZJlIsSuccess = BasePlcHelper.Instance.PlcWriteFloatByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_SZJl, (float)SZJLValue);
 
                 //搅拌机速度1【输出速度1】
-                List<Base_RecipeCratParam> base_RecipeCratParams = RecipeHelper.GerCratParamListByRecipeAndMaterial(base_RecipeInfo.recipeId, string.Empty);
+                List<Base_RecipeCratParam> base_RecipeCratParams = RecipeHelper.GetCratParamListByRecipeAndMaterial(base_RecipeInfo.recipeId, string.Empty);
                 Base_RecipeCratParam base_RecipeCratParam_HLSD1 = base_RecipeCratParams.Where(x => x.paramName.Contains("混料速度1")).FirstOrDefault();
                 int HLSD1 = int.Parse(base_RecipeCratParam_HLSD1.paramValue);
                 bool HLSD1IsSuccess = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_Hlsd1, HLSD1);

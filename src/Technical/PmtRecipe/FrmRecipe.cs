@@ -333,7 +333,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe
             }
             if (_actionType == ActionType.SaveAs)
             {
-                List<Base_RecipeCratParam> cratParams = RecipeHelper.GerCratParamListByRecipeAndMaterial(_recipe.recipeId, "");
+                List<Base_RecipeCratParam> cratParams = RecipeHelper.GetCratParamListByRecipeAndMaterial(_recipe.recipeId, "");
                 if (cratParams != null)
                 {
                     foreach (Base_RecipeCratParam item in cratParams)

@@ -1469,7 +1469,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe
         /// <param name="recipeId">配方ID</param>
         /// <param name="materialId">物料ID</param>
         /// <returns>处理结果</returns>
-        public static List<Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe.entity.Base_RecipeCratParam> GerCratParamListByRecipeAndMaterial(string recipeId, string materialId)
+        public static List<Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe.entity.Base_RecipeCratParam> GetCratParamListByRecipeAndMaterial(string recipeId, string materialId)
         {
             try
             {
