@@ -867,23 +867,23 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe
             if (dr != null)
             {
                 Pmt_recipe pmt_recipe = new Pmt_recipe();
-                pmt_recipe.ID = (string)DataProcessor.RowValue(dr, "ID", string.Empty);//配方ID
-                pmt_recipe.Equip_Code = (string)DataProcessor.RowValue(dr, "Equip_Code", string.Empty);//设备编号
-                pmt_recipe.Recipe_Code = (string)DataProcessor.RowValue(dr, "Recipe_Code", string.Empty);//配方编号
-                pmt_recipe.Version = (string)DataProcessor.RowValue(dr, "Version", string.Empty);//配方版本
-                pmt_recipe.Recipe_Name = (string)DataProcessor.RowValue(dr, "Recipe_Name", string.Empty);//配方名称
-                pmt_recipe.Mixer_line = (string)DataProcessor.RowValue(dr, "Mixer_line", string.Empty);//转向顺序
-                pmt_recipe.Recipe_type = (int?)DataProcessor.RowValue(dr, "Recipe_type", 0);//配方类型
-                pmt_recipe.Recipe_Used = (int?)DataProcessor.RowValue(dr, "Recipe_Used", 0);//使用状态
-                pmt_recipe.Recipe_Verify = (int?)DataProcessor.RowValue(dr, "Recipe_Verify", 0);//是否审核
-                pmt_recipe.Total_Weight = (decimal?)DataProcessor.RowValue(dr, "Total_Weight", 0.0M);//胶料总重
-                pmt_recipe.Total_Error = (decimal?)DataProcessor.RowValue(dr, "Total_Error", 0.0M);//配方误差
-                pmt_recipe.End_datetime = (string)DataProcessor.RowValue(dr, "End_datetime", string.Empty);//最新使用时间
-                pmt_recipe.Remark = (string)DataProcessor.RowValue(dr, "Remark", string.Empty);//备注
-                pmt_recipe.Attach_User = (int?)DataProcessor.RowValue(dr, "Attach_User", 0);//保存人
-                pmt_recipe.GroupBags = (int?)DataProcessor.RowValue(dr, "GroupBags", 0);//强制一组料包数
-                pmt_recipe.IF_FLAG = (int?)DataProcessor.RowValue(dr, "IF_FLAG", 0);//是否报表
-                pmt_recipe.Validity = (int?)DataProcessor.RowValue(dr, "Validity", 0);//是否有效
+                pmt_recipe.ID = DataProcessor.RowValue(dr, "ID", string.Empty);//配方ID
+                pmt_recipe.Equip_Code = DataProcessor.RowValue(dr, "Equip_Code", string.Empty);//设备编号
+                pmt_recipe.Recipe_Code = DataProcessor.RowValue(dr, "Recipe_Code", string.Empty);//配方编号
+                pmt_recipe.Version = DataProcessor.RowValue(dr, "Version", string.Empty);//配方版本
+                pmt_recipe.Recipe_Name = DataProcessor.RowValue(dr, "Recipe_Name", string.Empty);//配方名称
+                pmt_recipe.Mixer_line = DataProcessor.RowValue(dr, "Mixer_line", string.Empty);//转向顺序
+                pmt_recipe.Recipe_type = DataProcessor.RowValue(dr, "Recipe_type", 0);//配方类型
+                pmt_recipe.Recipe_Used = DataProcessor.RowValue(dr, "Recipe_Used", 0);//使用状态
+                pmt_recipe.Recipe_Verify = DataProcessor.RowValue(dr, "Recipe_Verify", 0);//是否审核
+                pmt_recipe.Total_Weight = DataProcessor.RowValue(dr, "Total_Weight", 0.0M);//胶料总重
+                pmt_recipe.Total_Error = DataProcessor.RowValue(dr, "Total_Error", 0.0M);//配方误差
+                pmt_recipe.End_datetime = DataProcessor.RowValue(dr, "End_datetime", string.Empty);//最新使用时间
+                pmt_recipe.Remark = DataProcessor.RowValue(dr, "Remark", string.Empty);//备注
+                pmt_recipe.Attach_User = DataProcessor.RowValue(dr, "Attach_User", 0);//保存人
+                pmt_recipe.GroupBags = DataProcessor.RowValue(dr, "GroupBags", 0);//强制一组料包数
+                pmt_recipe.IF_FLAG = DataProcessor.RowValue(dr, "IF_FLAG", 0);//是否报表
+                pmt_recipe.Validity = DataProcessor.RowValue(dr, "Validity", 0);//是否有效
                 return pmt_recipe;
             }
             else
@@ -1409,8 +1409,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe
             {
                 foreach (DataRow dr in dt.Rows)
                 {
-                    Base_RecipeMaterial recipeMaterial = new Base_RecipeMaterial();
-                    recipeMaterial = ConvertDataRowToBaseRepiceMaterial(dr);
+                    Base_RecipeMaterial recipeMaterial = ConvertDataRowToBaseRecipeMaterial(dr);
 
                     listRecipeMaterial.Add(recipeMaterial);
                 }
@@ -1473,7 +1472,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe
         {
             try
             {
-                List<Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe.entity.Base_RecipeCratParam> listRecipeWeigth = new List<Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe.entity.Base_RecipeCratParam>();
+                List<Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe.entity.Base_RecipeCratParam> cratParamList = new List<Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe.entity.Base_RecipeCratParam>();
 
                 DbHelper dbHelper = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.SERVER);
                 if (dbHelper == null)
@@ -1505,14 +1504,13 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe
                 {
                     foreach (DataRow dr in dt.Rows)
                     {
-                        Base_RecipeCratParam baseRecipeCratParam = new Base_RecipeCratParam();
-                        baseRecipeCratParam = ConvertDataRowToBaseRepiceCratParam(dr);
+                        Base_RecipeCratParam baseRecipeCratParam = ConvertDataRowToBaseRecipeCratParam(dr);
 
-                        listRecipeWeigth.Add(baseRecipeCratParam);
+                        cratParamList.Add(baseRecipeCratParam);
                     }
                 }
 
-                return listRecipeWeigth;
+                return cratParamList;
             }
             catch (Exception)
             {
@@ -1523,9 +1521,9 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe
         /// <summary>
         /// 插入或者修改配方信息
         /// </summary>
-        /// <param name="base_RepiceInfo">基本配方实体对象</param>
+        /// <param name="recipeInfo">基本配方实体对象</param>
         /// <returns>返回配方ID</returns>
-        public static string InsertRecipe(Base_RecipeInfo base_RepiceInfo)
+        public static string InsertRecipe(Base_RecipeInfo recipeInfo)
         {
             DbHelper dbHelper = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.SERVER);
             if (dbHelper == null)
@@ -1535,7 +1533,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe
             dbHelper.CommandType = CommandType.Text;
 
             string sql = string.Empty;
-            if (RecipeHelper.IsExists(base_RepiceInfo.recipeId) == false)
+            if (RecipeHelper.IsExists(recipeInfo.recipeId) == false)
             {
                 sql = @"insert into Base_RecipeInfo(recipe_Id, recipe_Name, recipe_Type, recipe_Weight, recipe_State, edit_User, edit_Time, remark) values (@recipe_Id, @recipe_Name, @recipe_Type, @recipe_Weight, @recipe_State, @edit_User, @edit_Time, @remark)";
             }
@@ -1546,16 +1544,16 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe
             }
             dbHelper.ClearParameter();
             dbHelper.CommandText = sql;
-            dbHelper.AddParameter("@recipe_Id", base_RepiceInfo.recipeId);
-            dbHelper.AddParameter("@recipe_Name", base_RepiceInfo.recipeName);
-            dbHelper.AddParameter("@recipe_Type", base_RepiceInfo.recipeType);
-            dbHelper.AddParameter("@recipe_Weight", base_RepiceInfo.recipeWeight);
-            dbHelper.AddParameter("@recipe_State", base_RepiceInfo.recipeState);
-            dbHelper.AddParameter("@edit_User", base_RepiceInfo.editUser);
-            dbHelper.AddParameter("@edit_Time", base_RepiceInfo.editTime);
-            dbHelper.AddParameter("@remark", base_RepiceInfo.remark);
+            dbHelper.AddParameter("@recipe_Id", recipeInfo.recipeId);
+            dbHelper.AddParameter("@recipe_Name", recipeInfo.recipeName);
+            dbHelper.AddParameter("@recipe_Type", recipeInfo.recipeType);
+            dbHelper.AddParameter("@recipe_Weight", recipeInfo.recipeWeight);
+            dbHelper.AddParameter("@recipe_State", recipeInfo.recipeState);
+            dbHelper.AddParameter("@edit_User", recipeInfo.editUser);
+            dbHelper.AddParameter("@edit_Time", recipeInfo.editTime);
+            dbHelper.AddParameter("@remark", recipeInfo.remark);
             dbHelper.ExecuteNonQuery();
-            return base_RepiceInfo.recipeId;
+            return recipeInfo.recipeId;
         }
 
         /// <summary>
@@ -1567,15 +1565,15 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe
         {
             if (dr != null)
             {
-                Base_RecipeInfo base_RepiceInfo = new Base_RecipeInfo();
-                base_RepiceInfo.recipeId = (string)DataProcessor.RowValue(dr, "recipe_Id", string.Empty);
-                base_RepiceInfo.recipeName = (string)DataProcessor.RowValue(dr, "recipe_Name", string.Empty);
-                base_RepiceInfo.recipeState = Convert.ToInt32((string)DataProcessor.RowValue(dr, "recipe_State", string.Empty));
-                base_RepiceInfo.recipeType = (string)DataProcessor.RowValue(dr, "recipe_Type", string.Empty);
-                base_RepiceInfo.recipeWeight = Convert.ToDecimal((string)DataProcessor.RowValue(dr, "recipe_Weight", string.Empty));
-                base_RepiceInfo.editUser = (string)DataProcessor.RowValue(dr, "edit_User", string.Empty);
-                base_RepiceInfo.remark = (string)DataProcessor.RowValue(dr, "remark", string.Empty);
-                return base_RepiceInfo;
+                Base_RecipeInfo recipeInfo = new Base_RecipeInfo();
+                recipeInfo.recipeId = DataProcessor.RowValue(dr, "recipe_Id", string.Empty);
+                recipeInfo.recipeName = DataProcessor.RowValue(dr, "recipe_Name", string.Empty);
+                recipeInfo.recipeState = Convert.ToInt32(DataProcessor.RowValue(dr, "recipe_State", string.Empty));
+                recipeInfo.recipeType = DataProcessor.RowValue(dr, "recipe_Type", string.Empty);
+                recipeInfo.recipeWeight = Convert.ToDecimal(DataProcessor.RowValue(dr, "recipe_Weight", string.Empty));
+                recipeInfo.editUser = DataProcessor.RowValue(dr, "edit_User", string.Empty);
+                recipeInfo.remark = DataProcessor.RowValue(dr, "remark", string.Empty);
+                return recipeInfo;
             }
             else
             {
@@ -1588,17 +1586,17 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe
         /// </summary>
         /// <param name="dr">数据行</param>
         /// <returns>配方称量实体对象</returns>
-        public static Base_RecipeMaterial ConvertDataRowToBaseRepiceMaterial(DataRow dr)
+        public static Base_RecipeMaterial ConvertDataRowToBaseRecipeMaterial(DataRow dr)
         {
             if (dr != null)
             {
-                Base_RecipeMaterial base_RepiceMaterial = new Base_RecipeMaterial();
-                base_RepiceMaterial.materialId = (string)DataProcessor.RowValue(dr, "material_Id", string.Empty);
-                base_RepiceMaterial.materialName = (string)DataProcessor.RowValue(dr, "material_Nme", string.Empty);
-                base_RepiceMaterial.recipeId = (string)DataProcessor.RowValue(dr, "recipe_Id", string.Empty);
-                base_RepiceMaterial.materialWeight = Convert.ToDecimal((string)DataProcessor.RowValue(dr, "material_Weight", string.Empty));
-                base_RepiceMaterial.putTime = Convert.ToInt32((string)DataProcessor.RowValue(dr, "put_Time", string.Empty));
-                return base_RepiceMaterial;
+                Base_RecipeMaterial recipeMaterial = new Base_RecipeMaterial();
+                recipeMaterial.materialId = DataProcessor.RowValue(dr, "material_Id", string.Empty);
+                recipeMaterial.materialName = DataProcessor.RowValue(dr, "material_Nme", string.Empty);
+                recipeMaterial.recipeId = DataProcessor.RowValue(dr, "recipe_Id", string.Empty);
+                recipeMaterial.materialWeight = Convert.ToDecimal(DataProcessor.RowValue(dr, "material_Weight", string.Empty));
+                recipeMaterial.putTime = Convert.ToInt32(DataProcessor.RowValue(dr, "put_Time", string.Empty));
+                return recipeMaterial;
             }
             else
             {
@@ -1611,17 +1609,17 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe
         /// </summary>
         /// <param name="dr">数据行</param>
         /// <returns>配方称量参数实体对象</returns>
-        public static Base_RecipeCratParam ConvertDataRowToBaseRepiceCratParam(DataRow dr)
+        public static Base_RecipeCratParam ConvertDataRowToBaseRecipeCratParam(DataRow dr)
         {
             if (dr != null)
             {
-                Base_RecipeCratParam base_RepiceCratParam = new Base_RecipeCratParam();
-                base_RepiceCratParam.paramId = (string)DataProcessor.RowValue(dr, "param_Id", string.Empty);
-                base_RepiceCratParam.paramName = (string)DataProcessor.RowValue(dr, "param_Name", string.Empty);
-                base_RepiceCratParam.paramValue = (string)DataProcessor.RowValue(dr, "param_Value", string.Empty);
-                base_RepiceCratParam.recipeId = (string)DataProcessor.RowValue(dr, "recipe_Id", string.Empty);
-                base_RepiceCratParam.materialId = (string)DataProcessor.RowValue(dr, "material_Id", string.Empty);
-                return base_RepiceCratParam;
+                Base_RecipeCratParam cratParam = new Base_RecipeCratParam();
+                cratParam.paramId = DataProcessor.RowValue(dr, "param_Id", string.Empty);
+                cratParam.paramName = DataProcessor.RowValue(dr, "param_Name", string.Empty);
+                cratParam.paramValue = DataProcessor.RowValue(dr, "param_Value", string.Empty);
+                cratParam.recipeId = DataProcessor.RowValue(dr, "recipe_Id", string.Empty);
+                cratParam.materialId = DataProcessor.RowValue(dr, "material_Id", string.Empty);
+                return cratParam;
             }
             else
             {
@@ -1824,8 +1822,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe
             {
                 foreach (DataRow dr in dt.Rows)
                 {
-                    Base_RecipeInfo baseRecipeInfo = new Base_RecipeInfo();
-                    baseRecipeInfo = ConvertDataRowToBaseRecipeInfo(dr);
+                    Base_RecipeInfo baseRecipeInfo = ConvertDataRowToBaseRecipeInfo(dr);
 
                     result.Add(baseRecipeInfo);
                 }
@@ -1843,9 +1840,9 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe
             if (dr != null)
             {
                 Base_RecipeInfo baseRecipeInfo = new Base_RecipeInfo();
-                baseRecipeInfo.recipeId = (string)DataProcessor.RowValue(dr, "recipe_Id", string.Empty);
-                baseRecipeInfo.recipeName = (string)DataProcessor.RowValue(dr, "recipe_Name", string.Empty);
-                baseRecipeInfo.recipeType = (string)DataProcessor.RowValue(dr, "recipe_Type", string.Empty);
+                baseRecipeInfo.recipeId = DataProcessor.RowValue(dr, "recipe_Id", string.Empty);
+                baseRecipeInfo.recipeName = DataProcessor.RowValue(dr, "recipe_Name", string.Empty);
+                baseRecipeInfo.recipeType = DataProcessor.RowValue(dr, "recipe_Type", string.Empty);
                 return baseRecipeInfo;
             }
             else
