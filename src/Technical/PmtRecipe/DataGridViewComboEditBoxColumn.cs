@@ -7,8 +7,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe
     {
         public DataGridViewComboEditBoxColumn()
         {
-            DataGridViewComboEditBoxCell comboParemCell = new DataGridViewComboEditBoxCell();
-            this.CellTemplate = comboParemCell;
+            this.CellTemplate = new DataGridViewComboEditBoxCell();
         }
     }
 }

@@ -54,7 +54,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe
                 TreeView _treeView = this._clientGridControl.BaseControl as TreeView;//树列表
                 string recipeName = null;    //配方名称
                 string recipeID = null;     //配方Id
-                Base_RecipeInfo recipeForm = null;//配方实体
+                Base_RecipeInfo recipe = null;//配方实体
                 if (_treeView.SelectedNode == null)
                 {
                     MessageBox.Show("请选择一条要删除的配方!", LanguageHelper.Caption, MessageBoxButtons.OK, MessageBoxIcon.Information);
@@ -80,12 +80,12 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe
                 //删除
                 if (dr == DialogResult.Yes)
                 {
-                    recipeForm = RecipeHelper.GetRecipeById(recipeID);
-                    if (recipeForm != null)
+                    recipe = RecipeHelper.GetRecipeById(recipeID);
+                    if (recipe != null)
                     {
-                        RecipeHelper.DeleteRecipe(recipeForm.recipeId);  //删除配方信息
-                        RecipeHelper.DelWeighByRecipeID(recipeForm.recipeId);//删除对应的称量方式
-                        RecipeHelper.DelCratParamByRecipeId(recipeForm.recipeId);//删除对应的桶秤
+                        RecipeHelper.DeleteRecipe(recipe.recipeId);  //删除配方信息
+                        RecipeHelper.DelWeighByRecipeID(recipe.recipeId);//删除对应的称量方式
+                        RecipeHelper.DelCratParamByRecipeId(recipe.recipeId);//删除对应的桶秤
                         //发送消息,刷新配方管理界面
                         if (OnDeleteRecipe != null)
                         {

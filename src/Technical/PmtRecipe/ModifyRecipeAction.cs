@@ -27,7 +27,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe
             try
             {
                 string recipe_id = null;
-                Base_RecipeInfo bRecipe = null;
+                Base_RecipeInfo recipe = null;
                 List<DbMCControl> dbControlList = GetDbMCControlByKey(DataSourceFactory.MCDbType.Basic, "Base_RecipeInfo");
                 var controlTreeView = dbControlList.Where(x => x.BaseControl is TreeView).FirstOrDefault();
 
@@ -52,10 +52,10 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe
                     _runtime.IsReturn = true;
                     return;
                 }
-                bRecipe = RecipeHelper.GetRecipeById(recipe_id);
-                if (bRecipe != null)
+                recipe = RecipeHelper.GetRecipeById(recipe_id);
+                if (recipe != null)
                 {
-                    FrmRecipe frmRecipe = new FrmRecipe(Entity.ActionType.Modify, bRecipe);
+                    FrmRecipe frmRecipe = new FrmRecipe(Entity.ActionType.Modify, recipe);
                     frmRecipe.ShowDialog(_runtime.BaseControl.MCRoot as Control);
                     if (frmRecipe.DialogResult == DialogResult.OK)
                     {

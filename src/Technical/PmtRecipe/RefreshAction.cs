@@ -31,20 +31,20 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe
             InvokeHelper.OnRefreshRecipe -= Process_Event;
             InvokeHelper.OnRefreshRecipe += Process_Event;
 
-            InsertAction.OnInsertRecipe -= Insert_Event;
-            InsertAction.OnInsertRecipe += Insert_Event;
+            InsertAction.OnInsertRecipe -= RecipeChanged_Event;
+            InsertAction.OnInsertRecipe += RecipeChanged_Event;
 
-            DeleteAction.OnDeleteRecipe -= Insert_Event;
-            DeleteAction.OnDeleteRecipe += Insert_Event;
+            DeleteAction.OnDeleteRecipe -= RecipeChanged_Event;
+            DeleteAction.OnDeleteRecipe += RecipeChanged_Event;
             
-            ModifyRecipeAction.OnModifyRecipe -= Insert_Event;
-            ModifyRecipeAction.OnModifyRecipe += Insert_Event;
+            ModifyRecipeAction.OnModifyRecipe -= RecipeChanged_Event;
+            ModifyRecipeAction.OnModifyRecipe += RecipeChanged_Event;
 
-            SetCratParam.OnSetCratParam -= SetCartPrarm_Event;
-            SetCratParam.OnSetCratParam += SetCartPrarm_Event;
+            SetCratParam.OnSetCratParam -= SetCratParam_Event;
+            SetCratParam.OnSetCratParam += SetCratParam_Event;
 
-            SaveRecipe.SaveAsRecipe -= Insert_Event;
-            SaveRecipe.SaveAsRecipe += Insert_Event;
+            SaveRecipe.SaveAsRecipe -= RecipeChanged_Event;
+            SaveRecipe.SaveAsRecipe += RecipeChanged_Event;
 
            IsFirstRun = false;
             List<DbMCControl> list = GetDbMCControlByKey(DataSourceFactory.MCDbType.Sqlserver, "Base_RecipeInfo");
@@ -122,12 +122,12 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe
                 }
             }
 
-            DataTable dtmdata = RecipeHelper.GetRecipeMaterialInfo("");
+            DataTable materialData = RecipeHelper.GetRecipeMaterialInfo("");
             lock (string.Empty) {
                 if (_materialControl != null && _materialControl.BaseControl != null)
                 {
                     _materialControl.BaseControl.BindDataSource = null;
-                    _materialControl.BaseControl.BindDataSource = dtmdata; 
+                    _materialControl.BaseControl.BindDataSource = materialData; 
                 }
                 else{
                     LoggingService<RefreshAction>.Warn("刷新配方信息失败：物料信息控件为Null...");
@@ -178,7 +178,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe
 
         }
 
-        private void Insert_Event(object sender, EventArgs e) {
+        private void RecipeChanged_Event(object sender, EventArgs e) {
             //Run 因缺少控件提前返回时事件已订阅，无配方树可刷新
             if (_clientGridControl == null)
             {
@@ -186,7 +186,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe
             }
             DoWork();
         }
-        private void SetCartPrarm_Event(object sender, EventArgs e) {
+        private void SetCratParam_Event(object sender, EventArgs e) {
             refresh(_runtime);
             LoggingService<RefreshAction>.Debug("配方管理—刷新配方业务...");
             List<DbMCControl> list = GetDbMCControlByKey(DataSourceFactory.MCDbType.Sqlserver, "Base_RecipeInfo");
@@ -219,7 +219,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe
             }
 
             TreeView treeView = clientGridControl.BaseControl as TreeView;
-            DataGridView materialGridView = cratParamControl.BaseControl as DataGridView;
+            DataGridView cratParamGridView = cratParamControl.BaseControl as DataGridView;
             //本界面未选中配方（如另一个配方管理界面设置了工艺参数），无参数可刷新
             if (treeView.SelectedNode == null)
             {

@@ -28,7 +28,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe
             LoggingService<ModifyRecipeAction>.Debug("配方管理-另存配方...");
             string recipe_id = null;
             List<DbMCControl> dbControlList = null;
-            Base_RecipeInfo bRecipe = null;
+            Base_RecipeInfo recipe = null;
             try
             {
                 dbControlList = GetDbMCControlByKey(DataSourceFactory.MCDbType.Basic, "Base_RecipeInfo");
@@ -50,10 +50,10 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe
                     _runtime.IsReturn = true;
                     return;
                 }
-                bRecipe = RecipeHelper.GetRecipeById(recipe_id);
-                if (bRecipe != null)
+                recipe = RecipeHelper.GetRecipeById(recipe_id);
+                if (recipe != null)
                 {
-                    FrmRecipe frmRecipe = new FrmRecipe(Entity.ActionType.SaveAs, bRecipe);
+                    FrmRecipe frmRecipe = new FrmRecipe(Entity.ActionType.SaveAs, recipe);
                     frmRecipe.ShowDialog(_runtime.BaseControl.MCRoot as Control);
                     if (frmRecipe.DialogResult == DialogResult.OK)
                     {

@@ -15,7 +15,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe
     public class SelectRecipe : ChemicalWeighingAction, IAction
     {
         private RuntimeParameter _runtime;
-        private DbMCControl _recipeGridControl = null;
+        private DbMCControl _materialGridControl = null;
         private DbMCControl _cratParamGridControl = null;
         private Pmt_recipe pmt_Recipe = null;
         private List<Pmt_weigh> pmt_Weighs = null;
@@ -24,19 +24,19 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe
         {
             RunIni(runtime);
             _runtime = runtime;
-            DbMCControl cratParamControl = GetDbMCControlByKey(DataSourceFactory.MCDbType.Basic, "Base_RecipeMaterial").FirstOrDefault();
-            if (cratParamControl == null || !(cratParamControl.BaseControl is DataGridView))
+            DbMCControl materialControl = GetDbMCControlByKey(DataSourceFactory.MCDbType.Basic, "Base_RecipeMaterial").FirstOrDefault();
+            if (materialControl == null || !(materialControl.BaseControl is DataGridView))
             {
                 LoggingService<RefreshAction>.Error("｛配方管理—删除配方｝缺少配方管理控件...");
                 return;
             }
-            _recipeGridControl = cratParamControl;
+            _materialGridControl = materialControl;
             DoWork();
         }
 
         protected void DoWork()
         {
-            DataGridView dgv = _recipeGridControl.BaseControl as DataGridView;
+            DataGridView dgv = _materialGridControl.BaseControl as DataGridView;
             if (dgv.SelectedRows.Count == 1)
             {
                 string material_Id = null;

@@ -14,7 +14,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe
     {
 
         public static event EventHandler OnSetCratParam;
-        private DbMCControl _recipeGridControl = null;
+        private DbMCControl _recipeTreeControl = null;
         private DbMCControl _materialGridControl = null;
 
         private RuntimeParameter _runtime;
@@ -33,7 +33,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe
                 LoggingService<RefreshAction>.Error("｛配方管理—删除配方｝缺少配方树控件...");
                 return;
             }
-            _recipeGridControl = clientGridControl;
+            _recipeTreeControl = clientGridControl;
 
             DbMCControl materialControl = GetDbMCControlByKey(DataSourceFactory.MCDbType.Sqlserver, "Base_RecipeMaterial").FirstOrDefault();
 
@@ -45,7 +45,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe
 
             _materialGridControl = materialControl;
 
-            TreeView tree = _recipeGridControl.BaseControl as TreeView;
+            TreeView tree = _recipeTreeControl.BaseControl as TreeView;
 
             DataGridView gridView = _materialGridControl.BaseControl as DataGridView;
 
