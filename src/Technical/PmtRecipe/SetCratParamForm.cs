@@ -15,8 +15,8 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe
         private String recipeId = null;
         private String materialId = null;
 
-        private List<Base_CratParamInfo> pmt_Materials = null;
-        private List<Base_RecipeCratParam> base_CratParams = null;
+        private List<Base_CratParamInfo> cratParamInfos = null;
+        private List<Base_RecipeCratParam> recipeCratParams = null;
 
         public SetCratParamForm(String recipeId, String materialId)
         {
@@ -26,7 +26,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe
             this.recipeId = recipeId;
             this.materialId = materialId;
 
-            base_CratParams = new List<entity.Base_RecipeCratParam>();
+            recipeCratParams = new List<Base_RecipeCratParam>();
         }
 
         private void Form_Load(object sender, EventArgs e)
@@ -41,7 +41,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe
         /// </summary>
         public void InitCombox()
         {
-            pmt_Materials = PlanHelper.GetAllBaseCratParamInfo();
+            cratParamInfos = PlanHelper.GetAllBaseCratParamInfo();
         }
 
         /// <summary>
@@ -49,8 +49,8 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe
         /// </summary>
         public void InitUi()
         {
-            this.btnOk.Text = this.btnOk.Text = ICSharpCode.Core.StringParser.Parse(ICSharpCode.Core.ResourceService.GetString("Zenrolor_Dialog_btnOK"));
-            this.btnCancel.Text = this.btnCancel.Text = ICSharpCode.Core.StringParser.Parse(ICSharpCode.Core.ResourceService.GetString("Zenrolor_Dialog_btnCancel"));
+            this.btnOk.Text = ICSharpCode.Core.StringParser.Parse(ICSharpCode.Core.ResourceService.GetString("Zenrolor_Dialog_btnOK"));
+            this.btnCancel.Text = ICSharpCode.Core.StringParser.Parse(ICSharpCode.Core.ResourceService.GetString("Zenrolor_Dialog_btnCancel"));
         }
 
         /// <summary>
@@ -99,11 +99,11 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe
             this.DGVMaterialSet.Refresh();
             int count = this.DGVMaterialSet.RowCount;
 
-            if (pmt_Materials != null && pmt_Materials.Count > 0)
+            if (cratParamInfos != null && cratParamInfos.Count > 0)
             {
                 this.DGVMaterialSet.Rows[count - 1].Cells[0].Value = count;
 
-                foreach (var item in pmt_Materials)
+                foreach (var item in cratParamInfos)
                 {
                     (this.DGVMaterialSet.Rows[count - 1].Cells[1] as DataGridViewComboEditBoxCell).Items.Add(item.paramName);
                 }
@@ -130,12 +130,12 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe
         {
             try
             {
-                this.base_CratParams.Clear();
+                this.recipeCratParams.Clear();
 
                 for (int i = 0; i < this.DGVMaterialSet.Rows.Count; i++)
                 {
-                    Base_RecipeCratParam recipeCartParam = new Base_RecipeCratParam();
-                    recipeCartParam.recipeId = this.recipeId;
+                    Base_RecipeCratParam recipeCratParam = new Base_RecipeCratParam();
+                    recipeCratParam.recipeId = this.recipeId;
 
                     for (int j = 1; j < this.DGVMaterialSet.ColumnCount; j++)
                     {
@@ -148,20 +148,20 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe
                             }
 
                             String paramName = this.DGVMaterialSet.Rows[i].Cells[j].Value.ToString();
-                            recipeCartParam.paramName = paramName;
+                            recipeCratParam.paramName = paramName;
                         }
                         else if (j == 2)
                         {
                             if (this.DGVMaterialSet.Rows[i].Cells[j].Value == null)
                             {
-                                MessageBox.Show("未填写[" + recipeCartParam.paramName + "]工艺参数值，请重新填写！", LanguageHelper.Caption, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                                MessageBox.Show("未填写[" + recipeCratParam.paramName + "]工艺参数值，请重新填写！", LanguageHelper.Caption, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                                 return false;
                             }
 
-                            recipeCartParam.paramValue = this.DGVMaterialSet.Rows[i].Cells[j].Value.ToString();
+                            recipeCratParam.paramValue = this.DGVMaterialSet.Rows[i].Cells[j].Value.ToString();
                         }
                     }
-                    base_CratParams.Add(recipeCartParam);
+                    recipeCratParams.Add(recipeCratParam);
                 }
                 return true;
             }
@@ -179,15 +179,15 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe
 
         public void SaveCratParam()
         {
-            if (base_CratParams != null && base_CratParams.Count > 0)
+            if (recipeCratParams != null && recipeCratParams.Count > 0)
             {
-                bool bl = base_CratParams.GroupBy(i => i.paramName).Where(g => g.Count() > 1).Count() >= 1;
-                if (!bl)
+                bool hasDuplicate = recipeCratParams.GroupBy(i => i.paramName).Where(g => g.Count() > 1).Count() >= 1;
+                if (!hasDuplicate)
                 {
                     //删除配方已存在的工艺参数
                     RecipeHelper.DeleteCratParam(recipeId);
 
-                    foreach (var item in base_CratParams)
+                    foreach (var item in recipeCratParams)
                     {
                         item.editUser = UserInfo.Instance.UserName;
                         RecipeHelper.InsertCratParam(item);
