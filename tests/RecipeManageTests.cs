@@ -224,7 +224,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Tests
                 object typed = null;
                 line.Answer("确定", f =>
                 {
-                    var grid = McFind<DataGridView>(f, "DGVMaterialSet");
+                    var grid = McFind<DataGridView>(f, "DGVCratParam");
                     grid.Rows[0].Cells[1].Value = "混料速度1";
                     grid.Rows[0].Cells[2].Value = "30";
                     grid.Rows.Add();
@@ -260,13 +260,13 @@ namespace Zenrolor.Action.ChemicalWeighing.Tests
                 line.Select("dgvRecipeMaterial", 0);
                 Action<Form> twice = f =>
                 {
-                    var grid = McFind<DataGridView>(f, "DGVMaterialSet");
+                    var grid = McFind<DataGridView>(f, "DGVCratParam");
                     grid.Rows.Add();
                     foreach (DataGridViewRow row in grid.Rows) { row.Cells[1].Value = "混料时间"; row.Cells[2].Value = "1"; }
                 };
                 line.Answer("确定", twice);
                 line.Answer("OK");
-                line.Answer("确定", f => McFind<DataGridView>(f, "DGVMaterialSet").Rows[0].Cells[2].Value = null);
+                line.Answer("确定", f => McFind<DataGridView>(f, "DGVCratParam").Rows[0].Cells[2].Value = null);
                 line.Answer("OK");
                 line.Answer("取消");
                 line.Click("btnSetCratParam");

@@ -18,57 +18,57 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe
         private void InitializeComponent()
         {
             this.components = new System.ComponentModel.Container();
-            this.DGVMaterialSet = new System.Windows.Forms.DataGridView();
+            this.DGVCratParam = new System.Windows.Forms.DataGridView();
             this.Index_Id = new System.Windows.Forms.DataGridViewTextBoxColumn();
-            this.ColumnMaterial = new DataGridViewComboEditBoxColumn();
-            this.ColumnSetWeight = new System.Windows.Forms.DataGridViewTextBoxColumn();
+            this.ColumnParamName = new DataGridViewComboEditBoxColumn();
+            this.ColumnParamValue = new System.Windows.Forms.DataGridViewTextBoxColumn();
             this.btnCancel = new System.Windows.Forms.Button();
             this.btnOk = new System.Windows.Forms.Button();
             this.dataGridViewComboEditBoxColumn1 = new DataGridViewComboEditBoxColumn();
-            this.contextMenuStripMaterial = new System.Windows.Forms.ContextMenuStrip(this.components);
+            this.contextMenuStripCratParam = new System.Windows.Forms.ContextMenuStrip(this.components);
             this.toolStripMenuItemAdd = new System.Windows.Forms.ToolStripMenuItem();
             this.toolStripMenuItemDel = new System.Windows.Forms.ToolStripMenuItem();
-            ((System.ComponentModel.ISupportInitialize)(this.DGVMaterialSet)).BeginInit();
-            this.contextMenuStripMaterial.SuspendLayout();
+            ((System.ComponentModel.ISupportInitialize)(this.DGVCratParam)).BeginInit();
+            this.contextMenuStripCratParam.SuspendLayout();
             this.SuspendLayout();
             // 
-            // DGVMaterialSet
+            // DGVCratParam
             // 
-            this.DGVMaterialSet.AllowUserToAddRows = false;
-            this.DGVMaterialSet.AllowUserToDeleteRows = false;
-            this.DGVMaterialSet.AutoSizeColumnsMode = System.Windows.Forms.DataGridViewAutoSizeColumnsMode.Fill;
-            this.DGVMaterialSet.ColumnHeadersHeightSizeMode = System.Windows.Forms.DataGridViewColumnHeadersHeightSizeMode.AutoSize;
-            this.DGVMaterialSet.Columns.AddRange(new System.Windows.Forms.DataGridViewColumn[] {
+            this.DGVCratParam.AllowUserToAddRows = false;
+            this.DGVCratParam.AllowUserToDeleteRows = false;
+            this.DGVCratParam.AutoSizeColumnsMode = System.Windows.Forms.DataGridViewAutoSizeColumnsMode.Fill;
+            this.DGVCratParam.ColumnHeadersHeightSizeMode = System.Windows.Forms.DataGridViewColumnHeadersHeightSizeMode.AutoSize;
+            this.DGVCratParam.Columns.AddRange(new System.Windows.Forms.DataGridViewColumn[] {
             this.Index_Id,
-            this.ColumnMaterial,
-            this.ColumnSetWeight});
-            this.DGVMaterialSet.ContextMenuStrip = this.contextMenuStripMaterial;
-            this.DGVMaterialSet.Location = new System.Drawing.Point(12, 12);
-            this.DGVMaterialSet.Name = "DGVMaterialSet";
-            this.DGVMaterialSet.RowHeadersBorderStyle = System.Windows.Forms.DataGridViewHeaderBorderStyle.Single;
-            this.DGVMaterialSet.RowHeadersWidthSizeMode = System.Windows.Forms.DataGridViewRowHeadersWidthSizeMode.DisableResizing;
-            this.DGVMaterialSet.RowTemplate.Height = 23;
-            this.DGVMaterialSet.SelectionMode = System.Windows.Forms.DataGridViewSelectionMode.FullRowSelect;
-            this.DGVMaterialSet.Size = new System.Drawing.Size(434, 388);
-            this.DGVMaterialSet.TabIndex = 9;
-            this.DGVMaterialSet.RowHeaderMouseClick += new System.Windows.Forms.DataGridViewCellMouseEventHandler(this.DGVMaterialSet_RowHeaderMouseClick);
-            this.DGVMaterialSet.RowsAdded += new System.Windows.Forms.DataGridViewRowsAddedEventHandler(this.DGVMaterialSet_RowsAdded);
+            this.ColumnParamName,
+            this.ColumnParamValue});
+            this.DGVCratParam.ContextMenuStrip = this.contextMenuStripCratParam;
+            this.DGVCratParam.Location = new System.Drawing.Point(12, 12);
+            this.DGVCratParam.Name = "DGVCratParam";
+            this.DGVCratParam.RowHeadersBorderStyle = System.Windows.Forms.DataGridViewHeaderBorderStyle.Single;
+            this.DGVCratParam.RowHeadersWidthSizeMode = System.Windows.Forms.DataGridViewRowHeadersWidthSizeMode.DisableResizing;
+            this.DGVCratParam.RowTemplate.Height = 23;
+            this.DGVCratParam.SelectionMode = System.Windows.Forms.DataGridViewSelectionMode.FullRowSelect;
+            this.DGVCratParam.Size = new System.Drawing.Size(434, 388);
+            this.DGVCratParam.TabIndex = 9;
+            this.DGVCratParam.RowHeaderMouseClick += new System.Windows.Forms.DataGridViewCellMouseEventHandler(this.DGVCratParam_RowHeaderMouseClick);
+            this.DGVCratParam.RowsAdded += new System.Windows.Forms.DataGridViewRowsAddedEventHandler(this.DGVCratParam_RowsAdded);
             // 
             // Index_Id
             // 
             this.Index_Id.HeaderText = "序号";
             this.Index_Id.Name = "Index_Id";
             // 
-            // ColumnMaterial
+            // ColumnParamName
             // 
-            this.ColumnMaterial.HeaderText = "参数名称";
-            this.ColumnMaterial.Name = "ColumnMaterial";
-            this.ColumnMaterial.Resizable = System.Windows.Forms.DataGridViewTriState.True;
+            this.ColumnParamName.HeaderText = "参数名称";
+            this.ColumnParamName.Name = "ColumnParamName";
+            this.ColumnParamName.Resizable = System.Windows.Forms.DataGridViewTriState.True;
             // 
-            // ColumnSetWeight
+            // ColumnParamValue
             // 
-            this.ColumnSetWeight.HeaderText = "参数值";
-            this.ColumnSetWeight.Name = "ColumnSetWeight";
+            this.ColumnParamValue.HeaderText = "参数值";
+            this.ColumnParamValue.Name = "ColumnParamValue";
             // 
             // btnCancel
             // 
@@ -99,14 +99,14 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe
             this.dataGridViewComboEditBoxColumn1.Resizable = System.Windows.Forms.DataGridViewTriState.True;
             this.dataGridViewComboEditBoxColumn1.Width = 131;
             // 
-            // contextMenuStripMaterial
+            // contextMenuStripCratParam
             // 
-            this.contextMenuStripMaterial.ImageScalingSize = new System.Drawing.Size(20, 20);
-            this.contextMenuStripMaterial.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.contextMenuStripCratParam.ImageScalingSize = new System.Drawing.Size(20, 20);
+            this.contextMenuStripCratParam.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.toolStripMenuItemAdd,
             this.toolStripMenuItemDel});
-            this.contextMenuStripMaterial.Name = "contextMenuStripMaterial";
-            this.contextMenuStripMaterial.Size = new System.Drawing.Size(101, 48);
+            this.contextMenuStripCratParam.Name = "contextMenuStripCratParam";
+            this.contextMenuStripCratParam.Size = new System.Drawing.Size(101, 48);
             // 
             // toolStripMenuItemAdd
             // 
@@ -129,26 +129,26 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe
             this.ClientSize = new System.Drawing.Size(458, 450);
             this.Controls.Add(this.btnCancel);
             this.Controls.Add(this.btnOk);
-            this.Controls.Add(this.DGVMaterialSet);
+            this.Controls.Add(this.DGVCratParam);
             this.Name = "SetCratParamForm";
             this.Text = "设置工艺参数";
             this.Load += new System.EventHandler(this.Form_Load);
-            ((System.ComponentModel.ISupportInitialize)(this.DGVMaterialSet)).EndInit();
-            this.contextMenuStripMaterial.ResumeLayout(false);
+            ((System.ComponentModel.ISupportInitialize)(this.DGVCratParam)).EndInit();
+            this.contextMenuStripCratParam.ResumeLayout(false);
             this.ResumeLayout(false);
 
         }
 
         #endregion
 
-        private System.Windows.Forms.DataGridView DGVMaterialSet;
+        private System.Windows.Forms.DataGridView DGVCratParam;
         private System.Windows.Forms.Button btnCancel;
         private System.Windows.Forms.Button btnOk;
         private System.Windows.Forms.DataGridViewTextBoxColumn Index_Id;
-        private DataGridViewComboEditBoxColumn ColumnMaterial;
-        private System.Windows.Forms.DataGridViewTextBoxColumn ColumnSetWeight;
+        private DataGridViewComboEditBoxColumn ColumnParamName;
+        private System.Windows.Forms.DataGridViewTextBoxColumn ColumnParamValue;
         private DataGridViewComboEditBoxColumn dataGridViewComboEditBoxColumn1;
-        private System.Windows.Forms.ContextMenuStrip contextMenuStripMaterial;
+        private System.Windows.Forms.ContextMenuStrip contextMenuStripCratParam;
         private System.Windows.Forms.ToolStripMenuItem toolStripMenuItemAdd;
         private System.Windows.Forms.ToolStripMenuItem toolStripMenuItemDel;
     }

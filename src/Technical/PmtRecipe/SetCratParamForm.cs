@@ -64,53 +64,53 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe
             {
                 for (int i = 0; i < dt.Rows.Count; i++)
                 {
-                    this.DGVMaterialSet.Rows.Add();
+                    this.DGVCratParam.Rows.Add();
 
-                    for (int j = 0; j < this.DGVMaterialSet.ColumnCount; j++)
+                    for (int j = 0; j < this.DGVCratParam.ColumnCount; j++)
                     {
                         if (j == 0)
                         {
-                            this.DGVMaterialSet.Rows[i].Cells[j].Value = dt.Rows[i][0].ToString();
+                            this.DGVCratParam.Rows[i].Cells[j].Value = dt.Rows[i][0].ToString();
                         }
                         else if (j == 1)
                         {
-                            this.DGVMaterialSet.Rows[i].Cells[j].Value = dt.Rows[i][2].ToString();
+                            this.DGVCratParam.Rows[i].Cells[j].Value = dt.Rows[i][2].ToString();
                         }
                         else if (j == 2)
                         {
-                            this.DGVMaterialSet.Rows[i].Cells[j].Value = dt.Rows[i][5].ToString();
+                            this.DGVCratParam.Rows[i].Cells[j].Value = dt.Rows[i][5].ToString();
                         }
                     }
                 }
             }
             else
             {
-                this.DGVMaterialSet.Rows.Add();
+                this.DGVCratParam.Rows.Add();
             }
         }
 
-        private void DGVMaterialSet_RowHeaderMouseClick(object sender, DataGridViewCellMouseEventArgs e)
+        private void DGVCratParam_RowHeaderMouseClick(object sender, DataGridViewCellMouseEventArgs e)
         {
-            this.DGVMaterialSet.Rows.Add();
+            this.DGVCratParam.Rows.Add();
         }
 
-        private void DGVMaterialSet_RowsAdded(object sender, DataGridViewRowsAddedEventArgs e)
+        private void DGVCratParam_RowsAdded(object sender, DataGridViewRowsAddedEventArgs e)
         {
-            this.DGVMaterialSet.Refresh();
-            int count = this.DGVMaterialSet.RowCount;
+            this.DGVCratParam.Refresh();
+            int count = this.DGVCratParam.RowCount;
 
             if (cratParamInfos != null && cratParamInfos.Count > 0)
             {
-                this.DGVMaterialSet.Rows[count - 1].Cells[0].Value = count;
+                this.DGVCratParam.Rows[count - 1].Cells[0].Value = count;
 
                 foreach (var item in cratParamInfos)
                 {
-                    (this.DGVMaterialSet.Rows[count - 1].Cells[1] as DataGridViewComboEditBoxCell).Items.Add(item.paramName);
+                    (this.DGVCratParam.Rows[count - 1].Cells[1] as DataGridViewComboEditBoxCell).Items.Add(item.paramName);
                 }
             }
 
-            this.DGVMaterialSet.Rows[count - 1].HeaderCell.Value = "+";
-            this.DGVMaterialSet.CurrentCell = this.DGVMaterialSet[1, count - 1];
+            this.DGVCratParam.Rows[count - 1].HeaderCell.Value = "+";
+            this.DGVCratParam.CurrentCell = this.DGVCratParam[1, count - 1];
         }
 
         private void btnOk_Click(object sender, EventArgs e)
@@ -132,33 +132,33 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe
             {
                 this.recipeCratParams.Clear();
 
-                for (int i = 0; i < this.DGVMaterialSet.Rows.Count; i++)
+                for (int i = 0; i < this.DGVCratParam.Rows.Count; i++)
                 {
                     Base_RecipeCratParam recipeCratParam = new Base_RecipeCratParam();
                     recipeCratParam.recipeId = this.recipeId;
 
-                    for (int j = 1; j < this.DGVMaterialSet.ColumnCount; j++)
+                    for (int j = 1; j < this.DGVCratParam.ColumnCount; j++)
                     {
                         if (j == 1)
                         {
-                            if (this.DGVMaterialSet.Rows[i].Cells[j].Value == null)
+                            if (this.DGVCratParam.Rows[i].Cells[j].Value == null)
                             {
                                 MessageBox.Show("未选择工艺参数名称，请重新填写！", LanguageHelper.Caption, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                                 return false;
                             }
 
-                            String paramName = this.DGVMaterialSet.Rows[i].Cells[j].Value.ToString();
+                            String paramName = this.DGVCratParam.Rows[i].Cells[j].Value.ToString();
                             recipeCratParam.paramName = paramName;
                         }
                         else if (j == 2)
                         {
-                            if (this.DGVMaterialSet.Rows[i].Cells[j].Value == null)
+                            if (this.DGVCratParam.Rows[i].Cells[j].Value == null)
                             {
                                 MessageBox.Show("未填写[" + recipeCratParam.paramName + "]工艺参数值，请重新填写！", LanguageHelper.Caption, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                                 return false;
                             }
 
-                            recipeCratParam.paramValue = this.DGVMaterialSet.Rows[i].Cells[j].Value.ToString();
+                            recipeCratParam.paramValue = this.DGVCratParam.Rows[i].Cells[j].Value.ToString();
                         }
                     }
                     recipeCratParams.Add(recipeCratParam);
@@ -210,7 +210,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe
         /// </summary>
         private void toolStripMenuItemAdd_Click(object sender, EventArgs e)
         {
-            this.DGVMaterialSet.Rows.Add();
+            this.DGVCratParam.Rows.Add();
         }
 
         /// <summary>
@@ -218,9 +218,9 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe
         /// </summary>
         private void toolStripMenuItemDel_Click(object sender, EventArgs e)
         {
-            if (this.DGVMaterialSet.CurrentCell != null)
+            if (this.DGVCratParam.CurrentCell != null)
             {
-                this.DGVMaterialSet.Rows.RemoveAt(this.DGVMaterialSet.CurrentRow.Index);
+                this.DGVCratParam.Rows.RemoveAt(this.DGVCratParam.CurrentRow.Index);
             }
         }
 
