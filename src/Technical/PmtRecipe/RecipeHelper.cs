@@ -969,8 +969,8 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe
         /// <summary>
         /// 插入配方称量
         /// </summary>
-        /// <param name="pmt_Weigh">配方称量<see cref="Base_RecipeMaterial"/></param>
-        public static void InsertWeigh(Base_RecipeMaterial pmt_Weigh)
+        /// <param name="recipeMaterial">配方称量<see cref="Base_RecipeMaterial"/></param>
+        public static void InsertWeigh(Base_RecipeMaterial recipeMaterial)
         {
             DbHelper dbHelper = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.SERVER);
             if (dbHelper == null)
@@ -981,7 +981,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe
             dbHelper.CommandType = CommandType.Text;
 
             string sql = string.Empty;
-            if (!IsExistsRecipeMaterial(pmt_Weigh.recipeId, pmt_Weigh.materialName))
+            if (!IsExistsRecipeMaterial(recipeMaterial.recipeId, recipeMaterial.materialName))
             {
                 //执行插入操作
                 sql = @"insert into Base_RecipeMaterial (recipe_Id, material_Id, material_Nme, material_Weight, put_Time, edit_User) 
@@ -989,12 +989,12 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe
 
                 dbHelper.ClearParameter();
                 dbHelper.CommandText = sql;
-                dbHelper.AddParameter("@recipe_Id", pmt_Weigh.recipeId);
-                dbHelper.AddParameter("@material_Id", pmt_Weigh.materialId);
-                dbHelper.AddParameter("@material_Nme", pmt_Weigh.materialName);
-                dbHelper.AddParameter("@material_Weight", pmt_Weigh.materialWeight);
-                dbHelper.AddParameter("@put_Time", pmt_Weigh.putTime);
-                dbHelper.AddParameter("@edit_User", pmt_Weigh.editUser);
+                dbHelper.AddParameter("@recipe_Id", recipeMaterial.recipeId);
+                dbHelper.AddParameter("@material_Id", recipeMaterial.materialId);
+                dbHelper.AddParameter("@material_Nme", recipeMaterial.materialName);
+                dbHelper.AddParameter("@material_Weight", recipeMaterial.materialWeight);
+                dbHelper.AddParameter("@put_Time", recipeMaterial.putTime);
+                dbHelper.AddParameter("@edit_User", recipeMaterial.editUser);
             }
             else
             {
@@ -1002,9 +1002,9 @@ namespace Zenrolor.Action.ChemicalWeighing.Technical.PmtRecipe
                 sql = @"update Base_RecipeMaterial set material_Weight=@material_Weight where recipe_Id = @recipe_Id and material_Nme = @material_Nme ";
                 dbHelper.ClearParameter();
                 dbHelper.CommandText = sql;
-                dbHelper.AddParameter("@recipe_Id", pmt_Weigh.recipeId);
-                dbHelper.AddParameter("@material_Nme", pmt_Weigh.materialName);
-                dbHelper.AddParameter("@material_Weight", pmt_Weigh.materialWeight);
+                dbHelper.AddParameter("@recipe_Id", recipeMaterial.recipeId);
+                dbHelper.AddParameter("@material_Nme", recipeMaterial.materialName);
+                dbHelper.AddParameter("@material_Weight", recipeMaterial.materialWeight);
             }
 
             dbHelper.ExecuteNonQuery();
