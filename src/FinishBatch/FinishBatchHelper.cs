@@ -366,7 +366,7 @@ namespace Zenrolor.Action.ChemicalWeighing.FinishBatch
                           bscGFAAct && bsc3thSet && bsc3thAct && bscLevel && bscFillTime && bscSpeed1 && bscSpeed2 && bscTime &&
                           bscVCC2thSet && bscVCC2thAct && bscGFA2thSet && bscGFA2thAct))
                     {
-                        LoggingService<GHFinshBatchHelper>.Warn("生产数据存盘失败：读取PLC设备变量数据失败！");
+                        LoggingService<GHFinishBatchHelper>.Warn("生产数据存盘失败：读取PLC设备变量数据失败！");
                         return;
                     }
 
@@ -444,16 +444,16 @@ namespace Zenrolor.Action.ChemicalWeighing.FinishBatch
                     }
                     catch (Exception ex)
                     {
-                        LoggingService<GHFinshBatchHelper>.Error(string.Format("物料称量存盘异常：{0}", ex.Message), ex);
+                        LoggingService<GHFinishBatchHelper>.Error(string.Format("物料称量存盘异常：{0}", ex.Message), ex);
                     }
 
-                    LoggingService<GHFinshBatchHelper>.Debug("数据存盘_PLC物料数据写入数据库处理完毕!");
+                    LoggingService<GHFinishBatchHelper>.Debug("数据存盘_PLC物料数据写入数据库处理完毕!");
 
                     bool plcRes =
                         BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_RpSaved, 1);
                     if (!plcRes)
                     {
-                        LoggingService<GHFinshBatchHelper>.Debug("数据存盘后写入反馈信号失败!");
+                        LoggingService<GHFinishBatchHelper>.Debug("数据存盘后写入反馈信号失败!");
                     }
                     //修改实际数量
                     if (entity.PlanId != "")
@@ -481,7 +481,7 @@ namespace Zenrolor.Action.ChemicalWeighing.FinishBatch
             }
             catch (Exception e)
             {
-                LoggingService<GHFinshBatchHelper>.Error(string.Format("生产数据存盘异常：{0}", e.Message), e);
+                LoggingService<GHFinishBatchHelper>.Error(string.Format("生产数据存盘异常：{0}", e.Message), e);
             }
         }
     }

@@ -10,7 +10,7 @@ namespace Zenrolor.Action.ChemicalWeighing.FinishBatch
     /// <summary>
     /// 高混存盘处理业务
     /// </summary>
-    public class GHFinshBatchHelper
+    public class GHFinishBatchHelper
     {
         /// <summary>
         /// 数据存盘
@@ -56,7 +56,7 @@ namespace Zenrolor.Action.ChemicalWeighing.FinishBatch
                     if (!(bscPlanId && bscCode && bscFinishedNum && bscRow && bscCol && bscVCCSet && bscVCCAct && bscGFASet &&
                           bscGFAAct && bsc3thSet && bsc3thAct && bscLevel && bscFillTime && bscSpeed1 && bscSpeed2 && bscTime))
                     {
-                        LoggingService<GHFinshBatchHelper>.Warn("数据存盘失败：读取PLC设备变量数据失败！");
+                        LoggingService<GHFinishBatchHelper>.Warn("数据存盘失败：读取PLC设备变量数据失败！");
                         return;
                     }
                     
@@ -79,13 +79,13 @@ namespace Zenrolor.Action.ChemicalWeighing.FinishBatch
                     entity.RecordTime = DateTime.Now;
 
                     LotSaveHelper.InsertGHSaveData(entity);
-                    LoggingService<GHFinshBatchHelper>.Debug("数据存盘_PLC物料数据写入数据库处理完毕!");
+                    LoggingService<GHFinishBatchHelper>.Debug("数据存盘_PLC物料数据写入数据库处理完毕!");
 
                     bool plcRes =
                         BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_RpSaved, 1);
                     if (!plcRes)
                     {
-                        LoggingService<GHFinshBatchHelper>.Debug("数据存盘后写入反馈信号失败!");
+                        LoggingService<GHFinishBatchHelper>.Debug("数据存盘后写入反馈信号失败!");
                     }
 
                     //更新生产计划实际方量
@@ -109,7 +109,7 @@ namespace Zenrolor.Action.ChemicalWeighing.FinishBatch
             }
             catch (Exception e)
             {
-                LoggingService<GHFinshBatchHelper>.Error(string.Format("数据存盘异常：{0}", e.Message), e);
+                LoggingService<GHFinishBatchHelper>.Error(string.Format("数据存盘异常：{0}", e.Message), e);
             }
         }
     }
