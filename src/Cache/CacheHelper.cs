@@ -61,10 +61,10 @@ namespace Zenrolor.Action.ChemicalWeighing.Cache
                         List<SimpleAlarmInfo> list = new List<SimpleAlarmInfo>();
                         foreach (PmtAlarmInfo info in GetPmtAlarmInfoList())
                         {
-                            if (!list.Exists(x => x.AlramPLC == info.AlarmPLC && x.AlarmBlock == info.AlarmBlock && x.AlarmAddress == info.AlarmAddress))
+                            if (!list.Exists(x => x.AlarmPLC == info.AlarmPLC && x.AlarmBlock == info.AlarmBlock && x.AlarmAddress == info.AlarmAddress))
                             {
                                 SimpleAlarmInfo simpleAlarmInfo = new SimpleAlarmInfo();
-                                simpleAlarmInfo.AlramPLC = info.AlarmPLC;
+                                simpleAlarmInfo.AlarmPLC = info.AlarmPLC;
                                 simpleAlarmInfo.AlarmBlock = info.AlarmBlock;
                                 simpleAlarmInfo.AlarmAddress = info.AlarmAddress;
                                 list.Add(simpleAlarmInfo);

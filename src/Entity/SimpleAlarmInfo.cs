@@ -7,11 +7,11 @@ namespace Zenrolor.Action.ChemicalWeighing.Entity
     {
         private bool[] _isSaveAlarm = new bool[16];
 
-        private string _alramPLC;
-        public string AlramPLC
+        private string _alarmPLC;
+        public string AlarmPLC
         {
-            get { return _alramPLC; }
-            set { _alramPLC = value; }
+            get { return _alarmPLC; }
+            set { _alarmPLC = value; }
         }
         private string _alarmBlock;
         public string AlarmBlock

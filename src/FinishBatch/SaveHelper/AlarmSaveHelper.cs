@@ -37,7 +37,7 @@ namespace Zenrolor.Action.ChemicalWeighing.FinishBatch.SaveHelper
                 {
                     foreach (SimpleAlarmInfo simpleAlarmInfo in blockWordList)
                     {
-                        if (simpleAlarmInfo.AlramPLC == a.AlarmPLC && simpleAlarmInfo.AlarmBlock == a.AlarmBlock)
+                        if (simpleAlarmInfo.AlarmPLC == a.AlarmPLC && simpleAlarmInfo.AlarmBlock == a.AlarmBlock)
                         {
                             simpleAlarmInfo.AlarmData = data[simpleAlarmInfo.AlarmAddress - a.Start];
                             simpleAlarmInfo.AlarmData = DataProcessor.Swap(simpleAlarmInfo.AlarmData);
@@ -59,7 +59,7 @@ namespace Zenrolor.Action.ChemicalWeighing.FinishBatch.SaveHelper
                     //处理情景1：原来是报警状态，处理完毕后，变成未报警状态（应该产生一条报警清除数据）
                     if (alarmInfoBlock.IsSaveAlarm[i] && BinaryValue[i] == 0)//原来是报警状态，处理完毕后，变成未报警状态
                     {
-                        PmtAlarmInfo alarmInfo = CacheHelper.GetPmtAlarmInfoFromCache(alarmInfoBlock.AlramPLC, alarmInfoBlock.AlarmBlock, alarmInfoBlock.AlarmAddress, i);
+                        PmtAlarmInfo alarmInfo = CacheHelper.GetPmtAlarmInfoFromCache(alarmInfoBlock.AlarmPLC, alarmInfoBlock.AlarmBlock, alarmInfoBlock.AlarmAddress, i);
                         if (alarmInfo != null)
                         {
                             AlarmHelper.UpdateAlarmLogData(alarmInfo.Alarm_ID, DateTime.Now.ToString());
@@ -88,7 +88,7 @@ namespace Zenrolor.Action.ChemicalWeighing.FinishBatch.SaveHelper
                     if (!alarmInfoBlock.IsSaveAlarm[i] && BinaryValue[i] == 1)//原来是未报警状态，处理完毕后，变成报警状态
                     {
                         alarmInfoBlock.IsSaveAlarm[i] = true;
-                        PmtAlarmInfo alarmInfo = CacheHelper.GetPmtAlarmInfoFromCache(alarmInfoBlock.AlramPLC, alarmInfoBlock.AlarmBlock, alarmInfoBlock.AlarmAddress, i);
+                        PmtAlarmInfo alarmInfo = CacheHelper.GetPmtAlarmInfoFromCache(alarmInfoBlock.AlarmPLC, alarmInfoBlock.AlarmBlock, alarmInfoBlock.AlarmAddress, i);
                         if (alarmInfo != null)
                         {
                             LR_Alarmlog tmpAlarmData = new LR_Alarmlog();
