@@ -26,7 +26,6 @@ namespace Zenrolor.Action.ChemicalWeighing.FinishBatch
         {
             try
             {
-                bool isWriteSuccess = true;
                 int start = 0; //数据起始位
                 string lr_lotRunName = string.Empty; //基础报表数据数据变量名称集合
                 string lr_weighRunName = string.Empty; //物料数据数据变量名称集合
@@ -238,7 +237,7 @@ namespace Zenrolor.Action.ChemicalWeighing.FinishBatch
                     for (int i = 0; i < reader.ThisCount; i++)
                     {
                         var lr_weigh = new LR_weigh();
-                        bool cc = false;
+                        bool hasBin = false;
                         foreach (PlcRecipeReaderItem readerItem in reader.ItemList)
                         {
                             int[] v = new int[readerItem.ValueLen];
@@ -250,11 +249,11 @@ namespace Zenrolor.Action.ChemicalWeighing.FinishBatch
                             if (readerItem.PlcFiledName == "Read_BinNo" && readerItem.ValueLen == 1)
                                 if (readerItem.SetValue[0] != 0)
                                 {
-                                    cc = true;
+                                    hasBin = true;
                                 }
                         }
 
-                        if (cc)
+                        if (hasBin)
                         {
                              lr_weigh.Dosing_id = 0;
                              lr_weigh.Plan_id = lr_lot.Plan_id;
@@ -397,7 +396,7 @@ namespace Zenrolor.Action.ChemicalWeighing.FinishBatch
                     //记录批次最终数据
                     try
                     {
-                        List<Technical.PmtRecipe.entity.Base_MaterialInfo> mList = MaterialManage.MaterialHelper.getMaterialList();
+                        List<Technical.PmtRecipe.entity.Base_MaterialInfo> materialList = MaterialManage.MaterialHelper.getMaterialList();
 
                         //母胶、增强炭黑、
                         LR_weigh entity1 = new LR_weigh();
@@ -406,7 +405,7 @@ namespace Zenrolor.Action.ChemicalWeighing.FinishBatch
                         entity1.Weight_ID = 1;
                         entity1.Serial_Num = intGH_PC_SaveFinishedNum[0];
                         entity1.Batch_Number = intGH_PC_SaveCol[0].ToString();
-                        entity1.Material_Code = mList[0].materialId;
+                        entity1.Material_Code = materialList[0].materialId;
                         entity1.Real_Weight = DataProcessor.ToSiemensFloat(intGH_PC_SaveVCCAct);
                         entity1.Real_Error = DataProcessor.ToSiemensFloat(intGH_PC_SaveVCCSet) - entity1.Real_Weight;
                         entity1.Waste_Time = intGH_PC_SaveTime[0];
@@ -420,7 +419,7 @@ namespace Zenrolor.Action.ChemicalWeighing.FinishBatch
                         entity2.Weight_ID = 2;
                         entity2.Serial_Num = intGH_PC_SaveFinishedNum[0];
                         entity2.Batch_Number = intGH_PC_SaveCol[0].ToString();
-                        entity2.Material_Code = mList[1].materialId;
+                        entity2.Material_Code = materialList[1].materialId;
                         entity2.Real_Weight = DataProcessor.ToSiemensFloat(intGH_PC_SaveGFAAct);
                         entity2.Real_Error = DataProcessor.ToSiemensFloat(intGH_PC_SaveGFASet) - entity2.Real_Weight;
                         entity2.Waste_Time = intGH_PC_SaveTime[0];
@@ -434,7 +433,7 @@ namespace Zenrolor.Action.ChemicalWeighing.FinishBatch
                         entity3.Weight_ID = 3;
                         entity3.Serial_Num = intGH_PC_SaveFinishedNum[0];
                         entity3.Batch_Number = intGH_PC_SaveCol[0].ToString();
-                        entity3.Material_Code = mList[2].materialId;
+                        entity3.Material_Code = materialList[2].materialId;
                         entity3.Real_Weight = DataProcessor.ToSiemensFloat(intGH_PC_Save3thAct);
                         entity3.Real_Error = DataProcessor.ToSiemensFloat(intGH_PC_Save3thSet) - entity3.Real_Weight;
                         entity3.Waste_Time = intGH_PC_SaveTime[0];
@@ -458,18 +457,18 @@ namespace Zenrolor.Action.ChemicalWeighing.FinishBatch
                     //修改实际数量
                     if (entity.PlanId != "")
                     {
-                        var baseplanfromplc = PlanHelper.getPlanInfoByPlanId(entity.PlanId);
-                        baseplanfromplc.real_Amount = (int)entity.SaveFinishedNum * (int)entity.SaveCol;
-                        baseplanfromplc.update_Time = DateTime.Now;
-                        if (baseplanfromplc.plan_Amount != entity.SaveFinishedNum * entity.SaveCol)
+                        var plan = PlanHelper.getPlanInfoByPlanId(entity.PlanId);
+                        plan.real_Amount = entity.SaveFinishedNum * entity.SaveCol;
+                        plan.update_Time = DateTime.Now;
+                        if (plan.plan_Amount != entity.SaveFinishedNum * entity.SaveCol)
                         {
-                            PlanHelper.UpdatePlanInfo(baseplanfromplc);
+                            PlanHelper.UpdatePlanInfo(plan);
                         }
                         else
                         {
-                            baseplanfromplc.plan_endTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
-                            baseplanfromplc.plan_State = 2;
-                            PlanHelper.UpdatePlanInfo(baseplanfromplc);
+                            plan.plan_endTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+                            plan.plan_State = 2;
+                            PlanHelper.UpdatePlanInfo(plan);
                         }
 
                         if (GHOnUpdatePlanStateFromPlc != null)

@@ -91,18 +91,18 @@ namespace Zenrolor.Action.ChemicalWeighing.FinishBatch
                     //更新生产计划实际方量
                     if (entity.PlanId != "")
                     {
-                            var baseplanfromplc = PlanHelper.getPlanInfoByPlanId(entity.PlanId);
-                            baseplanfromplc.real_Amount = entity.SaveFinishedNum;
-                            baseplanfromplc.update_Time = DateTime.Now;
-                            if (baseplanfromplc.plan_Amount != entity.SaveFinishedNum)
+                            var plan = PlanHelper.getPlanInfoByPlanId(entity.PlanId);
+                            plan.real_Amount = entity.SaveFinishedNum;
+                            plan.update_Time = DateTime.Now;
+                            if (plan.plan_Amount != entity.SaveFinishedNum)
                             {
-                                PlanHelper.UpdateBasePlanStateInfo(baseplanfromplc);
+                                PlanHelper.UpdateBasePlanStateInfo(plan);
                             }
                             else
                             {
-                                baseplanfromplc.plan_endTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
-                                baseplanfromplc.plan_State = 2;
-                                PlanHelper.UpdateBasePlanStateInfo(baseplanfromplc);
+                                plan.plan_endTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+                                plan.plan_State = 2;
+                                PlanHelper.UpdateBasePlanStateInfo(plan);
                             }
                     }
                 }
