@@ -276,8 +276,8 @@ namespace Zenrolor.Action.ChemicalWeighing
                                 // 根据PLC的数据变量名称何运行软件里边注册的变量
                                 if (data.KeyName == equipKey || (!string.IsNullOrEmpty(data.RunName) && data.RunName == runName))
                                 {
-                                    int x;
-                                    if (int.TryParse(group.Block.ToString(), out x))
+                                    int block;
+                                    if (int.TryParse(group.Block.ToString(), out block))
                                     {
                                         write.Append("]shifting=[").Append((group.Start + data.Start + shifting).ToString());
                                         write.Append("]dataLen=[").Append(dataValue.Length);
@@ -320,10 +320,10 @@ namespace Zenrolor.Action.ChemicalWeighing
                                             object oldDataValue = 0;
                                             if (data.Len == 1)
                                             {
-                                                int[] oldDlyValue = null;
-                                                if (PlcRead(data.KeyName, out oldDlyValue))
+                                                int[] oldValues = null;
+                                                if (PlcRead(data.KeyName, out oldValues))
                                                 {
-                                                    oldDataValue = oldDlyValue[0];
+                                                    oldDataValue = oldValues[0];
                                                     oldDataValue = DataProcessor.Swap(short.Parse(oldDataValue.ToString()));//交换高低位
                                                 }
                                                 else
@@ -334,16 +334,16 @@ namespace Zenrolor.Action.ChemicalWeighing
                                             }
                                             else if (data.Len == 2)
                                             {
-                                                int[] oldDlyValue = null;
-                                                if (PlcRead(data.KeyName, out oldDlyValue))
+                                                int[] oldValues = null;
+                                                if (PlcRead(data.KeyName, out oldValues))
                                                 {
                                                     if (item.Main.Brand == "Siemens")
                                                     {
-                                                         oldDataValue = DataProcessor.ToSiemensInt32(oldDlyValue);
+                                                         oldDataValue = DataProcessor.ToSiemensInt32(oldValues);
                                                     }
                                                     else
                                                     {
-                                                         oldDataValue = DataProcessor.ToInt32(oldDlyValue);
+                                                         oldDataValue = DataProcessor.ToInt32(oldValues);
                                                     }
                                                 }
                                                 else
@@ -378,7 +378,7 @@ namespace Zenrolor.Action.ChemicalWeighing
                                             }
 
                                             //写入PLC
-                                            if (item.Write(x, group.Start + data.Start + shifting, newData))
+                                            if (item.Write(block, group.Start + data.Start + shifting, newData))
                                             {
                                                 write.Append("[true]");
                                                 return true;
@@ -388,7 +388,7 @@ namespace Zenrolor.Action.ChemicalWeighing
                                         }
 
 
-                                        if (item.Write(x, group.Start + data.Start + shifting, dataValue))
+                                        if (item.Write(block, group.Start + data.Start + shifting, dataValue))
                                         {
                                             write.Append("[true]");
                                             return true;
@@ -415,9 +415,9 @@ namespace Zenrolor.Action.ChemicalWeighing
                 
                 if (isOutFlag == null || isOutFlag.Length == 0 || isOutFlag[0] == true)
                 {
-                    const string defaultBbWrite = "equipKey=[]runName=[]No Find";
+                    const string emptyWriteLog = "equipKey=[]runName=[]No Find";
                     //判断是否有内容
-                    if (write.Length > defaultBbWrite.Length)
+                    if (write.Length > emptyWriteLog.Length)
                     {
                         LoggingService<BasePlcHelper>.Debug(write.AppendLine("...").ToString());
                     }
@@ -480,26 +480,26 @@ namespace Zenrolor.Action.ChemicalWeighing
         public bool PlcWriteByDataKey(DataKeyValue dataKey, string dataValue)
         {
             //注意：如果采用IO.STRING类型，长度必需保存和PLC的一致,每次都采用数据类型里边定义的长度，避免长度不一致
-            object[] ioDataP
+            object[] plcData
                 = null;
 
-            ioDataP = new object[dataKey.EquipData.Len];
-            for (int i = 0; i < ioDataP.Length; i++)
+            plcData = new object[dataKey.EquipData.Len];
+            for (int i = 0; i < plcData.Length; i++)
             {
-                ioDataP[i] = 0;
+                plcData[i] = 0;
             }
 
             object[] result = DataProcessor.ToPLCDataArray(dataValue);
 
-            if (result.Length > ioDataP.Length)
+            if (result.Length > plcData.Length)
             {
-                Array.Copy(result, ioDataP, ioDataP.Length);
+                Array.Copy(result, plcData, plcData.Length);
             }
             else
             {
-                Array.Copy(result, ioDataP, result.Length);
+                Array.Copy(result, plcData, result.Length);
             }
-            return PlcWriteByDataKey(dataKey, ioDataP);
+            return PlcWriteByDataKey(dataKey, plcData);
         }
 
 
@@ -525,11 +525,11 @@ namespace Zenrolor.Action.ChemicalWeighing
             }
             if (Zenrolor.Equips.Factory.Instance.AllEquips[equipKey].Main.Brand.Equals("Siemens", StringComparison.CurrentCultureIgnoreCase))
             {
-                return PlcWriteByDataKey(dataKey, 0, (object[])DataProcessor.ToSiemensPLCDataArray(dataValue));
+                return PlcWriteByDataKey(dataKey, 0, DataProcessor.ToSiemensPLCDataArray(dataValue));
             }
             else
             {
-                return PlcWriteByDataKey(dataKey, 0, (object[])DataProcessor.ToPLCDataArray(dataValue));
+                return PlcWriteByDataKey(dataKey, 0, DataProcessor.ToPLCDataArray(dataValue));
             }
         }
         public bool PlcWriteFloatByDataKey(DataKeyValue dataKey, float dataValue, bool isOutLog)
@@ -541,11 +541,11 @@ namespace Zenrolor.Action.ChemicalWeighing
             }
             if (Zenrolor.Equips.Factory.Instance.AllEquips[equipKey].Main.Brand.Equals("Siemens", StringComparison.CurrentCultureIgnoreCase))
             {
-                return PlcWriteByDataKey(dataKey, 0, (object[])DataProcessor.ToSiemensPLCDataArray(dataValue), isOutLog);
+                return PlcWriteByDataKey(dataKey, 0, DataProcessor.ToSiemensPLCDataArray(dataValue), isOutLog);
             }
             else
             {
-                return PlcWriteByDataKey(dataKey, 0, (object[])DataProcessor.ToPLCDataArray(dataValue), isOutLog);
+                return PlcWriteByDataKey(dataKey, 0, DataProcessor.ToPLCDataArray(dataValue), isOutLog);
             }
         }
 
