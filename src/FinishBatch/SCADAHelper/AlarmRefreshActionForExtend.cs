@@ -14,8 +14,8 @@ namespace Zenrolor.Action.ChemicalWeighing.FinishBatch.SCADAHelper
 
         private RuntimeParameter _runtime;
 
-        private Zenrolor.Controls.Base.IBaseControl _clientGridControl = null;//计划控件
-        private Zenrolor.Controls.Base.IBaseControl _clientAlarmInfoControl = null;//无报警信息控件
+        private Zenrolor.Controls.Base.IBaseControl _clientGridControl = null;//报警网格控件
+        private Zenrolor.Controls.Base.IBaseControl _clientAlarmInfoControl = null;//报警信息控件
         
 
         /// <summary>方案刷新通知（外部指令所引发）</summary>
@@ -40,10 +40,10 @@ namespace Zenrolor.Action.ChemicalWeighing.FinishBatch.SCADAHelper
             SaveHelper.AlarmSaveHelper.OnAlarmSaveExtend -= new EventHandler(Process_Event);
             SaveHelper.AlarmSaveHelper.OnAlarmSaveExtend += new EventHandler(Process_Event);
 
-            Controls.Base.IBaseControl planControl = null;
-            Controls.Base.IBaseControl noAlarmControl = null;
+            Controls.Base.IBaseControl gridControl = null;
+            Controls.Base.IBaseControl alarmInfoControl = null;
 
-            bool isFindPlan = false;
+            bool isFindGrid = false;
             bool isFindAlarm = false;
 
             foreach (Controls.Base.IBaseControl c in base.GetAllMCControls())
@@ -54,28 +54,28 @@ namespace Zenrolor.Action.ChemicalWeighing.FinishBatch.SCADAHelper
                 }
                 if (c.MCKey == "alarmDG")
                 {
-                    planControl = c;
-                    isFindPlan = true;
+                    gridControl = c;
+                    isFindGrid = true;
                 }
                 if (c.MCKey == "alarmInfoList")
                 {
-                    noAlarmControl = c;
+                    alarmInfoControl = c;
                     isFindAlarm = true;
                 }
 
-                if (isFindPlan && isFindAlarm)
+                if (isFindGrid && isFindAlarm)
                 {
                     break;
                 }
             }
 
-            if (planControl == null || !(planControl is System.Windows.Forms.DataGridView))
+            if (gridControl == null || !(gridControl is System.Windows.Forms.DataGridView))
             {
                 ICSharpCode.Core.LoggingService<AlarmRefreshActionForExtend>.Error("｛当班计划—刷新计划｝缺少本机台计划网格控件...");
             }
 
-            _clientGridControl = planControl;//计划控件
-            _clientAlarmInfoControl = noAlarmControl;//无报警信息控件
+            _clientGridControl = gridControl;//报警网格控件
+            _clientAlarmInfoControl = alarmInfoControl;//报警信息控件
 
             DoWork();
         }
