@@ -15,7 +15,7 @@ namespace Zenrolor.Action.ChemicalWeighing.DeviceParamManage
             try
             {
                 RunIni(runtime);
-                bool flage = true;
+                bool success = true;
                 foreach (var item in BasePlcHelper.Instance.dataKeyValues)
                 {
                     if (item.Name == "VccHighWei" ||
@@ -33,16 +33,16 @@ namespace Zenrolor.Action.ChemicalWeighing.DeviceParamManage
                     {
                         TextBox txt = GetControlById(item.Name) as TextBox;
                         decimal inpVal = decimal.Parse(txt.Text);
-                        flage = BasePlcHelper.Instance.PlcWriteFloatByDataKey(item, (float)inpVal) && flage;
+                        success = BasePlcHelper.Instance.PlcWriteFloatByDataKey(item, (float)inpVal) && success;
                     }
                     else
                     {
                         TextBox txt = GetControlById(item.Name) as TextBox;
                         int inpVal = int.Parse(txt.Text);
-                        flage = BasePlcHelper.Instance.PlcWriteByDataKey(item, inpVal) && flage;
+                        success = BasePlcHelper.Instance.PlcWriteByDataKey(item, inpVal) && success;
                     }
                 }
-                MessageBox.Show(flage ? "修改成功!" : "修改失败!", LanguageHelper.Caption, MessageBoxButtons.OK, MessageBoxIcon.Information);
+                MessageBox.Show(success ? "修改成功!" : "修改失败!", LanguageHelper.Caption, MessageBoxButtons.OK, MessageBoxIcon.Information);
             }
             catch (Exception)
             {
