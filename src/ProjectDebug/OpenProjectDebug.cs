@@ -12,21 +12,21 @@ namespace Zenrolor.Action.ChemicalWeighing.ProjectDebug
         {
             RunIni(runtime);
             //===================================================
-            Zenrolor.Controls.Default.GCTS.ProjectDebugState_GCTS thisStatus = runtime.Sender as Zenrolor.Controls.Default.GCTS.ProjectDebugState_GCTS;
+            Zenrolor.Controls.Default.GCTS.ProjectDebugState_GCTS stateControl = runtime.Sender as Zenrolor.Controls.Default.GCTS.ProjectDebugState_GCTS;
 
-            string btnName = thisStatus.Name;
+            string btnName = stateControl.Name;
             LoggingService<DJF_DebugAction>.Debug(btnName + "器件状态设置");
             //===================================================
 
 
-            FrmProjectDebug form1 = new FrmProjectDebug();
+            FrmProjectDebug form = new FrmProjectDebug();
 
-            form1.FormText = "工程调试";
+            form.FormText = "工程调试";
 
-            form1.PlcName = thisStatus.StatusName;
-            form1.PlcValue = thisStatus.Status.ToString();
+            form.PlcName = stateControl.StatusName;
+            form.PlcValue = stateControl.Status.ToString();
 
-            form1.ShowDialog();
+            form.ShowDialog();
         }
     }
 }

@@ -16,21 +16,21 @@ namespace Zenrolor.Action.ChemicalWeighing.ProjectDebug
             RunIni(runtime);
             //===================================================
             Zenrolor.Controls.Default.GCTS.XC_GCTS showControl = runtime.Sender as Zenrolor.Controls.Default.GCTS.XC_GCTS;
-            string thisCtrl = showControl.Name;
-            LoggingService<DJF_DebugAction>.Debug(thisCtrl + "器件状态设置");
+            string controlName = showControl.Name;
+            LoggingService<DJF_DebugAction>.Debug(controlName + "器件状态设置");
 
-            if (thisCtrl == "")
+            if (controlName == "")
             {
                 LoggingService<DJF_DebugAction>.Warn(string.Format("请设置正确的名称!"));
                 return;
             }
 
             /////窗体打开
-            FrmSpeedProjectDebug formShow = new FrmSpeedProjectDebug();
-            formShow.FormText = showControl.Name;
-            formShow.PlcName = showControl.StatusName;
-            formShow.PlcValue = showControl.Status.ToString();
-            formShow.ShowDialog();
+            FrmSpeedProjectDebug form = new FrmSpeedProjectDebug();
+            form.FormText = showControl.Name;
+            form.PlcName = showControl.StatusName;
+            form.PlcValue = showControl.Status.ToString();
+            form.ShowDialog();
             /////===================================================
         }
     }
