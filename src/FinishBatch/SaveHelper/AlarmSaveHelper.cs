@@ -53,11 +53,11 @@ namespace Zenrolor.Action.ChemicalWeighing.FinishBatch.SaveHelper
             //保存报警数据(位变化_从报警变成未报警)
             foreach (SimpleAlarmInfo alarmInfoBlock in blockWordList)
             {
-                int[] BinaryValue = DataProcessor.ParseBinaryValue((int)alarmInfoBlock.AlarmData, WordLength);
+                int[] bitValues = DataProcessor.ParseBinaryValue((int)alarmInfoBlock.AlarmData, WordLength);
                 for (int i = 0; i < WordLength; i++)
                 {
                     //处理情景1：原来是报警状态，处理完毕后，变成未报警状态（应该产生一条报警清除数据）
-                    if (alarmInfoBlock.IsSaveAlarm[i] && BinaryValue[i] == 0)//原来是报警状态，处理完毕后，变成未报警状态
+                    if (alarmInfoBlock.IsSaveAlarm[i] && bitValues[i] == 0)//原来是报警状态，处理完毕后，变成未报警状态
                     {
                         PmtAlarmInfo alarmInfo = CacheHelper.GetPmtAlarmInfoFromCache(alarmInfoBlock.AlarmPLC, alarmInfoBlock.AlarmBlock, alarmInfoBlock.AlarmAddress, i);
                         if (alarmInfo != null)
@@ -80,12 +80,12 @@ namespace Zenrolor.Action.ChemicalWeighing.FinishBatch.SaveHelper
                     //处理情景2：原来是未报警状态，处理完毕后还是未报警状态(什么都不做)
 
                     //处理状态置位 1
-                    if (BinaryValue[i] == 0)
+                    if (bitValues[i] == 0)
                     {
                         alarmInfoBlock.IsSaveAlarm[i] = false;
                     }
                     //处理情景3：原来是未报警状态，处理完毕后，变成报警状态(应该产生一条报警数据，放到报警容器，同时，应该置位IsSaveAlarm[i]为TRUE)
-                    if (!alarmInfoBlock.IsSaveAlarm[i] && BinaryValue[i] == 1)//原来是未报警状态，处理完毕后，变成报警状态
+                    if (!alarmInfoBlock.IsSaveAlarm[i] && bitValues[i] == 1)//原来是未报警状态，处理完毕后，变成报警状态
                     {
                         alarmInfoBlock.IsSaveAlarm[i] = true;
                         PmtAlarmInfo alarmInfo = CacheHelper.GetPmtAlarmInfoFromCache(alarmInfoBlock.AlarmPLC, alarmInfoBlock.AlarmBlock, alarmInfoBlock.AlarmAddress, i);
