@@ -102,7 +102,6 @@ namespace Zenrolor.Action.ChemicalWeighing
         /// <returns></returns>
         public string GetValueByMCKey(string key, string defaultValue)
         {
-            string result = defaultValue;
             DbMCControl control = null;
             List<DbMCControl> controlList = this.GetDbMCControlByKey(DataSourceFactory.MCDbType.Local, key);
             foreach (DbMCControl i in controlList)
