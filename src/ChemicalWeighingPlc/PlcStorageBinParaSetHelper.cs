@@ -29,7 +29,7 @@ namespace Zenrolor.Action.ChemicalWeighing.ChemicalWeighingPlc
                 return false;
             }
 
-            PropertyInfo[] prop = typeof(RT_Parameter).GetProperties();
+            PropertyInfo[] properties = typeof(RT_Parameter).GetProperties();
             bool result = true;
             foreach (PlcWriter writer in writerList)
             {
@@ -37,8 +37,8 @@ namespace Zenrolor.Action.ChemicalWeighing.ChemicalWeighingPlc
                 foreach (PlcWriteItem item in writer.SchemaList)
                 {
                     item.EquipBrand = writer.EquipBrand;
-                    PropertyInfo pro = prop.FirstOrDefault(p => p.Name == item.DataFieldName);
-                    object value = pro == null ? null : pro.GetValue(rtParameter, null);
+                    PropertyInfo property = properties.FirstOrDefault(p => p.Name == item.DataFieldName);
+                    object value = property == null ? null : property.GetValue(rtParameter, null);
                     item.SetValue = value ?? item.DefaultValue;
 
                     object[] data = item.WriteData().Cast<object>().ToArray();
