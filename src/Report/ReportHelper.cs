@@ -25,18 +25,15 @@ namespace Zenrolor.Action.ChemicalWeighing.Report
             }
             db.CommandType = CommandType.Text;
             //按顺序显示
-            var tmpCmd = @"SELECT * FROM LR_lot where Plan_id = @Plan_id order by Serial_Num";
-            db.CommandText = tmpCmd;
+            db.CommandText = @"SELECT * FROM LR_lot where Plan_id = @Plan_id order by Serial_Num";
             db.ClearParameter();
             db.AddParameter("@Plan_id", planID);
             var dt = db.ToDataTable();
             if (dt != null && dt.Rows.Count > 0)
             {
-                LR_lot lot = null;
                 foreach (DataRow dr in dt.Rows)
                 {
-                    lot = ConvertDataRowToLR_lot(dr);
-                    list.Add(lot);
+                    list.Add(ConvertDataRowToLR_lot(dr));
                 }
             }
             return list;
@@ -83,18 +80,15 @@ namespace Zenrolor.Action.ChemicalWeighing.Report
             }
             db.CommandType = CommandType.Text;
             //按顺序显示
-            var tmpCmd = @"SELECT * FROM LR_recipe where Plan_id = @Plan_id order by Weight_ID";
-            db.CommandText = tmpCmd;
+            db.CommandText = @"SELECT * FROM LR_recipe where Plan_id = @Plan_id order by Weight_ID";
             db.ClearParameter();
             db.AddParameter("@Plan_id", planID);
             var dt = db.ToDataTable();
             if (dt != null && dt.Rows.Count > 0)
             {
-                LR_recipe lot = null;
                 foreach (DataRow dr in dt.Rows)
                 {
-                    lot = ConvertDataRowToLR_recipe(dr);
-                    list.Add(lot);
+                    list.Add(ConvertDataRowToLR_recipe(dr));
                 }
             }
             return list;
@@ -135,18 +129,15 @@ namespace Zenrolor.Action.ChemicalWeighing.Report
             }
             db.CommandType = CommandType.Text;
             //按顺序显示
-            var tmpCmd = @"SELECT * FROM LR_weigh where Plan_id = @Plan_id order by Serial_Num,Weight_ID";
-            db.CommandText = tmpCmd;
+            db.CommandText = @"SELECT * FROM LR_weigh where Plan_id = @Plan_id order by Serial_Num,Weight_ID";
             db.ClearParameter();
             db.AddParameter("@Plan_id", planID);
             var dt = db.ToDataTable();
             if (dt != null && dt.Rows.Count > 0)
             {
-                LR_weigh lot = null;
                 foreach (DataRow dr in dt.Rows)
                 {
-                    lot = ConvertDataRowToLR_weigh(dr);
-                    list.Add(lot);
+                    list.Add(ConvertDataRowToLR_weigh(dr));
                 }
             }
             return list;
@@ -192,8 +183,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Report
                 throw new Exception(LanguageHelper.DataBaseConnectError);
             }
             db.CommandType = CommandType.Text;
-            var tmpCmd = @"SELECT Plan_Id FROM LR_plan WHERE Recipe_Name = @RecipeName and Start_Date > @Start and Start_Date < @End";
-            db.CommandText = tmpCmd;
+            db.CommandText = @"SELECT Plan_Id FROM LR_plan WHERE Recipe_Name = @RecipeName and Start_Date > @Start and Start_Date < @End";
             db.ClearParameter();
             db.AddParameter("@RecipeName", recipeName);
             db.AddParameter("@Start", start);
@@ -201,11 +191,9 @@ namespace Zenrolor.Action.ChemicalWeighing.Report
             var dt = db.ToDataTable();
             if (dt != null && dt.Rows.Count > 0)
             {
-                String planID = null;
                 foreach (DataRow dr in dt.Rows)
                 {
-                    planID = dr["Plan_Id"].ToString();
-                    list.Add(planID);
+                    list.Add(dr["Plan_Id"].ToString());
                 }
             }
             return list;
@@ -223,11 +211,9 @@ namespace Zenrolor.Action.ChemicalWeighing.Report
                 throw new Exception(LanguageHelper.DataBaseConnectError);
             }
             db.CommandType = CommandType.Text;
-            string strSql = string.Empty;
-            strSql = @"insert into LR_BarcodeLog(Equip_Code, Scan_Time, Scan_Bar, Material, Bin, Scan_State, IF_Flag) 
+            db.CommandText = @"insert into LR_BarcodeLog(Equip_Code, Scan_Time, Scan_Bar, Material, Bin, Scan_State, IF_Flag) 
                         values(@Equip_Code, @Scan_Time, @Scan_Bar, @Material, @Bin, @Scan_State, @IF_Flag)";
             db.ClearParameter();
-            db.CommandText = strSql;
 
             db.AddParameter("@Equip_Code", lR_BarcodeLog.Equip_Code);
             db.AddParameter("@Scan_Time", lR_BarcodeLog.Scan_Time);
@@ -268,12 +254,11 @@ namespace Zenrolor.Action.ChemicalWeighing.Report
             var dt = db.ToDataTable();
             if (dt != null && dt.Rows.Count > 0)
             {
-                LR_lot lot = null;
                 int num = 0;
                 foreach (DataRow dr in dt.Rows)
                 {
                     num++;
-                    lot = ConvertDataRowToLR_lot(dr);
+                    var lot = ConvertDataRowToLR_lot(dr);
                     lot.Serial_Num = num;
                     LR_lots.Add(lot);
                 }
@@ -312,21 +297,20 @@ namespace Zenrolor.Action.ChemicalWeighing.Report
             var dt = db.ToDataTable();
             if (dt != null && dt.Rows.Count > 0)
             {
-                LR_weigh lot = null;
                 int num = 0;
                 int page = 1;
                 int number = mNum;
                 foreach (DataRow dr in dt.Rows)
                 {
                     num++;
-                    lot = ConvertDataRowToLR_weigh(dr);
+                    var weigh = ConvertDataRowToLR_weigh(dr);
                     if (num > number)
                     {
                         page++;
                         number += mNum;
                     }
-                    lot.Serial_Num = page;
-                    LR_weighs.Add(lot);
+                    weigh.Serial_Num = page;
+                    LR_weighs.Add(weigh);
                 }
             }
             return LR_weighs;
@@ -340,18 +324,15 @@ namespace Zenrolor.Action.ChemicalWeighing.Report
                 throw new Exception(LanguageHelper.DataBaseConnectError);
             }
             db.CommandType = CommandType.Text;
-            var tmpCmd = @"SELECT * FROM Record_SaveDataInfo where PlanId = @PlanId order by SaveFinishedNum";
-            db.CommandText = tmpCmd;
+            db.CommandText = @"SELECT * FROM Record_SaveDataInfo where PlanId = @PlanId order by SaveFinishedNum";
             db.ClearParameter();
             db.AddParameter("@PlanId", planID);
             var dt = db.ToDataTable();
             if (dt != null && dt.Rows.Count > 0)
             {
-                RecordSaveDataInfo lot = null;
                 foreach (DataRow dr in dt.Rows)
                 {
-                    lot = ConvertDataRowToRecordSaveDataInfo(dr);
-                    list.Add(lot);
+                    list.Add(ConvertDataRowToRecordSaveDataInfo(dr));
                 }
             }
             return list;
