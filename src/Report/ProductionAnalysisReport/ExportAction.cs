@@ -28,17 +28,17 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.ProductionAnalysisReport
         {
             RunIni(runtime);
             LoggingService<ExportAction>.Debug("生产分析报表-导出...");
-            List<DbMCControl> dbMcControla = GetAllDbMCControlsByOption(DbOptionTypes.Select);
-            _startdate = dbMcControla.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "startdate").FirstOrDefault()?.BaseControl;
-            _starttime = dbMcControla.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "starttime").FirstOrDefault()?.BaseControl;
+            List<DbMCControl> dbMCControls = GetAllDbMCControlsByOption(DbOptionTypes.Select);
+            _startdate = dbMCControls.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "startdate").FirstOrDefault()?.BaseControl;
+            _starttime = dbMCControls.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "starttime").FirstOrDefault()?.BaseControl;
             if (_startdate == null || _starttime == null)
             {
                 LoggingService<SelectAnalysisAction>.Debug("{生产分析报表} 缺少key值为startdate或者starttime的时间查询条件...");
                 return;
             }
             string startDate = Convert.ToDateTime(_startdate.MCValue).ToString("yyyy-MM-dd") + " " + Convert.ToDateTime(_starttime.MCValue).ToString("HH:mm:ss");
-            _enddate = dbMcControla.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "enddate").FirstOrDefault()?.BaseControl;
-            _endtime = dbMcControla.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "endtime").FirstOrDefault()?.BaseControl;
+            _enddate = dbMCControls.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "enddate").FirstOrDefault()?.BaseControl;
+            _endtime = dbMCControls.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "endtime").FirstOrDefault()?.BaseControl;
 
             if (_enddate == null || _endtime == null)
             {

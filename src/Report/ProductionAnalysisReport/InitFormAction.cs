@@ -24,13 +24,13 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.ProductionAnalysisReport
         {
             RunIni(runtime);
             LoggingService<InitFormAction>.Debug("生产报表-窗体初始化...");
-            List<DbMCControl> dbMcControla = GetAllDbMCControlsByOption(DbOptionTypes.Select);
-            IBaseControl _starttime = dbMcControla.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "starttime")
+            List<DbMCControl> dbMCControls = GetAllDbMCControlsByOption(DbOptionTypes.Select);
+            IBaseControl startTime = dbMCControls.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "starttime")
                 .FirstOrDefault().BaseControl;
-            IBaseControl _endtime = dbMcControla.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "endtime")
+            IBaseControl endTime = dbMCControls.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "endtime")
                 .FirstOrDefault().BaseControl;
-            _starttime.MCValue = DateTime.Parse("00:00:00");
-            _endtime.MCValue = DateTime.Parse("23:59:59");
+            startTime.MCValue = DateTime.Parse("00:00:00");
+            endTime.MCValue = DateTime.Parse("23:59:59");
         }
     }
 }

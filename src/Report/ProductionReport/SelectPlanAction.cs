@@ -44,11 +44,11 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.ProductionReport
                                                   "A.plan_beginTime,A.plan_endTime,B.Shift_name as Shift_Name " +
                                                   "from Base_PlanInfo A Left Join Pmt_ShifTime B On(A.plan_Team = B.Shift_ID) WHERE 1=1 ");
             // 获取用户的输入条件开始日期控件-结束日期控件-配方长编码
-            List<DbMCControl> dbMcControla = GetAllDbMCControlsByOption(DbOptionTypes.Select);
+            List<DbMCControl> dbMCControls = GetAllDbMCControlsByOption(DbOptionTypes.Select);
             //开始日期控件
-            _startdate = dbMcControla.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "startdate").FirstOrDefault()?.BaseControl;
+            _startdate = dbMCControls.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "startdate").FirstOrDefault()?.BaseControl;
             //开始时间控件
-            _starttime = dbMcControla.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "starttime").FirstOrDefault()?.BaseControl;
+            _starttime = dbMCControls.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "starttime").FirstOrDefault()?.BaseControl;
             if (_startdate != null && _starttime != null )
             {
                 sql.AppendLine("And A.plan_beginTime >= '" + Convert.ToDateTime(_startdate.MCValue).ToString("yyyy-MM-dd") + " " + Convert.ToDateTime(_starttime.MCValue).ToString("HH:mm:ss") + "' ");
@@ -60,9 +60,9 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.ProductionReport
                 return;
             }
             //结束日期控件
-            _enddate = dbMcControla.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "enddate").FirstOrDefault()?.BaseControl;
+            _enddate = dbMCControls.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "enddate").FirstOrDefault()?.BaseControl;
             //结束时间控件
-            _endtime = dbMcControla.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "endtime").FirstOrDefault()?.BaseControl;
+            _endtime = dbMCControls.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "endtime").FirstOrDefault()?.BaseControl;
             if (_enddate != null && _endtime != null)
             {
                 sql.AppendLine("And A.plan_beginTime <= '" + Convert.ToDateTime(_enddate.MCValue).ToString("yyyy-MM-dd") + " " + Convert.ToDateTime(_endtime.MCValue).ToString("HH:mm:ss") + "' ");
@@ -74,9 +74,9 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.ProductionReport
                 return;
             }
             //配方名控件
-           _recipeName = dbMcControla.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey == "[DataSource1].[Base_RecipeInfo].[recipe_Name]").FirstOrDefault()?.BaseControl;
+           _recipeName = dbMCControls.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey == "[DataSource1].[Base_RecipeInfo].[recipe_Name]").FirstOrDefault()?.BaseControl;
             //班次名控件
-            _shiftName = dbMcControla.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey == "[DataSource1].[Pmt_Shiftime].[Shift_name]").FirstOrDefault()?.BaseControl;
+            _shiftName = dbMCControls.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey == "[DataSource1].[Pmt_Shiftime].[Shift_name]").FirstOrDefault()?.BaseControl;
             if (!string.IsNullOrEmpty(Convert.ToString(_recipeName?.MCValue)))
             {
                 sql.AppendLine("And A.Recipe_Name = @RecipeName ");
