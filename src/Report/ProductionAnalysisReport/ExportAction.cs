@@ -71,15 +71,13 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.ProductionAnalysisReport
             DialogResult dr = fileDialog.ShowDialog();
             if (dr == DialogResult.OK)
             {
-                bool isFind = false;
                 foreach (var control in GetAllControls())
                 {
                     if (control.Name.Contains("MultiColHeaderDgv"))
                     {
                         _clientDGV = control;
-                        isFind = true;
+                        break;
                     }
-                    if (isFind) break;
                 }
                 if (_clientDGV == null)
                 {

@@ -74,17 +74,11 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.ProductionAnalysisReport
             var rrr = _recipeNameControl.BaseControl as ComboBox;
 
             //取多层表头列表的DataGridView控件
-            bool b = false;
             foreach (Control grid in base.GetAllControls())
             {
                 if (grid.Name.Contains("MultiColHeaderDgv"))
                 {
                     _clientGridControl = grid;
-                    b = true;
-                }
-
-                if (b)
-                {
                     break;
                 }
             }

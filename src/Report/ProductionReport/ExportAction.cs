@@ -53,16 +53,11 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.ProductionReport
             if (result == DialogResult.OK)
             {
                 //获取DataGridView控件
-                bool flag = false;
                 foreach (Control c in GetAllControls())
                 {
                     if (c.Name.Contains("MultiColHeaderDgv"))
                     {
                         _clientDGV = c;
-                        flag = true;
-                    }
-                    if (flag)
-                    {
                         break;
                     }
                 }

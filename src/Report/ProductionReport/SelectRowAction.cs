@@ -40,16 +40,11 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.ProductionReport
             //检量dgv控件
             var controls = this.GetAllControls();
             var dgv = this._dgvLRPlan.BaseControl as DataGridView;
-            bool flag = false;
-            foreach (Control control2 in controls)
+            foreach (Control control in controls)
             {
-                if (control2.Name.Contains("MultiColHeaderDgv"))
+                if (control.Name.Contains("MultiColHeaderDgv"))
                 {
-                    _clientGridControl = control2;
-                    flag = true;
-                }
-                if (flag)
-                {
+                    _clientGridControl = control;
                     break;
                 }
             }
