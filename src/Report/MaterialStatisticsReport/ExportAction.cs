@@ -35,8 +35,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.MaterialStatisticsReport
             saveFileDialog1.Filter = "xls files(*.xls)|*.xls";
             saveFileDialog1.FileName = string.Format("物料统计报表_{0:yyyyMMdd}", DateTime.Now);
             saveFileDialog1.AddExtension = true;
-            DialogResult result = saveFileDialog1.ShowDialog();
-            if (result == DialogResult.OK)
+            if (saveFileDialog1.ShowDialog() == DialogResult.OK)
             {
                 _clientDGV = base.GetDbMCControlByKey(MCDbType.Cycle, "LR_weigh").FirstOrDefault();
                 if (_clientDGV == null || !(_clientDGV.BaseControl is DataGridView))

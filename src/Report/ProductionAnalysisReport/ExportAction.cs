@@ -68,8 +68,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.ProductionAnalysisReport
             fileDialog.Filter = "xls files(*.xls)|*.xls";
             fileDialog.FileName = string.Format("生产分析报表_{0:yyyyMMdd}", DateTime.Now);
             fileDialog.AddExtension = true;
-            DialogResult dr = fileDialog.ShowDialog();
-            if (dr == DialogResult.OK)
+            if (fileDialog.ShowDialog() == DialogResult.OK)
             {
                 foreach (var control in GetAllControls())
                 {

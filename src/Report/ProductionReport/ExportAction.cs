@@ -49,8 +49,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.ProductionReport
             mSaveFileDialog.Filter = "xls files(*.xls)|*.xls";
             mSaveFileDialog.FileName = string.Format("生产报表_{0:yyyyMMdd}", DateTime.Now);
             mSaveFileDialog.AddExtension = true;
-            DialogResult result = mSaveFileDialog.ShowDialog();
-            if (result == DialogResult.OK)
+            if (mSaveFileDialog.ShowDialog() == DialogResult.OK)
             {
                 //获取DataGridView控件
                 foreach (Control c in GetAllControls())
