@@ -81,9 +81,9 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.BarcodeReport
             dbHelper.CommandType = CommandType.Text;
 
 
-            DataTable dr = dbHelper.ToDataTable();
+            DataTable dt = dbHelper.ToDataTable();
 
-            _clientDGV = (from q in base.GetDbMCControlByKey(DataSourceFactory.MCDbType.LocalDb, "LR_BarcodeLog") select q).FirstOrDefault();
+            _clientDGV = base.GetDbMCControlByKey(DataSourceFactory.MCDbType.LocalDb, "LR_BarcodeLog").FirstOrDefault();
             if (_clientDGV == null || !(_clientDGV.BaseControl is DataGridView))
             {
                 LoggingService<SelectBarcodeAction>.Warn("{条码扫描信息报表-查询} 缺少DataGridView控件...");
@@ -92,7 +92,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.BarcodeReport
             else
             {
                 _clientDGV.BaseControl.BindDataSource = null;
-                _clientDGV.BaseControl.BindDataSource = dr;
+                _clientDGV.BaseControl.BindDataSource = dt;
             }
 
 

@@ -152,9 +152,9 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.MaterialStatisticsReport
             dbHelper.CommandType = CommandType.Text;
 
 
-            DataTable dr = dbHelper.ToDataTable();
+            DataTable dt = dbHelper.ToDataTable();
 
-            _clientDGV = (from q in base.GetDbMCControlByKey(DataSourceFactory.MCDbType.LocalDb, "LR_weigh") select q).FirstOrDefault();
+            _clientDGV = base.GetDbMCControlByKey(DataSourceFactory.MCDbType.LocalDb, "LR_weigh").FirstOrDefault();
 
             if (_clientDGV == null || !(_clientDGV.BaseControl is DataGridView))
             {
@@ -164,7 +164,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.MaterialStatisticsReport
             else
             {
                 _clientDGV.BaseControl.BindDataSource = null;
-                _clientDGV.BaseControl.BindDataSource = dr;
+                _clientDGV.BaseControl.BindDataSource = dt;
             }
         }
 
@@ -294,9 +294,9 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.MaterialStatisticsReport
             dbHelper.CommandType = CommandType.Text;
 
 
-            DataTable dr = dbHelper.ToDataTable();
+            DataTable dt = dbHelper.ToDataTable();
 
-            _clientDGV = (from q in base.GetDbMCControlByKey(DataSourceFactory.MCDbType.LocalDb, "LR_weigh") select q).FirstOrDefault();
+            _clientDGV = base.GetDbMCControlByKey(DataSourceFactory.MCDbType.LocalDb, "LR_weigh").FirstOrDefault();
             if (_clientDGV == null || !(_clientDGV.BaseControl is DataGridView))
             {
                 LoggingService<SelectWeightAction>.Warn("{物料统计报表-查询} 缺少DataGridView控件...");
@@ -305,7 +305,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.MaterialStatisticsReport
             else
             {
                 _clientDGV.BaseControl.BindDataSource = null;
-                _clientDGV.BaseControl.BindDataSource = dr;
+                _clientDGV.BaseControl.BindDataSource = dt;
             }
 
 
