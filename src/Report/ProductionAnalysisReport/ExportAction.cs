@@ -54,15 +54,15 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.ProductionAnalysisReport
                 runtime.IsReturn = false;
                 return;
             }
-            ComboBox cbob_ProductNameValue = _recipeNameControl.BaseControl as ComboBox;
-            List<string> IDList = ReportHelper.GetPlanIDList(startDate, endDate, cbob_ProductNameValue.Text);
-            if (IDList.Count == 0)
+            ComboBox recipeNameBox = _recipeNameControl.BaseControl as ComboBox;
+            List<string> planIds = ReportHelper.GetPlanIDList(startDate, endDate, recipeNameBox.Text);
+            if (planIds.Count == 0)
             {
                 MessageBox.Show("未查询到该时间段的配方计划信息", LanguageHelper.Caption, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 return;
             }
-            string planIds = IDList[0];
-            string reName = cbob_ProductNameValue.Text;
+            string firstPlanId = planIds[0];
+            string recipeName = recipeNameBox.Text;
             #region
             SaveFileDialog fileDialog = new SaveFileDialog();
             fileDialog.Filter = "xls files(*.xls)|*.xls";
@@ -95,9 +95,9 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.ProductionAnalysisReport
                     }
                     else
                     {
-                        List<LR_recipe> lR_Recipes = ReportHelper.GetLR_recipeList(planIds);
+                        List<LR_recipe> lR_Recipes = ReportHelper.GetLR_recipeList(firstPlanId);
                         //调用导出方法
-                        DataTabletoExcel(dtSource, fileName, lR_Recipes, reName);
+                        DataTabletoExcel(dtSource, fileName, lR_Recipes, recipeName);
                         string tip = StringParser.Parse(ResourceService.GetString("Zenrolor_Action_ChemicalWeighing_Report_ProductionAnalysisReport_ExportAction_msg1"));
                         LoggingService<ExportAction>.Info(tip);
                         DBLog(tip);
@@ -119,7 +119,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.ProductionAnalysisReport
         }
 
 
-        public void DataTabletoExcel(DataTable tmpDataTable,string strFileName, List<LR_recipe> lR_Recipes, string reName)
+        public void DataTabletoExcel(DataTable tmpDataTable,string strFileName, List<LR_recipe> lR_Recipes, string recipeName)
         {
             int rowNum = tmpDataTable.Rows.Count;
             int columnNum = tmpDataTable.Columns.Count;
@@ -129,7 +129,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.ProductionAnalysisReport
             try
             {
                 myWorkSheet.Cells[1, 1] = "配方名";
-                myWorkSheet.Cells[1, 2] = reName;
+                myWorkSheet.Cells[1, 2] = recipeName;
                 RangeBuild(myWorkSheet, myWorkSheet.Cells[2, 1], myWorkSheet.Cells[2, 2], "物料");
                 myWorkSheet.Cells[3, 1] = "车次";
                 myWorkSheet.Cells[3, 2] = "检量时间";

@@ -52,7 +52,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.ProductionAnalysisReport
                 LoggingService<SelectAnalysisAction>.Debug("{生产分析报表} 缺少key值为startdate或者starttime的时间查询条件...");
                 return;
             }
-            string _StartTime = Convert.ToDateTime(_startdate.MCValue).ToString("yyyy-MM-dd") + " " + Convert.ToDateTime(_starttime.MCValue).ToString("HH:mm:ss");
+            string startTime = Convert.ToDateTime(_startdate.MCValue).ToString("yyyy-MM-dd") + " " + Convert.ToDateTime(_starttime.MCValue).ToString("HH:mm:ss");
 
             _enddate = list.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "enddate").FirstOrDefault()?.BaseControl;
             _endtime = list.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "endtime").FirstOrDefault()?.BaseControl;
@@ -61,7 +61,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.ProductionAnalysisReport
                 LoggingService<SelectAnalysisAction>.Debug("{生产分析报表} 缺少key值为enddate或者enddate的时间查询条件...");
                 return;
             }
-            string _EndTime = Convert.ToDateTime(_enddate.MCValue).ToString("yyyy-MM-dd") + " " + Convert.ToDateTime(_endtime.MCValue).ToString("HH:mm:ss");
+            string endTime = Convert.ToDateTime(_enddate.MCValue).ToString("yyyy-MM-dd") + " " + Convert.ToDateTime(_endtime.MCValue).ToString("HH:mm:ss");
 
             //取配方名称
             _recipeNameControl = base.GetDbMCControlByKey(MCDbType.Cycle, "[Pmt_recipe].[Recipe_Name]").FirstOrDefault();
@@ -71,7 +71,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.ProductionAnalysisReport
                 runtime.IsReturn = false;
                 return;
             }
-            var rrr = _recipeNameControl.BaseControl as ComboBox;
+            var recipeNameBox = _recipeNameControl.BaseControl as ComboBox;
 
             //取多层表头列表的DataGridView控件
             foreach (Control grid in base.GetAllControls())
@@ -101,15 +101,15 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.ProductionAnalysisReport
             mDgv.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill;
             mDgv.ColumnHeadersDefaultCellStyle.Font = new Font("宋体", 12.0f);
             mDgv.DefaultCellStyle.Font = new Font("宋体", 10.0f);
-            if (!string.IsNullOrEmpty(rrr.Text))
+            if (!string.IsNullOrEmpty(recipeNameBox.Text))
             {
-                List<String> aList = ReportHelper.GetPlanIDList(_StartTime, _EndTime, rrr.Text);
-                if (aList.Count == 0)
+                List<String> planIds = ReportHelper.GetPlanIDList(startTime, endTime, recipeNameBox.Text);
+                if (planIds.Count == 0)
                 {
                     MessageBox.Show("未查询到该时间段的配方计划信息");
                     return;
                 }
-                string planId = aList[0];
+                string planId = planIds[0];
                 List<LR_recipe> lR_Recipes = ReportHelper.GetLR_recipeList(planId);
                 if (lR_Recipes.Count == 0)
                 {
@@ -117,8 +117,8 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.ProductionAnalysisReport
                     return;
                 }
                 TreeView treeView = new TreeView();
-                List<LR_lot> lR_Lots = ReportHelper.GetAllLR_lotList(aList);
-                List<LR_weigh> lR_Weighs = ReportHelper.GetAllLR_weighList(aList, lR_Recipes.Count);
+                List<LR_lot> lR_Lots = ReportHelper.GetAllLR_lotList(planIds);
+                List<LR_weigh> lR_Weighs = ReportHelper.GetAllLR_weighList(planIds, lR_Recipes.Count);
                 BuildTableHead(treeView, lR_Recipes);
                 mDgv.myColHeaderTreeView = treeView;
                 DataTableWrite(lR_Lots, lR_Weighs);

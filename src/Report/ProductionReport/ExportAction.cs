@@ -111,7 +111,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.ProductionReport
         /// </summary>
         /// <param name="tmpDataTable">datatable</param>
         /// <param name="strFileName">文件名</param>
-        public void DataTabletoExcel(System.Data.DataTable tmpDataTable, string strFileName , List<LR_recipe> lR_Recipes , string lR_planID , string reName , string plan_count , string real_count , string plan_State , string startTime , string plan_endTime , string Shift_Name)
+        public void DataTabletoExcel(System.Data.DataTable tmpDataTable, string strFileName , List<LR_recipe> lR_Recipes , string planId , string recipeName , string plan_count , string real_count , string plan_State , string startTime , string plan_endTime , string Shift_Name)
         {
             int rowNum = tmpDataTable.Rows.Count;
             int columnNum = tmpDataTable.Columns.Count;
@@ -130,8 +130,8 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.ProductionReport
                 worksheet.Cells[1, 7] = "完成时间";
                 worksheet.Cells[1, 8] = "计划班组";
 
-                worksheet.Cells[2, 1] = lR_planID;
-                worksheet.Cells[2, 2] = reName;
+                worksheet.Cells[2, 1] = planId;
+                worksheet.Cells[2, 2] = recipeName;
                 worksheet.Cells[2, 3] = plan_count;
                 worksheet.Cells[2, 4] = real_count;
                 worksheet.Cells[2, 5] = plan_State;
