@@ -79,11 +79,11 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.ProductionReport
                     List<LR_lot> lR_Lots = ReportHelper.GetLR_lotList(PlanId);
                     List<LR_recipe> lR_Recipes = ReportHelper.GetLR_recipeList(PlanId);
                     List<LR_weigh> lR_Weighs = ReportHelper.GetLR_weighList(PlanId);
-                    List<RecordSaveDataInfo> RecordSaveDataInfo = ReportHelper.GetReportSaveDataList(PlanId);
-                    TreeView treeView1 = new TreeView();
-                    GHBuildTableHead(treeView1, RecordSaveDataInfo);
-                    GHDataTableWrite(RecordSaveDataInfo);
-                    GHDataTableAdd(RecordSaveDataInfo.Count);
+                    List<RecordSaveDataInfo> saveDataList = ReportHelper.GetReportSaveDataList(PlanId);
+                    TreeView treeView = new TreeView();
+                    GHBuildTableHead(treeView, saveDataList);
+                    GHDataTableWrite(saveDataList);
+                    GHDataTableAdd(saveDataList.Count);
                     dgvCheckShow.DataSource = dataTable;
                     for (int i = 0; i < dgvCheckShow.Columns.Count; i++)
                     {
@@ -97,7 +97,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.ProductionReport
         /// 创建tableview表头
         /// </summary>
         /// <param name="treeView"></param>
-        private void GHBuildTableHead(TreeView treeView, List<RecordSaveDataInfo> RecordSaveDataInfo)
+        private void GHBuildTableHead(TreeView treeView, List<RecordSaveDataInfo> saveDataList)
         {
             try
             {
@@ -220,34 +220,34 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.ProductionReport
         /// <summary>
         /// 记录数据写入表格
         /// </summary>
-        /// <param name="RecordSaveDataInfo"></param>
-        private void GHDataTableWrite(List<RecordSaveDataInfo> RecordSaveDataInfo)
+        /// <param name="saveDataList"></param>
+        private void GHDataTableWrite(List<RecordSaveDataInfo> saveDataList)
         {
             try
             {
-                if (RecordSaveDataInfo != null)
+                if (saveDataList != null)
                 {
-                    if (RecordSaveDataInfo.Count > 0)
+                    if (saveDataList.Count > 0)
                     {
-                        for (int i = 0; i < RecordSaveDataInfo.Count; i++)
+                        for (int i = 0; i < saveDataList.Count; i++)
                         {
                             DataRow dr = dataTable.NewRow();
-                            dr["车数"] = RecordSaveDataInfo[i].SaveFinishedNum;
-                            dr["格数"] = RecordSaveDataInfo[i].SaveCol;
-                            dr["记录时间"] = RecordSaveDataInfo[i].RecordTime;
-                            dr["罐A应配"] = RecordSaveDataInfo[i].SaveVCCSet;
-                            dr["罐A实配"] = RecordSaveDataInfo[i].SaveVCCAct;
-                            dr["罐B应配"] = RecordSaveDataInfo[i].SaveGFASet;
-                            dr["罐B实配"] = RecordSaveDataInfo[i].SaveGFAAct;
-                            dr["树脂应配"] = RecordSaveDataInfo[i].Save3thSet;
-                            dr["树脂实配"] = RecordSaveDataInfo[i].Save3thAct;
-                            dr["罐A二次应配"] = RecordSaveDataInfo[i].SaveVCC2thSet;
-                            dr["罐A二次实配"] = RecordSaveDataInfo[i].SaveVCC2thAct;
-                            dr["罐B二次应配"] = RecordSaveDataInfo[i].SaveGFA2thSet;
-                            dr["罐B二次实配"] = RecordSaveDataInfo[i].SaveGFA2thAct;
-                            dr["混料运行速度"] = RecordSaveDataInfo[i].SaveSpeed1;
-                            dr["混合机卸料速度"] = RecordSaveDataInfo[i].SaveSpeed2;
-                            dr["混料运行时间"] = RecordSaveDataInfo[i].SaveTime;
+                            dr["车数"] = saveDataList[i].SaveFinishedNum;
+                            dr["格数"] = saveDataList[i].SaveCol;
+                            dr["记录时间"] = saveDataList[i].RecordTime;
+                            dr["罐A应配"] = saveDataList[i].SaveVCCSet;
+                            dr["罐A实配"] = saveDataList[i].SaveVCCAct;
+                            dr["罐B应配"] = saveDataList[i].SaveGFASet;
+                            dr["罐B实配"] = saveDataList[i].SaveGFAAct;
+                            dr["树脂应配"] = saveDataList[i].Save3thSet;
+                            dr["树脂实配"] = saveDataList[i].Save3thAct;
+                            dr["罐A二次应配"] = saveDataList[i].SaveVCC2thSet;
+                            dr["罐A二次实配"] = saveDataList[i].SaveVCC2thAct;
+                            dr["罐B二次应配"] = saveDataList[i].SaveGFA2thSet;
+                            dr["罐B二次实配"] = saveDataList[i].SaveGFA2thAct;
+                            dr["混料运行速度"] = saveDataList[i].SaveSpeed1;
+                            dr["混合机卸料速度"] = saveDataList[i].SaveSpeed2;
+                            dr["混料运行时间"] = saveDataList[i].SaveTime;
                             dataTable.Rows.Add(dr);
                         }
                     }
@@ -319,8 +319,8 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.ProductionReport
         /// <summary>
         /// 增加统计行
         /// </summary>
-        /// <param name="mNun"></param>
-        private void GHDataTableAdd(int mNun)
+        /// <param name="batchCount"></param>
+        private void GHDataTableAdd(int batchCount)
         {
             try
             {
