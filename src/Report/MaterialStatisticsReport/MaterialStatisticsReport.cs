@@ -32,9 +32,9 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.MaterialStatisticsReport
 
         private IBaseControl _recipeName = null;
 
-        private string[] DataTypeArray = new string[] { "--", "早", "中", "晚" };//存储类型选择的列表值
-        private string[] materialDataTypeArray;
-        private string[] recipeDataTypeArray;
+        private string[] shiftNames = new string[] { "--", "早", "中", "晚" };//班次选择的列表值
+        private string[] materialNames;
+        private string[] recipeNames;
 
         public void Run(RuntimeParameter runtime)
         {
@@ -59,43 +59,43 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.MaterialStatisticsReport
                            where t.BaseControl.MCKey != null && t.BaseControl.MCKey == "[DataSource1].[Base_RecipeInfo].[recipe_Name]"
                            select t).FirstOrDefault().BaseControl;
 
-            //强制类型转化自定义的控件（存储类型以列表值显示）
+            //强制类型转化自定义的控件（班次以列表值显示）
             ComboBox shiftComboBox = GetControlById("MCCombobox1") as ComboBox;
 
-            List<string> tempDataTypeArray = new List<string>(DataTypeArray);
+            List<string> shiftNameList = new List<string>(shiftNames);
 
-            shiftComboBox.DataSource = tempDataTypeArray;
+            shiftComboBox.DataSource = shiftNameList;
 
 
             //物料名称初始化
-            List<Base_MaterialInfo> tempMaterialType = MaterialHelper.getMaterialList();
+            List<Base_MaterialInfo> materials = MaterialHelper.getMaterialList();
 
-            materialDataTypeArray = new string[tempMaterialType.Count + 1];
-            materialDataTypeArray[0] = "--";
+            materialNames = new string[materials.Count + 1];
+            materialNames[0] = "--";
 
-            for (int i = 0; i < tempMaterialType.Count; i++)
+            for (int i = 0; i < materials.Count; i++)
             {
-                materialDataTypeArray[i+1] = tempMaterialType[i].materialName;
+                materialNames[i+1] = materials[i].materialName;
             }
 
             ComboBox materialNameComboBox = GetControlById("MCCombobox3") as ComboBox;
 
-            materialNameComboBox.DataSource = materialDataTypeArray;
+            materialNameComboBox.DataSource = materialNames;
 
 
             //配方名称
             ComboBox recipeNameComboBox = GetControlById("MCCombobox2") as ComboBox;
-            List<Base_RecipeInfo> recipeNameInfo = RecipeHelper.GetBaseRecipeInfo();
+            List<Base_RecipeInfo> recipes = RecipeHelper.GetBaseRecipeInfo();
 
-            recipeDataTypeArray = new string[recipeNameInfo.Count + 1];
-            recipeDataTypeArray[0] = "--";
+            recipeNames = new string[recipes.Count + 1];
+            recipeNames[0] = "--";
 
-            for (int i = 0; i < recipeNameInfo.Count; i++)
+            for (int i = 0; i < recipes.Count; i++)
             {
-                recipeDataTypeArray[i + 1] = recipeNameInfo[i].recipeName;
+                recipeNames[i + 1] = recipes[i].recipeName;
             }
 
-            recipeNameComboBox.DataSource = recipeDataTypeArray;
+            recipeNameComboBox.DataSource = recipeNames;
             #endregion
 
             #region 数据库更新data grid view
