@@ -155,10 +155,10 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.ProductionAnalysisReport
                     treeView.Nodes.Add(node0);
                     num1++;
 
-                    TreeNode wightNode = new TreeNode("重量(kg)");
+                    TreeNode weightNode = new TreeNode("重量(kg)");
                     TreeNode errorNode = new TreeNode("误差(kg)");
                     TreeNode timeNode1 = new TreeNode("时间(s)");
-                    treeView.Nodes[num1].Nodes.Add(wightNode);
+                    treeView.Nodes[num1].Nodes.Add(weightNode);
                     treeView.Nodes[num1].Nodes.Add(errorNode);
                     treeView.Nodes[num1].Nodes.Add(timeNode1);
 
@@ -171,10 +171,10 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.ProductionAnalysisReport
                 treeView.Nodes.Add(node2);
                 num1++;
 
-                TreeNode wightNode1 = new TreeNode("重量(kg)");
+                TreeNode weightNode1 = new TreeNode("重量(kg)");
                 TreeNode errorNode1 = new TreeNode("误差(kg)");
                 TreeNode timeNode2 = new TreeNode("T(s)");
-                treeView.Nodes[num1].Nodes.Add(wightNode1);
+                treeView.Nodes[num1].Nodes.Add(weightNode1);
                 treeView.Nodes[num1].Nodes.Add(errorNode1);
                 treeView.Nodes[num1].Nodes.Add(timeNode2);
                 dataTable.Columns.Add("SumSet_Weight", typeof(decimal));
@@ -213,15 +213,15 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.ProductionAnalysisReport
                     DataRow newRows = dataTable.NewRow();
                     newRows["Serial_Num"] = lR_Lots[i].Serial_Num;
                     newRows["Weight_Time"] = lR_Lots[i].Prd_date;
-                    List<LR_weigh> s = lR_Weighs.FindAll(x => x.Serial_Num == lR_Lots[i].Serial_Num);
-                    if (s != null && s.Count > 0)
+                    List<LR_weigh> weighs = lR_Weighs.FindAll(x => x.Serial_Num == lR_Lots[i].Serial_Num);
+                    if (weighs != null && weighs.Count > 0)
                     {
-                        for (int j = 0; j < s.Count; j++)
+                        for (int j = 0; j < weighs.Count; j++)
                         {
-                            newRows["Set_Weight" + (j + 1)] = s[j].Real_Weight;
-                            newRows["Set_Error" + (j + 1)] = s[j].Real_Error;
-                            newRows["Waste_Time" + (j + 1)] = s[j].Waste_Time;
-                            WasteSum += (int)s[j].Waste_Time;
+                            newRows["Set_Weight" + (j + 1)] = weighs[j].Real_Weight;
+                            newRows["Set_Error" + (j + 1)] = weighs[j].Real_Error;
+                            newRows["Waste_Time" + (j + 1)] = weighs[j].Waste_Time;
+                            WasteSum += (int)weighs[j].Waste_Time;
                         }
                     }
                     newRows["SumSet_Weight"] = lR_Lots[i].Real_weight;
