@@ -133,14 +133,14 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.ProductionAnalysisReport
         /// </summary>
         private void BuildTableHead(TreeView treeView, List<LR_recipe> lR_Recipes)
         {
-            int num1 = 0;
-            TreeNode root2 = new TreeNode("物料");
-            treeView.Nodes.Add(root2);
+            int nodeIndex = 0;
+            TreeNode headNode = new TreeNode("物料");
+            treeView.Nodes.Add(headNode);
 
             TreeNode noNode = new TreeNode("序号");
             TreeNode timeNode = new TreeNode("检量时间");
-            treeView.Nodes[num1].Nodes.Add(noNode);
-            treeView.Nodes[num1].Nodes.Add(timeNode);
+            treeView.Nodes[nodeIndex].Nodes.Add(noNode);
+            treeView.Nodes[nodeIndex].Nodes.Add(timeNode);
             dataTable.Columns.Add("Serial_Num", typeof(String));
             dataTable.Columns.Add("Weight_Time", typeof(String));
 
@@ -151,48 +151,48 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.ProductionAnalysisReport
                 {
                     SumSet_Weight = SumSet_Weight + (decimal)lR_Recipes[i].Set_Weight;
                     SumSet_Error = SumSet_Error + (decimal)lR_Recipes[i].Set_Error;
-                    TreeNode node0 = new TreeNode(lR_Recipes[i].Material_Name);
-                    treeView.Nodes.Add(node0);
-                    num1++;
+                    TreeNode materialNode = new TreeNode(lR_Recipes[i].Material_Name);
+                    treeView.Nodes.Add(materialNode);
+                    nodeIndex++;
 
                     TreeNode weightNode = new TreeNode("重量(kg)");
                     TreeNode errorNode = new TreeNode("误差(kg)");
                     TreeNode timeNode1 = new TreeNode("时间(s)");
-                    treeView.Nodes[num1].Nodes.Add(weightNode);
-                    treeView.Nodes[num1].Nodes.Add(errorNode);
-                    treeView.Nodes[num1].Nodes.Add(timeNode1);
+                    treeView.Nodes[nodeIndex].Nodes.Add(weightNode);
+                    treeView.Nodes[nodeIndex].Nodes.Add(errorNode);
+                    treeView.Nodes[nodeIndex].Nodes.Add(timeNode1);
 
-                    dataTable.Columns.Add("Set_Weight" + num1, typeof(decimal));
-                    dataTable.Columns.Add("Set_Error" + num1, typeof(decimal));
-                    dataTable.Columns.Add("Waste_Time" + num1, typeof(decimal));
+                    dataTable.Columns.Add("Set_Weight" + nodeIndex, typeof(decimal));
+                    dataTable.Columns.Add("Set_Error" + nodeIndex, typeof(decimal));
+                    dataTable.Columns.Add("Waste_Time" + nodeIndex, typeof(decimal));
                 }
 
-                TreeNode node2 = new TreeNode("加和重量");
-                treeView.Nodes.Add(node2);
-                num1++;
+                TreeNode sumNode = new TreeNode("加和重量");
+                treeView.Nodes.Add(sumNode);
+                nodeIndex++;
 
                 TreeNode weightNode1 = new TreeNode("重量(kg)");
                 TreeNode errorNode1 = new TreeNode("误差(kg)");
                 TreeNode timeNode2 = new TreeNode("T(s)");
-                treeView.Nodes[num1].Nodes.Add(weightNode1);
-                treeView.Nodes[num1].Nodes.Add(errorNode1);
-                treeView.Nodes[num1].Nodes.Add(timeNode2);
+                treeView.Nodes[nodeIndex].Nodes.Add(weightNode1);
+                treeView.Nodes[nodeIndex].Nodes.Add(errorNode1);
+                treeView.Nodes[nodeIndex].Nodes.Add(timeNode2);
                 dataTable.Columns.Add("SumSet_Weight", typeof(decimal));
                 dataTable.Columns.Add("SumSet_Error", typeof(decimal));
                 dataTable.Columns.Add("SumWaste_Time", typeof(decimal));
 
-                TreeNode node3 = new TreeNode("检量重量");
-                treeView.Nodes.Add(node3);
-                num1++;
+                TreeNode checkNode = new TreeNode("检量重量");
+                treeView.Nodes.Add(checkNode);
+                nodeIndex++;
 
                 TreeNode setNode = new TreeNode("重量(kg)");
                 TreeNode errorNode2 = new TreeNode("误差(kg)");
                 TreeNode timeNode3 = new TreeNode("T(s)");
                 TreeNode taresNode4 = new TreeNode("皮重");
-                treeView.Nodes[num1].Nodes.Add(setNode);
-                treeView.Nodes[num1].Nodes.Add(errorNode2);
-                treeView.Nodes[num1].Nodes.Add(timeNode3);
-                treeView.Nodes[num1].Nodes.Add(taresNode4);
+                treeView.Nodes[nodeIndex].Nodes.Add(setNode);
+                treeView.Nodes[nodeIndex].Nodes.Add(errorNode2);
+                treeView.Nodes[nodeIndex].Nodes.Add(timeNode3);
+                treeView.Nodes[nodeIndex].Nodes.Add(taresNode4);
                 dataTable.Columns.Add("CheckSet_Weight", typeof(decimal));
                 dataTable.Columns.Add("CheckSet_Error", typeof(decimal));
                 dataTable.Columns.Add("CheckWaste_Time", typeof(decimal));
