@@ -30,12 +30,12 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.MaterialStatisticsReport
         {
             RunIni(runtime);
             LoggingService<ExportAction>.Debug("物料统计-导出...");
-            SaveFileDialog saveFileDialog1 = new SaveFileDialog();
+            SaveFileDialog saveFileDialog = new SaveFileDialog();
 
-            saveFileDialog1.Filter = "xls files(*.xls)|*.xls";
-            saveFileDialog1.FileName = string.Format("物料统计报表_{0:yyyyMMdd}", DateTime.Now);
-            saveFileDialog1.AddExtension = true;
-            if (saveFileDialog1.ShowDialog() == DialogResult.OK)
+            saveFileDialog.Filter = "xls files(*.xls)|*.xls";
+            saveFileDialog.FileName = string.Format("物料统计报表_{0:yyyyMMdd}", DateTime.Now);
+            saveFileDialog.AddExtension = true;
+            if (saveFileDialog.ShowDialog() == DialogResult.OK)
             {
                 _clientDGV = base.GetDbMCControlByKey(MCDbType.Cycle, "LR_weigh").FirstOrDefault();
                 if (_clientDGV == null || !(_clientDGV.BaseControl is DataGridView))
@@ -44,13 +44,13 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.MaterialStatisticsReport
                     runtime.IsReturn = false;
                     return;
                 }
-                DataTable _dt = (_clientDGV.BaseControl.BindDataSource as DataTable).Copy();
-                _dt.Columns["Recipe_Name"].ColumnName = "配方名";
-                _dt.Columns["Material_Code"].ColumnName = "物料代码";
-                _dt.Columns["Material_name"].ColumnName = "物料名";
-                _dt.Columns["realWeight"].ColumnName = "重量(kg)";
-                _dt.Columns["Shift_name"].ColumnName = "计划班组";
-                string filePath = saveFileDialog1.FileName;
+                DataTable dt = (_clientDGV.BaseControl.BindDataSource as DataTable).Copy();
+                dt.Columns["Recipe_Name"].ColumnName = "配方名";
+                dt.Columns["Material_Code"].ColumnName = "物料代码";
+                dt.Columns["Material_name"].ColumnName = "物料名";
+                dt.Columns["realWeight"].ColumnName = "重量(kg)";
+                dt.Columns["Shift_name"].ColumnName = "计划班组";
+                string filePath = saveFileDialog.FileName;
                 if (!string.IsNullOrEmpty(filePath))
                 {
                     try
@@ -58,7 +58,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.MaterialStatisticsReport
                         Stream stream = new FileStream(filePath, FileMode.Create, FileAccess.ReadWrite);
                         try
                         {
-                            DataToFileHandler.Instance.ToExcel(_dt, ref stream);
+                            DataToFileHandler.Instance.ToExcel(dt, ref stream);
                         }
                         finally
                         {
