@@ -74,7 +74,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.ProductionReport
                 {
                     try
                     {
-                        List<Zenrolor.Action.ChemicalWeighing.Entity.LR_recipe> lR_Recipes = ReportHelper.GetLR_recipeList(planId);
+                        List<LR_recipe> lR_Recipes = ReportHelper.GetLR_recipeList(planId);
                         DataTabletoExcel(dt,
                             fileName,
                             lR_Recipes,
