@@ -215,7 +215,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.ProductionAnalysisReport
         //配方名控件
         private DbMCControl _recipeNameControl = null;
         //View客户端----DataGridView
-        private System.Windows.Forms.Control _clientDGV = null;
+        private Control _clientDGV = null;
         #endregion
     }
 }

@@ -94,7 +94,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.ProductionReport
             DataTable dt = db.ToDataTable();
 
             _dgvLRPlan = GetDbMCControlByKey(DataSourceFactory.MCDbType.MCOracleDbType, "Base_PlanInfo").FirstOrDefault();
-            if (_dgvLRPlan == null || !(_dgvLRPlan.BaseControl is System.Windows.Forms.DataGridView))
+            if (_dgvLRPlan == null || !(_dgvLRPlan.BaseControl is DataGridView))
             {
                 LoggingService<SelectPlanAction>.Warn("{生产报表-查询} 缺少生产计划DataGridView控件...");
                 runtime.IsReturn = false;

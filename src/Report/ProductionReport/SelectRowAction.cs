@@ -64,7 +64,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.ProductionReport
             dgvCheckShow.iNodeLevels = 0;
             dgvCheckShow.ColLists.Clear();
             dgvCheckShow.ColumnHeadersHeight = 23;
-            dgvCheckShow.ScrollBars = System.Windows.Forms.ScrollBars.Both;
+            dgvCheckShow.ScrollBars = ScrollBars.Both;
             dgvCheckShow.AllowUserToAddRows = false;
             dgvCheckShow.RowsDefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleCenter;
             dgvCheckShow.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill;
