@@ -28,17 +28,17 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.ProductionAnalysisReport
         {
             RunIni(runtime);
             LoggingService<ExportAction>.Debug("生产分析报表-导出...");
-            List<DbMCControl> dbMcControla = GetAllDbMCControlsByOption(DbOptionTypes.Select);
-            _startdate = dbMcControla.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "startdate").FirstOrDefault()?.BaseControl;
-            _starttime = dbMcControla.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "starttime").FirstOrDefault()?.BaseControl;
+            List<DbMCControl> dbMCControls = GetAllDbMCControlsByOption(DbOptionTypes.Select);
+            _startdate = dbMCControls.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "startdate").FirstOrDefault()?.BaseControl;
+            _starttime = dbMCControls.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "starttime").FirstOrDefault()?.BaseControl;
             if (_startdate == null || _starttime == null)
             {
                 LoggingService<SelectAnalysisAction>.Debug("{生产分析报表} 缺少key值为startdate或者starttime的时间查询条件...");
                 return;
             }
             string startDate = Convert.ToDateTime(_startdate.MCValue).ToString("yyyy-MM-dd") + " " + Convert.ToDateTime(_starttime.MCValue).ToString("HH:mm:ss");
-            _enddate = dbMcControla.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "enddate").FirstOrDefault()?.BaseControl;
-            _endtime = dbMcControla.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "endtime").FirstOrDefault()?.BaseControl;
+            _enddate = dbMCControls.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "enddate").FirstOrDefault()?.BaseControl;
+            _endtime = dbMCControls.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "endtime").FirstOrDefault()?.BaseControl;
 
             if (_enddate == null || _endtime == null)
             {
@@ -54,32 +54,29 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.ProductionAnalysisReport
                 runtime.IsReturn = false;
                 return;
             }
-            ComboBox cbob_ProductNameValue = _recipeNameControl.BaseControl as ComboBox;
-            List<string> IDList = ReportHelper.GetPlanIDList(startDate, endDate, cbob_ProductNameValue.Text);
-            if (IDList.Count == 0)
+            ComboBox recipeNameBox = _recipeNameControl.BaseControl as ComboBox;
+            List<string> planIds = ReportHelper.GetPlanIDList(startDate, endDate, recipeNameBox.Text);
+            if (planIds.Count == 0)
             {
                 MessageBox.Show("未查询到该时间段的配方计划信息", LanguageHelper.Caption, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 return;
             }
-            string planIds = IDList[0];
-            string reName = cbob_ProductNameValue.Text;
+            string firstPlanId = planIds[0];
+            string recipeName = recipeNameBox.Text;
             #region
             SaveFileDialog fileDialog = new SaveFileDialog();
             fileDialog.Filter = "xls files(*.xls)|*.xls";
             fileDialog.FileName = string.Format("生产分析报表_{0:yyyyMMdd}", DateTime.Now);
             fileDialog.AddExtension = true;
-            DialogResult dr = fileDialog.ShowDialog();
-            if (dr == DialogResult.OK)
+            if (fileDialog.ShowDialog() == DialogResult.OK)
             {
-                bool isFind = false;
                 foreach (var control in GetAllControls())
                 {
                     if (control.Name.Contains("MultiColHeaderDgv"))
                     {
                         _clientDGV = control;
-                        isFind = true;
+                        break;
                     }
-                    if (isFind) break;
                 }
                 if (_clientDGV == null)
                 {
@@ -98,9 +95,9 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.ProductionAnalysisReport
                     }
                     else
                     {
-                        List<LR_recipe> lR_Recipes = ReportHelper.GetLR_recipeList(planIds);
+                        List<LR_recipe> lR_Recipes = ReportHelper.GetLR_recipeList(firstPlanId);
                         //调用导出方法
-                        DataTabletoExcel(dtSource, fileName, lR_Recipes, reName);
+                        DataTabletoExcel(dtSource, fileName, lR_Recipes, recipeName);
                         string tip = StringParser.Parse(ResourceService.GetString("Zenrolor_Action_ChemicalWeighing_Report_ProductionAnalysisReport_ExportAction_msg1"));
                         LoggingService<ExportAction>.Info(tip);
                         DBLog(tip);
@@ -122,7 +119,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.ProductionAnalysisReport
         }
 
 
-        public void DataTabletoExcel(DataTable tmpDataTable,string strFileName, List<LR_recipe> lR_Recipes, string reName)
+        public void DataTabletoExcel(DataTable tmpDataTable,string strFileName, List<LR_recipe> lR_Recipes, string recipeName)
         {
             int rowNum = tmpDataTable.Rows.Count;
             int columnNum = tmpDataTable.Columns.Count;
@@ -132,7 +129,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.ProductionAnalysisReport
             try
             {
                 myWorkSheet.Cells[1, 1] = "配方名";
-                myWorkSheet.Cells[1, 2] = reName;
+                myWorkSheet.Cells[1, 2] = recipeName;
                 RangeBuild(myWorkSheet, myWorkSheet.Cells[2, 1], myWorkSheet.Cells[2, 2], "物料");
                 myWorkSheet.Cells[3, 1] = "车次";
                 myWorkSheet.Cells[3, 2] = "检量时间";
@@ -218,7 +215,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.ProductionAnalysisReport
         //配方名控件
         private DbMCControl _recipeNameControl = null;
         //View客户端----DataGridView
-        private System.Windows.Forms.Control _clientDGV = null;
+        private Control _clientDGV = null;
         #endregion
     }
 }

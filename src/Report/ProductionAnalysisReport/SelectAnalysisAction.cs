@@ -52,7 +52,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.ProductionAnalysisReport
                 LoggingService<SelectAnalysisAction>.Debug("{生产分析报表} 缺少key值为startdate或者starttime的时间查询条件...");
                 return;
             }
-            string _StartTime = Convert.ToDateTime(_startdate.MCValue).ToString("yyyy-MM-dd") + " " + Convert.ToDateTime(_starttime.MCValue).ToString("HH:mm:ss");
+            string startTime = Convert.ToDateTime(_startdate.MCValue).ToString("yyyy-MM-dd") + " " + Convert.ToDateTime(_starttime.MCValue).ToString("HH:mm:ss");
 
             _enddate = list.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "enddate").FirstOrDefault()?.BaseControl;
             _endtime = list.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "endtime").FirstOrDefault()?.BaseControl;
@@ -61,7 +61,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.ProductionAnalysisReport
                 LoggingService<SelectAnalysisAction>.Debug("{生产分析报表} 缺少key值为enddate或者enddate的时间查询条件...");
                 return;
             }
-            string _EndTime = Convert.ToDateTime(_enddate.MCValue).ToString("yyyy-MM-dd") + " " + Convert.ToDateTime(_endtime.MCValue).ToString("HH:mm:ss");
+            string endTime = Convert.ToDateTime(_enddate.MCValue).ToString("yyyy-MM-dd") + " " + Convert.ToDateTime(_endtime.MCValue).ToString("HH:mm:ss");
 
             //取配方名称
             _recipeNameControl = base.GetDbMCControlByKey(MCDbType.Cycle, "[Pmt_recipe].[Recipe_Name]").FirstOrDefault();
@@ -71,20 +71,14 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.ProductionAnalysisReport
                 runtime.IsReturn = false;
                 return;
             }
-            var rrr = _recipeNameControl.BaseControl as ComboBox;
+            var recipeNameBox = _recipeNameControl.BaseControl as ComboBox;
 
             //取多层表头列表的DataGridView控件
-            bool b = false;
             foreach (Control grid in base.GetAllControls())
             {
                 if (grid.Name.Contains("MultiColHeaderDgv"))
                 {
                     _clientGridControl = grid;
-                    b = true;
-                }
-
-                if (b)
-                {
                     break;
                 }
             }
@@ -107,15 +101,15 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.ProductionAnalysisReport
             mDgv.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill;
             mDgv.ColumnHeadersDefaultCellStyle.Font = new Font("宋体", 12.0f);
             mDgv.DefaultCellStyle.Font = new Font("宋体", 10.0f);
-            if (!string.IsNullOrEmpty(rrr.Text))
+            if (!string.IsNullOrEmpty(recipeNameBox.Text))
             {
-                List<String> aList = ReportHelper.GetPlanIDList(_StartTime, _EndTime, rrr.Text);
-                if (aList.Count == 0)
+                List<String> planIds = ReportHelper.GetPlanIDList(startTime, endTime, recipeNameBox.Text);
+                if (planIds.Count == 0)
                 {
                     MessageBox.Show("未查询到该时间段的配方计划信息");
                     return;
                 }
-                string planId = aList[0];
+                string planId = planIds[0];
                 List<LR_recipe> lR_Recipes = ReportHelper.GetLR_recipeList(planId);
                 if (lR_Recipes.Count == 0)
                 {
@@ -123,8 +117,8 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.ProductionAnalysisReport
                     return;
                 }
                 TreeView treeView = new TreeView();
-                List<LR_lot> lR_Lots = ReportHelper.GetAllLR_lotList(aList);
-                List<LR_weigh> lR_Weighs = ReportHelper.GetAllLR_weighList(aList, lR_Recipes.Count);
+                List<LR_lot> lR_Lots = ReportHelper.GetAllLR_lotList(planIds);
+                List<LR_weigh> lR_Weighs = ReportHelper.GetAllLR_weighList(planIds, lR_Recipes.Count);
                 BuildTableHead(treeView, lR_Recipes);
                 mDgv.myColHeaderTreeView = treeView;
                 DataTableWrite(lR_Lots, lR_Weighs);
@@ -139,14 +133,14 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.ProductionAnalysisReport
         /// </summary>
         private void BuildTableHead(TreeView treeView, List<LR_recipe> lR_Recipes)
         {
-            int num1 = 0;
-            TreeNode root2 = new TreeNode("物料");
-            treeView.Nodes.Add(root2);
+            int nodeIndex = 0;
+            TreeNode headNode = new TreeNode("物料");
+            treeView.Nodes.Add(headNode);
 
             TreeNode noNode = new TreeNode("序号");
             TreeNode timeNode = new TreeNode("检量时间");
-            treeView.Nodes[num1].Nodes.Add(noNode);
-            treeView.Nodes[num1].Nodes.Add(timeNode);
+            treeView.Nodes[nodeIndex].Nodes.Add(noNode);
+            treeView.Nodes[nodeIndex].Nodes.Add(timeNode);
             dataTable.Columns.Add("Serial_Num", typeof(String));
             dataTable.Columns.Add("Weight_Time", typeof(String));
 
@@ -157,48 +151,48 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.ProductionAnalysisReport
                 {
                     SumSet_Weight = SumSet_Weight + (decimal)lR_Recipes[i].Set_Weight;
                     SumSet_Error = SumSet_Error + (decimal)lR_Recipes[i].Set_Error;
-                    TreeNode node0 = new TreeNode(lR_Recipes[i].Material_Name);
-                    treeView.Nodes.Add(node0);
-                    num1++;
+                    TreeNode materialNode = new TreeNode(lR_Recipes[i].Material_Name);
+                    treeView.Nodes.Add(materialNode);
+                    nodeIndex++;
 
-                    TreeNode wightNode = new TreeNode("重量(kg)");
+                    TreeNode weightNode = new TreeNode("重量(kg)");
                     TreeNode errorNode = new TreeNode("误差(kg)");
                     TreeNode timeNode1 = new TreeNode("时间(s)");
-                    treeView.Nodes[num1].Nodes.Add(wightNode);
-                    treeView.Nodes[num1].Nodes.Add(errorNode);
-                    treeView.Nodes[num1].Nodes.Add(timeNode1);
+                    treeView.Nodes[nodeIndex].Nodes.Add(weightNode);
+                    treeView.Nodes[nodeIndex].Nodes.Add(errorNode);
+                    treeView.Nodes[nodeIndex].Nodes.Add(timeNode1);
 
-                    dataTable.Columns.Add("Set_Weight" + num1, typeof(decimal));
-                    dataTable.Columns.Add("Set_Error" + num1, typeof(decimal));
-                    dataTable.Columns.Add("Waste_Time" + num1, typeof(decimal));
+                    dataTable.Columns.Add("Set_Weight" + nodeIndex, typeof(decimal));
+                    dataTable.Columns.Add("Set_Error" + nodeIndex, typeof(decimal));
+                    dataTable.Columns.Add("Waste_Time" + nodeIndex, typeof(decimal));
                 }
 
-                TreeNode node2 = new TreeNode("加和重量");
-                treeView.Nodes.Add(node2);
-                num1++;
+                TreeNode sumNode = new TreeNode("加和重量");
+                treeView.Nodes.Add(sumNode);
+                nodeIndex++;
 
-                TreeNode wightNode1 = new TreeNode("重量(kg)");
+                TreeNode weightNode1 = new TreeNode("重量(kg)");
                 TreeNode errorNode1 = new TreeNode("误差(kg)");
                 TreeNode timeNode2 = new TreeNode("T(s)");
-                treeView.Nodes[num1].Nodes.Add(wightNode1);
-                treeView.Nodes[num1].Nodes.Add(errorNode1);
-                treeView.Nodes[num1].Nodes.Add(timeNode2);
+                treeView.Nodes[nodeIndex].Nodes.Add(weightNode1);
+                treeView.Nodes[nodeIndex].Nodes.Add(errorNode1);
+                treeView.Nodes[nodeIndex].Nodes.Add(timeNode2);
                 dataTable.Columns.Add("SumSet_Weight", typeof(decimal));
                 dataTable.Columns.Add("SumSet_Error", typeof(decimal));
                 dataTable.Columns.Add("SumWaste_Time", typeof(decimal));
 
-                TreeNode node3 = new TreeNode("检量重量");
-                treeView.Nodes.Add(node3);
-                num1++;
+                TreeNode checkNode = new TreeNode("检量重量");
+                treeView.Nodes.Add(checkNode);
+                nodeIndex++;
 
                 TreeNode setNode = new TreeNode("重量(kg)");
                 TreeNode errorNode2 = new TreeNode("误差(kg)");
                 TreeNode timeNode3 = new TreeNode("T(s)");
                 TreeNode taresNode4 = new TreeNode("皮重");
-                treeView.Nodes[num1].Nodes.Add(setNode);
-                treeView.Nodes[num1].Nodes.Add(errorNode2);
-                treeView.Nodes[num1].Nodes.Add(timeNode3);
-                treeView.Nodes[num1].Nodes.Add(taresNode4);
+                treeView.Nodes[nodeIndex].Nodes.Add(setNode);
+                treeView.Nodes[nodeIndex].Nodes.Add(errorNode2);
+                treeView.Nodes[nodeIndex].Nodes.Add(timeNode3);
+                treeView.Nodes[nodeIndex].Nodes.Add(taresNode4);
                 dataTable.Columns.Add("CheckSet_Weight", typeof(decimal));
                 dataTable.Columns.Add("CheckSet_Error", typeof(decimal));
                 dataTable.Columns.Add("CheckWaste_Time", typeof(decimal));
@@ -219,15 +213,15 @@ namespace Zenrolor.Action.ChemicalWeighing.Report.ProductionAnalysisReport
                     DataRow newRows = dataTable.NewRow();
                     newRows["Serial_Num"] = lR_Lots[i].Serial_Num;
                     newRows["Weight_Time"] = lR_Lots[i].Prd_date;
-                    List<LR_weigh> s = lR_Weighs.FindAll(x => x.Serial_Num == lR_Lots[i].Serial_Num);
-                    if (s != null && s.Count > 0)
+                    List<LR_weigh> weighs = lR_Weighs.FindAll(x => x.Serial_Num == lR_Lots[i].Serial_Num);
+                    if (weighs != null && weighs.Count > 0)
                     {
-                        for (int j = 0; j < s.Count; j++)
+                        for (int j = 0; j < weighs.Count; j++)
                         {
-                            newRows["Set_Weight" + (j + 1)] = s[j].Real_Weight;
-                            newRows["Set_Error" + (j + 1)] = s[j].Real_Error;
-                            newRows["Waste_Time" + (j + 1)] = s[j].Waste_Time;
-                            WasteSum += (int)s[j].Waste_Time;
+                            newRows["Set_Weight" + (j + 1)] = weighs[j].Real_Weight;
+                            newRows["Set_Error" + (j + 1)] = weighs[j].Real_Error;
+                            newRows["Waste_Time" + (j + 1)] = weighs[j].Waste_Time;
+                            WasteSum += (int)weighs[j].Waste_Time;
                         }
                     }
                     newRows["SumSet_Weight"] = lR_Lots[i].Real_weight;
