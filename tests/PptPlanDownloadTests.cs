@@ -14,7 +14,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Tests
         private static Factory Plc { get { return Factory.Instance; } }
 
         // the shift of now; the plans are started by hand (run_Type 1), so the line's own automatic download leaves them
-        private static int Shift { get { return Product.ProductHelper.shiftIDAtuoRefresh(); } }
+        private static int Shift { get { return Product.ProductHelper.GetCurrentShiftID(); } }
 
         /// <summary>Recipe 1001 with its five weighed materials and its process parameters, and today's plans.</summary>
         private static Line OpenWithPlans(params int[] states)

@@ -180,7 +180,7 @@ namespace Zenrolor.Action.ChemicalWeighing.ChemicalWeighingPlc
         {
             try
             {
-                int shiftId = ProductHelper.shiftIDAtuoRefresh();
+                int shiftId = ProductHelper.GetCurrentShiftID();
                 if (shiftId != Global.PublicVar.Instance.globalShiftID)
                 {
                     LoggingService<Base_PlanInfo>.Info(string.Format("换班：班次由{0}变为{1}", Global.PublicVar.Instance.globalShiftID, shiftId));

@@ -471,7 +471,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Product
                 return true;
         }
 
-        public static int shiftIDAtuoRefresh()
+        public static int GetCurrentShiftID()
         {
             int shift = 0;
             string worktime1Start = "0758";

@@ -42,7 +42,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.PptPlan
             DateTime planDate = DateTime.Now;
 
             //获取班次ID
-            int shiftID = ProductHelper.shiftIDAtuoRefresh();
+            int shiftID = ProductHelper.GetCurrentShiftID();
             if (shiftID == 0)
             {
                 //字符串插值，用于格式化字符串
