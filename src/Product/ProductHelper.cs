@@ -57,7 +57,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Product
             if (dr != null)
             {
                 Pmt_Shiftime entity = new Pmt_Shiftime();
-                entity.Shift_id = (int?)(short)DataProcessor.RowValue(dr, "Shift_id", 0);
+                entity.Shift_id = DataProcessor.RowValue(dr, "Shift_id", 0);
                 entity.Shift_name = DataProcessor.RowValue(dr, "Shift_name", string.Empty);
                 entity.Shift_st = DataProcessor.RowValue(dr, "Shift_st", string.Empty);
                 entity.Shift_et = DataProcessor.RowValue(dr, "Shift_et", string.Empty);
@@ -267,9 +267,9 @@ namespace Zenrolor.Action.ChemicalWeighing.Product
 
             if (!DataProcessor.IsNullOrEmpty(result))
             {
-                int plan = 0;
-                int.TryParse(result.ToString(), out plan);
-                return plan;
+                int nextClassID = 0;
+                int.TryParse(result.ToString(), out nextClassID);
+                return nextClassID;
             }
             return 0;
         }
@@ -420,7 +420,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Product
                     {
                         dt = Convert.ToDateTime(pickervalue);
 
-                        string TimePicker = dt.ToString("yyyy-MM-dd");
+                        string pickerDateText = dt.ToString("yyyy-MM-dd");
                         if (time.CompareTo(worktime2Start) == 1 && time.CompareTo(worktime2End) == -1)
                         {
                             shiftitem = 2;
@@ -449,9 +449,9 @@ namespace Zenrolor.Action.ChemicalWeighing.Product
                             shiftitem = 1;
                         }
 
-                        string PlanTime = plandate.ToString("yyyy-MM-dd");
+                        string planDateText = plandate.ToString("yyyy-MM-dd");
 
-                        if (PlanTime != TimePicker || comshiftitem != shiftitem)
+                        if (planDateText != pickerDateText || comshiftitem != shiftitem)
                         {
                             comshiftitem = shiftitem - 1;
                             msg = StringParser.Parse(ResourceService.GetString("Zenrolor_Action_ChemicalWeighing_Product_ProductHelper_PlanDateVerify_msg"));
@@ -482,10 +482,10 @@ namespace Zenrolor.Action.ChemicalWeighing.Product
             string worktime3End = "0740";
             DateTime dt = DateTime.Now;
             object obj = null;
-            DataTable dt2 = GetShiftData();
-            if (dt2 != null && dt2.Rows.Count >= 3)
+            DataTable dtshift = GetShiftData();
+            if (dtshift != null && dtshift.Rows.Count >= 3)
             {
-                obj = dt2.Rows[0]["Shift_st"];
+                obj = dtshift.Rows[0]["Shift_st"];
                 if (obj != null && obj != DBNull.Value)
                 {
                     if (DateTime.TryParse(obj.ToString(), out dt))
@@ -494,7 +494,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Product
                     }
                 }
 
-                obj = dt2.Rows[0]["Shift_et"];
+                obj = dtshift.Rows[0]["Shift_et"];
                 if (obj != null && obj != DBNull.Value)
                 {
                     if (DateTime.TryParse(obj.ToString(), out dt))
@@ -503,7 +503,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Product
                     }
                 }
 
-                obj = dt2.Rows[1]["Shift_st"];
+                obj = dtshift.Rows[1]["Shift_st"];
                 if (obj != null && obj != DBNull.Value)
                 {
                     if (DateTime.TryParse(obj.ToString(), out dt))
@@ -512,7 +512,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Product
                     }
                 }
 
-                obj = dt2.Rows[1]["Shift_et"];
+                obj = dtshift.Rows[1]["Shift_et"];
                 if (obj != null && obj != DBNull.Value)
                 {
                     if (DateTime.TryParse(obj.ToString(), out dt))
@@ -521,7 +521,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Product
                     }
                 }
 
-                obj = dt2.Rows[2]["Shift_st"];
+                obj = dtshift.Rows[2]["Shift_st"];
                 if (obj != null && obj != DBNull.Value)
                 {
                     if (DateTime.TryParse(obj.ToString(), out dt))
@@ -530,7 +530,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Product
                     }
                 }
 
-                obj = dt2.Rows[2]["Shift_et"];
+                obj = dtshift.Rows[2]["Shift_et"];
                 if (obj != null && obj != DBNull.Value)
                 {
                     if (DateTime.TryParse(obj.ToString(), out dt))
