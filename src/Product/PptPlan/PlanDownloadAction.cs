@@ -33,16 +33,16 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.PptPlan
             {
                 _runtime = runtime;
                 _clientGridControl = control;
-                DataGridView BaseGridView = (_clientGridControl.BaseControl as DataGridView);
-                if (BaseGridView.SelectedRows.Count != 1)
+                DataGridView gridView = (_clientGridControl.BaseControl as DataGridView);
+                if (gridView.SelectedRows.Count != 1)
                 {
                     string message = StringParser.Parse(ResourceService.GetString("Zenrolor_Action_ChemicalWeighing_Product_PptPlan_ModifyPlanNumAction_msg1_1"));
                     MessageBox.Show(message, LanguageHelper.Caption, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                     _runtime.IsReturn = true;
                     return;
                 }
-                selectedPlanId = BaseGridView.SelectedRows[0].Cells["plan_Id"].Value as string;
-                selectedPlanState = BaseGridView.SelectedRows[0].Cells["plan_state"].Value as string;
+                selectedPlanId = gridView.SelectedRows[0].Cells["plan_Id"].Value as string;
+                selectedPlanState = gridView.SelectedRows[0].Cells["plan_state"].Value as string;
                 if(selectedPlanState!="待执行")
                 {
                     if(selectedPlanState=="已完成")
@@ -92,9 +92,8 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.PptPlan
         public string readRecipeId()
         {
 
-            bool success;
             int[] recipeCode;
-            success = BasePlcHelper.Instance.PlcRead(BasePlcHelper.Instance.ChemicalWeighing_PC_RecipeCode, out recipeCode);
+            BasePlcHelper.Instance.PlcRead(BasePlcHelper.Instance.ChemicalWeighing_PC_RecipeCode, out recipeCode);
             //读取配方号
             string id = intArrayToStr(recipeCode);
             return id;
@@ -108,21 +107,17 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.PptPlan
             while (true)
             {
                 //获取下位机设置车数
-                bool success1;
                 int[] SetCarNumber;
-                success1 = BasePlcHelper.Instance.PlcRead(BasePlcHelper.Instance.ChemicalWeighing_PC_SetCarNumber, out SetCarNumber);
+                BasePlcHelper.Instance.PlcRead(BasePlcHelper.Instance.ChemicalWeighing_PC_SetCarNumber, out SetCarNumber);
                 //获取下位机实际车数
-                bool success2;
                 int[] RealNumber;
-                success2 = BasePlcHelper.Instance.PlcRead(BasePlcHelper.Instance.GH_PC_SaveFinishedNum, out RealNumber);
+                BasePlcHelper.Instance.PlcRead(BasePlcHelper.Instance.GH_PC_SaveFinishedNum, out RealNumber);
                 //计划号
-                bool success3;
                 int[] PlanNo;
-                success3 = BasePlcHelper.Instance.PlcRead(BasePlcHelper.Instance.ChemicalWeighing_PC_PlanNo, out PlanNo);
+                BasePlcHelper.Instance.PlcRead(BasePlcHelper.Instance.ChemicalWeighing_PC_PlanNo, out PlanNo);
                 //计划状态  0表示计划执行完成  1表示计划执行中
-                bool success4;
                 int[] planStatus;
-                success4 = BasePlcHelper.Instance.PlcRead(BasePlcHelper.Instance.GH_PC_ConfirmRun, out planStatus);
+                BasePlcHelper.Instance.PlcRead(BasePlcHelper.Instance.GH_PC_ConfirmRun, out planStatus);
                 string planid = DataProcessor.ToSiemensInt32(PlanNo) == 0 ? "" : DataProcessor.ToSiemensInt32(PlanNo).ToString();
                 if (planid != "")
                 {
@@ -136,11 +131,11 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.PptPlan
                         //更新数据库
                         PlanHelper.UpdateBasePlanInfo(base_PlanInfo);
                         LoggingService<StopAction>.Info($"{{生产计划-计划下传}}  计划{planid}执行完成...");
-                        Base_PlanInfo b_plan = PlanHelper.getNextPlanInfoByPlanOrder(base_PlanInfo.plan_order);
+                        Base_PlanInfo nextPlan = PlanHelper.getNextPlanInfoByPlanOrder(base_PlanInfo.plan_order);
                         //如果下一个计划的启动类型为自动启动，则下传下一个计划，否则结束循环
-                        if (b_plan != null && b_plan.run_Type == 0)
+                        if (nextPlan != null && nextPlan.run_Type == 0)
                         {
-                            writeToPlc(b_plan.recipe_Id, b_plan.plan_Id);
+                            writeToPlc(nextPlan.recipe_Id, nextPlan.plan_Id);
                         }
                         else
                         {
@@ -169,90 +164,89 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.PptPlan
                 int planId = Convert.ToInt32(base_PlanInfo.plan_Id);
                 object[] writePLCDataCode = planId.ToSiemensPLCDataArray();
                 //计划号
-                bool success2 = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_PlanNo, writePLCDataCode);
+                bool planNoOk = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_PlanNo, writePLCDataCode);
                 //配方号recipeId
-                bool success = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_RecipeCode, new object[] { int.Parse(base_PlanInfo.recipe_Id) });
+                bool recipeCodeOk = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_RecipeCode, new object[] { int.Parse(base_PlanInfo.recipe_Id) });
                 //配方名称
-                bool success3 = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_RecipeName, new object[] { int.Parse(base_PlanInfo.recipe_Id) });
+                bool recipeNameOk = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_RecipeName, new object[] { int.Parse(base_PlanInfo.recipe_Id) });
                 //设定车辆
-                bool success4 = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_SetCarNumber, new object[] { base_PlanInfo.car_Amount });
+                bool carNumberOk = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_SetCarNumber, new object[] { base_PlanInfo.car_Amount });
                 //设定格数
-                bool success5 = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_SetGeNumber, new object[] { base_PlanInfo.grid_Amount });
+                bool gridNumberOk = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_SetGeNumber, new object[] { base_PlanInfo.grid_Amount });
                 //设定线数
-                bool success6 = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_SetLineNumber, new object[] { base_PlanInfo.line_Amount });
+                bool lineNumberOk = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_SetLineNumber, new object[] { base_PlanInfo.line_Amount });
                 List<Base_RecipeMaterial> recipeMaterial = RecipeHelper.GetRecipeMaterialInfoByRecipeId(recipe.recipeId);
                 //获取配方工艺参数
                 Base_RecipeMaterial VCCMaterial = recipeMaterial[0];
                 decimal vccjl = VCCMaterial.materialWeight;
 
                 //VCC称量      
-                bool successVcc = BasePlcHelper.Instance.PlcWriteFloatByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_VCCJl, (float)vccjl);
+                bool vccWeightOk = BasePlcHelper.Instance.PlcWriteFloatByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_VCCJl, (float)vccjl);
                 Base_RecipeMaterial GFAMaterial = recipeMaterial[1];
                 decimal gfajl = GFAMaterial.materialWeight;
 
                 //GFA称量
-                bool success7 = BasePlcHelper.Instance.PlcWriteFloatByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_GFAJl, (float)gfajl);
+                bool gfaWeightOk = BasePlcHelper.Instance.PlcWriteFloatByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_GFAJl, (float)gfajl);
                 Base_RecipeMaterial SZMaterial = recipeMaterial[2];
                 decimal szjl = SZMaterial.materialWeight;
 
                 //SZ称量                
-                bool success8 = BasePlcHelper.Instance.PlcWriteFloatByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_SZJl, (float)szjl);
+                bool szWeightOk = BasePlcHelper.Instance.PlcWriteFloatByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_SZJl, (float)szjl);
                 Base_RecipeMaterial VCCMaterial2 = recipeMaterial[3];
                 decimal vccjl2 = VCCMaterial2.materialWeight;
 
                 //VCC称量二
-                bool success9 = BasePlcHelper.Instance.PlcWriteFloatByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_VCC_2th, (float)vccjl2);
+                bool vccWeight2Ok = BasePlcHelper.Instance.PlcWriteFloatByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_VCC_2th, (float)vccjl2);
                 Base_RecipeMaterial GFAMaterial2 = recipeMaterial[4];
                 decimal gfajl2 = GFAMaterial2.materialWeight;
 
                 //GFA称量二
-                bool success10 = BasePlcHelper.Instance.PlcWriteFloatByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_GFA_2th, (float)gfajl2);
-                List<Base_RecipeCratParam> VCCParamlist = RecipeHelper.GerCratParamListByRecipeAndMaterial(recipe.recipeId, string.Empty);
+                bool gfaWeight2Ok = BasePlcHelper.Instance.PlcWriteFloatByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_GFA_2th, (float)gfajl2);
+                List<Base_RecipeCratParam> cratParamList = RecipeHelper.GerCratParamListByRecipeAndMaterial(recipe.recipeId, string.Empty);
 
                 //----工艺参数----
                 //混料速度1
-                Base_RecipeCratParam Hlsd1 = VCCParamlist.Where(x => x.paramName.Contains("混料速度1")).FirstOrDefault();
+                Base_RecipeCratParam Hlsd1 = cratParamList.Where(x => x.paramName.Contains("混料速度1")).FirstOrDefault();
                 int hlsd1 = int.Parse(Hlsd1.paramValue);
-                bool success15 = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_Hlsd1, new object[] { hlsd1 });
+                bool hlsd1Ok = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_Hlsd1, new object[] { hlsd1 });
                 //混料速度2
-                Base_RecipeCratParam Hlsd2 = VCCParamlist.Where(x => x.paramName.Contains("混料速度2")).FirstOrDefault();
+                Base_RecipeCratParam Hlsd2 = cratParamList.Where(x => x.paramName.Contains("混料速度2")).FirstOrDefault();
                 int hlsd2 = int.Parse(Hlsd2.paramValue);
-                bool success16 = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_Hlsd2, new object[] { hlsd2 });
+                bool hlsd2Ok = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_Hlsd2, new object[] { hlsd2 });
                 //混料速度3
-                Base_RecipeCratParam Hlsd3 = VCCParamlist.Where(x => x.paramName.Contains("混料速度3")).FirstOrDefault();
+                Base_RecipeCratParam Hlsd3 = cratParamList.Where(x => x.paramName.Contains("混料速度3")).FirstOrDefault();
                 int hlsd3 = int.Parse(Hlsd3.paramValue);
-                bool success17 = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_Hlsd3, new object[] { hlsd3 });
+                bool hlsd3Ok = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_Hlsd3, new object[] { hlsd3 });
                 //进料时间
-                Base_RecipeCratParam jlsj = VCCParamlist.Where(x => x.paramName.Contains("进料时间")).FirstOrDefault();
-                int jlsj_ = int.Parse(jlsj.paramValue);
-                bool success18 = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_Jlsj, new object[] { jlsj_ });
+                Base_RecipeCratParam jlsj = cratParamList.Where(x => x.paramName.Contains("进料时间")).FirstOrDefault();
+                int jlsjValue = int.Parse(jlsj.paramValue);
+                bool jlsjOk = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_Jlsj, new object[] { jlsjValue });
                 //混料时间
-                Base_RecipeCratParam hlsj = VCCParamlist.Where(x => x.paramName.Contains("混料时间")).FirstOrDefault();
-                int hlsj_ = int.Parse(hlsj.paramValue);
-                bool success19 = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_Hlsj, new object[] { hlsj_ });
+                Base_RecipeCratParam hlsj = cratParamList.Where(x => x.paramName.Contains("混料时间")).FirstOrDefault();
+                int hlsjValue = int.Parse(hlsj.paramValue);
+                bool hlsjOk = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_Hlsj, new object[] { hlsjValue });
 
                 //罐A加料误差 ---
-                Base_RecipeCratParam VCCjlwc =VCCParamlist.Where(x => x.paramName.Contains("罐A加料误差")).FirstOrDefault();
+                Base_RecipeCratParam VCCjlwc =cratParamList.Where(x => x.paramName.Contains("罐A加料误差")).FirstOrDefault();
                 decimal vccjlwc = decimal.Parse(VCCjlwc.paramValue);
-                bool success20 = BasePlcHelper.Instance.PlcWriteFloatByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_VCCJlWc, (float)vccjlwc);
+                bool vccJlWcOk = BasePlcHelper.Instance.PlcWriteFloatByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_VCCJlWc, (float)vccjlwc);
                 //罐B加料误差 ---
-                Base_RecipeCratParam GFAjlwc = VCCParamlist.Where(x => x.paramName.Contains("罐B加料误差")).FirstOrDefault();
+                Base_RecipeCratParam GFAjlwc = cratParamList.Where(x => x.paramName.Contains("罐B加料误差")).FirstOrDefault();
                 decimal gfajlwc = decimal.Parse(GFAjlwc.paramValue);
-                bool success21 = BasePlcHelper.Instance.PlcWriteFloatByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_GFAJlWc, (float)gfajlwc);
+                bool gfaJlWcOk = BasePlcHelper.Instance.PlcWriteFloatByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_GFAJlWc, (float)gfajlwc);
                 //SZ加料误差 ---
-                Base_RecipeCratParam SZjlwc = VCCParamlist.Where(x => x.paramName.Contains("树脂加料误差")).FirstOrDefault();
+                Base_RecipeCratParam SZjlwc = cratParamList.Where(x => x.paramName.Contains("树脂加料误差")).FirstOrDefault();
                 decimal szjlwc = decimal.Parse(SZjlwc.paramValue);
-                bool success22 = BasePlcHelper.Instance.PlcWriteFloatByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_SZJlWc, (float)szjlwc);
+                bool szJlWcOk = BasePlcHelper.Instance.PlcWriteFloatByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_SZJlWc, (float)szjlwc);
 
                 //配方下传完毕后将确认配方信号值改为1
                 int[] rpFinished;
-                bool success100 = BasePlcHelper.Instance.PlcRead(BasePlcHelper.Instance.ChemicalWeighing_PC_RpFinished, out rpFinished);
+                BasePlcHelper.Instance.PlcRead(BasePlcHelper.Instance.ChemicalWeighing_PC_RpFinished, out rpFinished);
 
-                writePLCDataCode = new object[] {1};
-                bool success30 = success2 && success && success3 && success4 && success5 && success6 && successVcc && success7 && success8 && success9 && success10
-                    && success15 && success16 && success17 && success18 && success19 && success20 && success21 && success22
-                    && BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_RpFinished, writePLCDataCode);
-               return success30;
+                bool recipeWritten = planNoOk && recipeCodeOk && recipeNameOk && carNumberOk && gridNumberOk && lineNumberOk && vccWeightOk && gfaWeightOk && szWeightOk && vccWeight2Ok && gfaWeight2Ok
+                    && hlsd1Ok && hlsd2Ok && hlsd3Ok && jlsjOk && hlsjOk && vccJlWcOk && gfaJlWcOk && szJlWcOk
+                    && BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_RpFinished, new object[] { 1 });
+               return recipeWritten;
             }
             catch (Exception e)
             {
@@ -263,68 +257,68 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.PptPlan
         /// <summary>
         /// 配方比例工艺参数写入PLC
         /// </summary>
-        /// <param name="recipe">配方号</param>
+        /// <param name="recipeId">配方号</param>
         /// <param name="planId"></param>
-        public void  writeToPlc(string recipe, string planId)
+        public void  writeToPlc(string recipeId, string planId)
         {
             
 
-            Base_RecipeInfo recipe_ = RecipeHelper.GetRecipeById(recipe);
+            Base_RecipeInfo recipeInfo = RecipeHelper.GetRecipeById(recipeId);
             Base_PlanInfo plan = PlanHelper.getPlanInfoByPlanId(planId);
-            string recipeCode = recipe_.recipeName;
+            string recipeName = recipeInfo.recipeName;
             int planid = Convert.ToInt32(planId);
             object[] writePLCDataCode = planid.ToSiemensPLCDataArray();
             //计划号
-            bool success2 = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_PlanNo, writePLCDataCode);
+            BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_PlanNo, writePLCDataCode);
             //配方号recipeId
-            bool success = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_RecipeCode, new object[] { int.Parse(recipe) });
+            BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_RecipeCode, new object[] { int.Parse(recipeId) });
             //配方名称
-            bool success3 = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_RecipeName, recipeCode);
+            BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_RecipeName, recipeName);
             //设定车辆
-            bool success4 = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_SetCarNumber, new object[] { plan.car_Amount });
+            BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_SetCarNumber, new object[] { plan.car_Amount });
             //设定格数
-            bool success5 = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_SetGeNumber, new object[] { plan.grid_Amount });
+            BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_SetGeNumber, new object[] { plan.grid_Amount });
             //设定线数
-            bool success6 = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_SetLineNumber, new object[] { plan.line_Amount });
-            List<Base_RecipeMaterial> recipeMaterial = RecipeHelper.GetRecipeMaterialInfoByRecipeId(recipe_.recipeId);
-            List<Base_RecipeCratParam> cratParamList = RecipeHelper.GerCratParamListByRecipeAndMaterial(recipe_.recipeId, string.Empty);
+            BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_SetLineNumber, new object[] { plan.line_Amount });
+            List<Base_RecipeMaterial> recipeMaterial = RecipeHelper.GetRecipeMaterialInfoByRecipeId(recipeInfo.recipeId);
+            List<Base_RecipeCratParam> cratParamList = RecipeHelper.GerCratParamListByRecipeAndMaterial(recipeInfo.recipeId, string.Empty);
             //混料速度1
-            bool success15 = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_Hlsd1, new object[] { int.Parse(cratParamList.Where(x => x.paramName.Contains("混料速度1")).FirstOrDefault().paramValue) });
+            BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_Hlsd1, new object[] { int.Parse(cratParamList.Where(x => x.paramName.Contains("混料速度1")).FirstOrDefault().paramValue) });
             //混料速度2
-            bool success16 = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_Hlsd2, new object[] { int.Parse(cratParamList.Where(x => x.paramName.Contains("混料速度2")).FirstOrDefault().paramValue) });
+            BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_Hlsd2, new object[] { int.Parse(cratParamList.Where(x => x.paramName.Contains("混料速度2")).FirstOrDefault().paramValue) });
             //混料速度3
-            bool success17 = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_Hlsd3, new object[] { int.Parse(cratParamList.Where(x => x.paramName.Contains("混料速度3")).FirstOrDefault().paramValue) });
+            BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_Hlsd3, new object[] { int.Parse(cratParamList.Where(x => x.paramName.Contains("混料速度3")).FirstOrDefault().paramValue) });
             //进料时间
-            bool success18 = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_Jlsj, new object[] { int.Parse(cratParamList.Where(x => x.paramName.Contains("进料时间")).FirstOrDefault().paramValue) });
+            BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_Jlsj, new object[] { int.Parse(cratParamList.Where(x => x.paramName.Contains("进料时间")).FirstOrDefault().paramValue) });
             //混料时间
-            bool success19 = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_Hlsj, new object[] { int.Parse(cratParamList.Where(x => x.paramName.Contains("混料时间")).FirstOrDefault().paramValue) });
+            BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_Hlsj, new object[] { int.Parse(cratParamList.Where(x => x.paramName.Contains("混料时间")).FirstOrDefault().paramValue) });
             //获取配方工艺参数
             Base_RecipeMaterial VCCMaterial = recipeMaterial.Where(x => x.materialId.Contains("202205280001")).FirstOrDefault();
             decimal vccjl = VCCMaterial.materialWeight;
 
             //VCC称量      
-            bool successVcc = BasePlcHelper.Instance.PlcWriteFloatByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_VCCJl, (float)vccjl);
+            BasePlcHelper.Instance.PlcWriteFloatByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_VCCJl, (float)vccjl);
 
             Base_RecipeCratParam VCCjlwc = cratParamList.Where(x => x.paramName.Contains("VCC加料误差")).FirstOrDefault();
             decimal vccjlwc = Convert.ToDecimal(VCCjlwc.paramValue);
-            bool success20 = BasePlcHelper.Instance.PlcWriteFloatByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_VCCJlWc, (float)vccjlwc);
+            BasePlcHelper.Instance.PlcWriteFloatByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_VCCJlWc, (float)vccjlwc);
             Base_RecipeMaterial GFAMaterial = recipeMaterial.Where(x => x.materialId.Contains("202205280002")).FirstOrDefault();
             decimal gfajl = GFAMaterial.materialWeight;
 
             //GFA称量
-            bool success7 = BasePlcHelper.Instance.PlcWriteFloatByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_GFAJl, (float)gfajl);
+            BasePlcHelper.Instance.PlcWriteFloatByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_GFAJl, (float)gfajl);
 
             Base_RecipeCratParam GFAjlwc = cratParamList.Where(x => x.paramName.Contains("GFA加料误差")).FirstOrDefault();
             decimal gfajlwc = Convert.ToDecimal(GFAjlwc.paramValue);
-            bool success21 = BasePlcHelper.Instance.PlcWriteFloatByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_GFAJlWc, (float)gfajlwc);
+            BasePlcHelper.Instance.PlcWriteFloatByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_GFAJlWc, (float)gfajlwc);
             Base_RecipeMaterial SZMaterial = recipeMaterial.Where(x => x.materialId.Contains("202205280003")).FirstOrDefault();
             decimal szjl = SZMaterial.materialWeight;
 
             //SZ称量                
-            bool success8 = BasePlcHelper.Instance.PlcWriteFloatByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_SZJl, (float)szjl);
+            BasePlcHelper.Instance.PlcWriteFloatByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_SZJl, (float)szjl);
             Base_RecipeCratParam SZjlwc = cratParamList.Where(x => x.paramName.Contains("树脂加料误差")).FirstOrDefault();
             decimal szjlwc = Convert.ToDecimal(SZjlwc.paramValue);
-            bool success22 = BasePlcHelper.Instance.PlcWriteFloatByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_SZJlWc, (float)szjlwc);
+            BasePlcHelper.Instance.PlcWriteFloatByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_SZJlWc, (float)szjlwc);
         }
 
         /// <summary>
