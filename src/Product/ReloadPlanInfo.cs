@@ -137,48 +137,48 @@ namespace Zenrolor.Action.ChemicalWeighing.Product
                 //40-混料速度1
                 var baseRecipeCratParam40 = cratParamList.Where(x => x.paramName.Contains("混料速度1")).FirstOrDefault();
                 int paramValue40 = int.Parse(baseRecipeCratParam40.paramValue);
-                bool ChemicalWeighing_PC_Hlsd1 = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_Hlsd1, paramValue40);
+                bool bPcHlsd1 = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_Hlsd1, paramValue40);
 
                 //41-混料速度2
                 var baseRecipeCratParam41 = cratParamList.Where(x => x.paramName.Contains("混料速度2")).FirstOrDefault();
                 int paramValue41 = int.Parse(baseRecipeCratParam41.paramValue);
-                bool ChemicalWeighing_PC_Hlsd2 = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_Hlsd2, paramValue41);
+                bool bPcHlsd2 = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_Hlsd2, paramValue41);
 
                 //42-混料速度3
                 var baseRecipeCratParam42 = cratParamList.Where(x => x.paramName.Contains("混料速度3")).FirstOrDefault();
                 int paramValue42 = int.Parse(baseRecipeCratParam42.paramValue);
-                bool ChemicalWeighing_PC_Hlsd3 = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_Hlsd3, paramValue42);
+                bool bPcHlsd3 = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_Hlsd3, paramValue42);
 
                 //43-进料时间
                 var baseRecipeCratParam43 = cratParamList.Where(x => x.paramName.Contains("进料时间")).FirstOrDefault();
                 int paramValue43 = int.Parse(baseRecipeCratParam43.paramValue);
-                bool ChemicalWeighing_PC_Jlsj = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_Jlsj, paramValue43);
+                bool bPcJlsj = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_Jlsj, paramValue43);
 
                 //44-混料时间
                 var baseRecipeCratParam44 = cratParamList.Where(x => x.paramName.Contains("混料时间")).FirstOrDefault();
                 int paramValue44 = int.Parse(baseRecipeCratParam44.paramValue);
-                bool ChemicalWeighing_PC_Hlsj = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_Hlsj, paramValue44);
+                bool bPcHlsj = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_Hlsj, paramValue44);
 
                 //VCC加料误差
                 var baseRecipeCratParam45 = cratParamList.Where(x => x.paramName.Contains("VCC加料误差")).FirstOrDefault();
                 decimal paramValue45 = decimal.Parse(baseRecipeCratParam45.paramValue);
-                bool ChemicalWeighing_PC_VCCJlWc = BasePlcHelper.Instance.PlcWriteFloatByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_VCCJlWc, (float)paramValue45);
+                bool bPcVCCJlWc = BasePlcHelper.Instance.PlcWriteFloatByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_VCCJlWc, (float)paramValue45);
 
                 //GFA加料误差
                 var baseRecipeCratParam46 = cratParamList.Where(x => x.paramName.Contains("GFA加料误差")).FirstOrDefault();
                 decimal paramValue46 = decimal.Parse(baseRecipeCratParam46.paramValue);
-                bool ChemicalWeighing_PC_GFAJlWc = BasePlcHelper.Instance.PlcWriteFloatByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_GFAJlWc, (float)paramValue46);
+                bool bPcGFAJlWc = BasePlcHelper.Instance.PlcWriteFloatByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_GFAJlWc, (float)paramValue46);
 
                 //树脂加料误差
                 var baseRecipeCratParam47 = cratParamList.Where(x => x.paramName.Contains("树脂加料误差")).FirstOrDefault();
                 decimal paramValue47 = decimal.Parse(baseRecipeCratParam47.paramValue);
-                bool ChemicalWeighing_PC_SZJlWc = BasePlcHelper.Instance.PlcWriteFloatByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_SZJlWc, (float)paramValue47);
+                bool bPcSZJlWc = BasePlcHelper.Instance.PlcWriteFloatByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_SZJlWc, (float)paramValue47);
                 #endregion
 
                 //写入配方完成
                 bool bPcRpFinished = bPcPlanNo && bPcRecipeCode && bPcRecipeName && bPcSetCarNumber && bPcSetGeNumber && bPcSetLineNumber && bPcVccJl && bPcGfaJl && bPcSzJl
-                    && ChemicalWeighing_PC_Hlsd1 && ChemicalWeighing_PC_Hlsd2 && ChemicalWeighing_PC_Hlsd3 && ChemicalWeighing_PC_Jlsj && ChemicalWeighing_PC_Hlsj
-                    && ChemicalWeighing_PC_VCCJlWc && ChemicalWeighing_PC_GFAJlWc && ChemicalWeighing_PC_SZJlWc
+                    && bPcHlsd1 && bPcHlsd2 && bPcHlsd3 && bPcJlsj && bPcHlsj
+                    && bPcVCCJlWc && bPcGFAJlWc && bPcSZJlWc
                     && BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_RpFinished, true);
                 if (!bPcRpFinished)
                 {
