@@ -83,9 +83,9 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.PptPlan
                 bool planIdIsSuccess = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_PlanNo, planIdToPLCData);
 
                 //配方编码
-                bool recpieCodeIsSuccess = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_RecipeCode, int.Parse(base_PlanInfo.recipe_Id));
+                bool recipeCodeIsSuccess = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_RecipeCode, int.Parse(base_PlanInfo.recipe_Id));
                 //配方名称
-                bool recpieNameIsSuccess = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_RecipeName, int.Parse(base_PlanInfo.recipe_Id));
+                bool recipeNameIsSuccess = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_RecipeName, int.Parse(base_PlanInfo.recipe_Id));
                 //约车车数
                 bool rCarNumberIsSuccess = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_SetCarNumber, base_PlanInfo.car_Amount);
                 //约格数
@@ -137,8 +137,8 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.PptPlan
                 bool HLSJIsSuccess = BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_Hlsj, HLSJValue);
 
                 //VCC加料误差
-                Base_RecipeCratParam base_RecipeCratParm_VCCJLWC = base_RecipeCratParams.Where(x => x.paramName.Contains("VCC加料误差")).FirstOrDefault();
-                decimal VCCJLWCValue = decimal.Parse(base_RecipeCratParm_VCCJLWC.paramValue);
+                Base_RecipeCratParam base_RecipeCratParam_VCCJLWC = base_RecipeCratParams.Where(x => x.paramName.Contains("VCC加料误差")).FirstOrDefault();
+                decimal VCCJLWCValue = decimal.Parse(base_RecipeCratParam_VCCJLWC.paramValue);
                 bool VCCJLWCIsSuccess = BasePlcHelper.Instance.PlcWriteFloatByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_VCCJlWc, (float)VCCJLWCValue);
 
                 //GFA加料误差
@@ -153,7 +153,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.PptPlan
 
                 //配方完成计算
                 object[] rpFinishedData = new object[] { 1 };
-                bool rpFinishedDataIsSuccess = planIdIsSuccess && recpieCodeIsSuccess && recpieNameIsSuccess && rCarNumberIsSuccess && rGeNumberIsSuccess && rLineNumberIsSuccess
+                bool rpFinishedDataIsSuccess = planIdIsSuccess && recipeCodeIsSuccess && recipeNameIsSuccess && rCarNumberIsSuccess && rGeNumberIsSuccess && rLineNumberIsSuccess
                     && VCCJlIsSuccess && GFAJlIsSuccess && SZJlIsSuccess && HLSD1IsSuccess && HLSD2IsSuccess && HLSD3IsSuccess && JLSJIsSuccess && HLSJIsSuccess
                     && VCCJLWCIsSuccess && GFAJLWCIsSuccess && SZJLWCIsSuccess
                     && BasePlcHelper.Instance.PlcWriteByDataKey(BasePlcHelper.Instance.ChemicalWeighing_PC_RpFinished, rpFinishedData);
