@@ -26,8 +26,6 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.PptPlan
         /// <param name="moveType">操作类型：up、down</param>
         public void MovePlan(RuntimeParameter runtime, string msg, MoveType moveType)
         {
-            List<string> temp = new List<string>();
-
             DbMCControl clientGridControl = GetDbMCControlByKey(MCDbType.CW, "Base_PlanInfo").FirstOrDefault();
 
             if (clientGridControl == null || !(clientGridControl.BaseControl is DataGridView))
@@ -35,7 +33,6 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.PptPlan
                 LoggingService<AbstractMoveAction>.Error( "｛当班计划——移动计划｝缺少本机台计划网格控件...");
                 return;
             }
-            string inConfigOrder = string.Empty;
 
             DataGridView clientGrid = clientGridControl.BaseControl as DataGridView;
 
@@ -51,8 +48,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.PptPlan
                 //与当前时间对比不在今天时间，不允许移动
                 if (!Convert.ToDateTime(createTime).ToShortDateString().Equals(dtNow.ToShortDateString()))
                 {
-                    string order = "不可移动非当前日期的计划！！";
-                    MessageBox.Show(order, LanguageHelper.Caption, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                    MessageBox.Show("不可移动非当前日期的计划！！", LanguageHelper.Caption, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                     return;
                 }
 
@@ -65,14 +61,14 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.PptPlan
                     }
 
                     //获取上个计划
-                    Base_PlanInfo LastbasePlanInfo = PlanHelper.getLastPlanInfoByPlanOrder(planOrder);
-                    if (LastbasePlanInfo == null)
+                    Base_PlanInfo lastPlanInfo = PlanHelper.getLastPlanInfoByPlanOrder(planOrder);
+                    if (lastPlanInfo == null)
                     {
                         MessageBox.Show("不能上移");
                         return;
                     }
-                    PlanHelper.UpdatePlanOrderByPlanId(new Base_PlanInfo() { plan_Id = LastbasePlanInfo.plan_Id, plan_order = planOrder });
-                    PlanHelper.UpdatePlanOrderByPlanId(new Base_PlanInfo() { plan_Id = planId, plan_order = LastbasePlanInfo.plan_order });
+                    PlanHelper.UpdatePlanOrderByPlanId(new Base_PlanInfo() { plan_Id = lastPlanInfo.plan_Id, plan_order = planOrder });
+                    PlanHelper.UpdatePlanOrderByPlanId(new Base_PlanInfo() { plan_Id = planId, plan_order = lastPlanInfo.plan_order });
                 }
                 else if (moveType == MoveType.Down)
                 {
@@ -83,14 +79,14 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.PptPlan
                     }
 
                     //获取下一个计划
-                    Base_PlanInfo NextbasePlanInfo = PlanHelper.getNextPlanInfoByPlanOrder(planOrder);
-                    if (NextbasePlanInfo == null)
+                    Base_PlanInfo nextPlanInfo = PlanHelper.getNextPlanInfoByPlanOrder(planOrder);
+                    if (nextPlanInfo == null)
                     {
                         MessageBox.Show("不能下移");
                         return;
                     }
-                    PlanHelper.UpdatePlanOrderByPlanId(new Base_PlanInfo() { plan_Id = NextbasePlanInfo.plan_Id, plan_order = planOrder });
-                    PlanHelper.UpdatePlanOrderByPlanId(new Base_PlanInfo() { plan_Id = planId, plan_order = NextbasePlanInfo.plan_order });
+                    PlanHelper.UpdatePlanOrderByPlanId(new Base_PlanInfo() { plan_Id = nextPlanInfo.plan_Id, plan_order = planOrder });
+                    PlanHelper.UpdatePlanOrderByPlanId(new Base_PlanInfo() { plan_Id = planId, plan_order = nextPlanInfo.plan_order });
                 }
                 
                 if (OnMovePlan != null)
