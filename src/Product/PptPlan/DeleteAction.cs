@@ -63,9 +63,9 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.PptPlan
                         return;
                     }
 
-                    string order = StringParser.Parse(ResourceService.GetString("Zenrolor_Action_ChemicalWeighing_Product_PptPlan_DeleteAction_msg1"));
-                    order = string.Format(order, selectedPlanId);
-                    var dr = MessageBox.Show(order, LanguageHelper.Caption,
+                    string question = StringParser.Parse(ResourceService.GetString("Zenrolor_Action_ChemicalWeighing_Product_PptPlan_DeleteAction_msg1"));
+                    question = string.Format(question, selectedPlanId);
+                    var dr = MessageBox.Show(question, LanguageHelper.Caption,
                 MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                     if (dr == DialogResult.Yes)
                     {
