@@ -3,7 +3,6 @@ using Zenrolor.Action.Base;
 using Zenrolor.Action.ChemicalWeighing.Entity;
 using Zenrolor.Basic;
 using System;
-using System.Configuration;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
@@ -35,9 +34,9 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.PptPlan
 
             LoggingService<InsertAction>.Debug("当班计划—添加计划业务...");
             //获取计划列表控件
-            DbMCControl _clientGridControl = GetDbMCControlByKey(Zenrolor.Basic.DataSourceFactory.MCDbType.Local, "Base_PlanInfo").FirstOrDefault();
+            DbMCControl clientGridControl = GetDbMCControlByKey(Zenrolor.Basic.DataSourceFactory.MCDbType.Local, "Base_PlanInfo").FirstOrDefault();
 
-            this._clientGridControl = _clientGridControl;
+            this._clientGridControl = clientGridControl;
 
             DateTime planDate = DateTime.Now;
 
@@ -45,9 +44,8 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.PptPlan
             int shiftID = ProductHelper.GetCurrentShiftID();
             if (shiftID == 0)
             {
-                //字符串插值，用于格式化字符串
-                string strInterpolation = StringParser.Parse(ResourceService.GetString("Zenrolor_Action_ChemicalWeighing_Product_PptPlan_InsertAction_msg1"));
-                MessageBox.Show(strInterpolation, LanguageHelper.Caption, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                string msg = StringParser.Parse(ResourceService.GetString("Zenrolor_Action_ChemicalWeighing_Product_PptPlan_InsertAction_msg1"));
+                MessageBox.Show(msg, LanguageHelper.Caption, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 _runtime.IsReturn = true;
                 return;
             }
@@ -84,16 +82,8 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.PptPlan
                     }
                     entity.plan_order = order + 1;
 
-                    //计划号数量
-                    int planNum = frmPlan.PlanNum;
-                    string equipCode = string.Empty;
-                    if (string.IsNullOrEmpty(equipCode))
-                    {
-                        equipCode = ConfigurationManager.AppSettings["EquipCode"];
-                    }
-
                     //插入计划
-                    string batchID = PlanHelper.SaveBasePlanInfo(entity);
+                    string planId = PlanHelper.SaveBasePlanInfo(entity);
                     
                     //触发添加计划事件
                     if (OnInsertPlan != null)
@@ -103,7 +93,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.PptPlan
 
                     //计划添加成功，记录操作日志
                     string insertPlanlogtext = StringParser.Parse(ResourceService.GetString("Zenrolor_Action_ChemicalWeighing_Product_PptPlan_InsertAction_logContent_10"));
-                    insertPlanlogtext = string.Format(insertPlanlogtext, batchID);
+                    insertPlanlogtext = string.Format(insertPlanlogtext, planId);
                     DBLog(insertPlanlogtext);
                 }
 
