@@ -45,29 +45,29 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.PptPlan
                 #region 检查可用性
                 if (!PlanHelper.IsInit)
                 {
-                    string strInterpolation = StringParser.Parse(ResourceService.GetString("Zenrolor_Action_ChemicalWeighing_Product_PptPlan_ModifyPlanNumAction_msg1"));
-                    MessageBox.Show(strInterpolation, LanguageHelper.Caption, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                    string message = StringParser.Parse(ResourceService.GetString("Zenrolor_Action_ChemicalWeighing_Product_PptPlan_ModifyPlanNumAction_msg1"));
+                    MessageBox.Show(message, LanguageHelper.Caption, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                     return;
                 }
 
                 //获取计划列表控件
-                DbMCControl _clientGridControl = GetDbMCControlByKey(Zenrolor.Basic.DataSourceFactory.MCDbType.Local, "Base_PlanInfo").FirstOrDefault();
-                if (_clientGridControl == null)
+                DbMCControl clientGridControl = GetDbMCControlByKey(Zenrolor.Basic.DataSourceFactory.MCDbType.Local, "Base_PlanInfo").FirstOrDefault();
+                if (clientGridControl == null)
                 {
                     LoggingService<StopAction>.Error("{生产计划-修改计划数}  缺少计划列表网格控件...");
                     return;
                 }
 
                 _runtime = runtime;
-                this._clientGridControl = _clientGridControl;
+                this._clientGridControl = clientGridControl;
 
                 DataGridView dgv = this._clientGridControl.BaseControl as DataGridView;
 
                 //判断是否已选择一个计划
                 if (dgv.SelectedRows.Count != 1)
                 {
-                    string strInterpolation = StringParser.Parse(ResourceService.GetString("Zenrolor_Action_ChemicalWeighing_Product_PptPlan_ModifyPlanNumAction_msg1_1"));
-                    MessageBox.Show(strInterpolation, LanguageHelper.Caption, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                    string message = StringParser.Parse(ResourceService.GetString("Zenrolor_Action_ChemicalWeighing_Product_PptPlan_ModifyPlanNumAction_msg1_1"));
+                    MessageBox.Show(message, LanguageHelper.Caption, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                     _runtime.IsReturn = true;
                     return;
                 }
@@ -81,15 +81,15 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.PptPlan
 
                 if (state == PlanState.Terminated)
                 {
-                    string strInterpolation = StringParser.Parse(ResourceService.GetString("Zenrolor_Action_ChemicalWeighing_Product_PptPlan_ModifyPlanNumAction_msg1_2"));
-                    MessageBox.Show(strInterpolation, LanguageHelper.Caption, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                    string message = StringParser.Parse(ResourceService.GetString("Zenrolor_Action_ChemicalWeighing_Product_PptPlan_ModifyPlanNumAction_msg1_2"));
+                    MessageBox.Show(message, LanguageHelper.Caption, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                     return;
                 }
 
                 if (state == PlanState.Completed)
                 {
-                    string strInterpolation = StringParser.Parse(ResourceService.GetString("Zenrolor_Action_ChemicalWeighing_Product_PptPlan_ModifyPlanNumAction_msg1_3"));
-                    MessageBox.Show(strInterpolation, LanguageHelper.Caption, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                    string message = StringParser.Parse(ResourceService.GetString("Zenrolor_Action_ChemicalWeighing_Product_PptPlan_ModifyPlanNumAction_msg1_3"));
+                    MessageBox.Show(message, LanguageHelper.Caption, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                     return;
                 }
 
@@ -116,8 +116,8 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.PptPlan
                     //新计划数必须大于已生产数
                     if (newPlanNum <= realNum)
                     {
-                        string strInterpolation = StringParser.Parse(ResourceService.GetString("Zenrolor_Action_ChemicalWeighing_Product_PptPlan_ModifyPlanNumAction_msg1_4"));
-                        MessageBox.Show(strInterpolation, LanguageHelper.Caption, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                        string message = StringParser.Parse(ResourceService.GetString("Zenrolor_Action_ChemicalWeighing_Product_PptPlan_ModifyPlanNumAction_msg1_4"));
+                        MessageBox.Show(message, LanguageHelper.Caption, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                         return;
                     }
 
@@ -125,8 +125,8 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.PptPlan
                     int minPlanNum = BasePlcHelper.Instance.MinPlanNum;
                     if (newPlanNum < minPlanNum)
                     {
-                        string strInterpolation = StringParser.Parse(ResourceService.GetString("Zenrolor_Action_ChemicalWeighing_Product_PptPlan_ModifyPlanNumAction_msg1_5"));
-                        MessageBox.Show(strInterpolation, LanguageHelper.Caption, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                        string message = StringParser.Parse(ResourceService.GetString("Zenrolor_Action_ChemicalWeighing_Product_PptPlan_ModifyPlanNumAction_msg1_5"));
+                        MessageBox.Show(message, LanguageHelper.Caption, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                         return;
                     }
 
