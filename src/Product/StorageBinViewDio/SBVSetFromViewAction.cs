@@ -37,11 +37,11 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.StorageBinViewDio
                 return;
             }
 
-            //2.1 打开设置窗口
+            //打开设置窗口
             StorageBinViewSetForm frmSBVSet = new StorageBinViewSetForm(iSbvNumber);
             frmSBVSet.Text = iSbvNumber + frmSBVSet.Text;
 
-            //2.2 读取PLC的参数设置到界面中
+            //读取PLC的参数设置到界面中
             int dataIdx = 0;
             int[] values = null;         
             RT_Parameter rtParameter = new RT_Parameter();
@@ -49,10 +49,10 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.StorageBinViewDio
             PropertyInfo[] prop = null;
 
             //定义料仓参数数据地址的变量名 
-            string isbvDataKey = "FeederParameter" + iSbvNumber.ToString() + "Data";
+            string sbvDataKey = "FeederParameter" + iSbvNumber.ToString() + "Data";
 
             //从xml文件中读取 料仓参数的 数据读写规则
-            List<PlcRecipeReader> sbvReaderList = PlcSchemaHelper.Instance.GetCWSSPlcReader(isbvDataKey);
+            List<PlcRecipeReader> sbvReaderList = PlcSchemaHelper.Instance.GetCWSSPlcReader(sbvDataKey);
             if (sbvReaderList == null || sbvReaderList.Count == 0)
             {
                 LoggingService<SBVSetFromViewAction>.Warn(string.Format("设置料仓时读取PLC数据结构失败：PlcSchema.xml中没有对应WeighDataInfo的配置节!"));
@@ -110,7 +110,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.StorageBinViewDio
                 }
             }
 
-            //2.3 显示界面
+            //显示界面
             frmSBVSet.numericUpDown_HighMax.Value = (decimal)rtParameter.Big_MaxSpeed.Value;
             frmSBVSet.numericUpDown_HighMin.Value = (decimal)rtParameter.Big_MinSpeed.Value;
             frmSBVSet.numericUpDown_BigF.Value = (decimal)rtParameter.Big_F.Value;
@@ -120,7 +120,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.StorageBinViewDio
             //加料进度不设置    
             DialogResult dr = frmSBVSet.ShowDialog();
 
-            //2.4 下传PLC
+            //下传PLC
             if (dr == DialogResult.OK)
             {
                 //大料 加料强度    
@@ -137,7 +137,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.StorageBinViewDio
                 try
                 {
                     List<string> msgList = new List<string>();
-                    bool isOk = PlcStorageBinParaSetHelper.DownloadStorageBinPara(msgList, isbvDataKey, rtParameter, iSbvNumber);
+                    bool isOk = PlcStorageBinParaSetHelper.DownloadStorageBinPara(msgList, sbvDataKey, rtParameter, iSbvNumber);
                     if (isOk)
                     {
                         var message = StringParser.Parse(ResourceService.GetString("Zenrolor_Action_ChemicalWeighing_Product_SBVSetFromViewAction_DownloadAction_msg1"));
@@ -145,9 +145,9 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.StorageBinViewDio
                     }
                     else
                     {
-                        string smg = DataProcessor.CombineMsgList(msgList);
-                        DBLog(smg);
-                        MessageBox.Show(smg, LanguageHelper.Caption, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                        string msg = DataProcessor.CombineMsgList(msgList);
+                        DBLog(msg);
+                        MessageBox.Show(msg, LanguageHelper.Caption, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                     }
                 }
                 catch (Exception ex)
