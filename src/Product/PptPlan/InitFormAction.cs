@@ -35,7 +35,6 @@ namespace Zenrolor.Action.ChemicalWeighing.Product.PptPlan
 
             //默认初始化为false
             PlanHelper.IsInit = false;            
-            string msg = string.Empty;
 
             DbMCControl clientGridControl = GetDbMCControlByKey(Zenrolor.Basic.DataSourceFactory.MCDbType.Local, "Base_PlanInfo").FirstOrDefault();
             if (clientGridControl == null)
