@@ -27,7 +27,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Basic
         public static bool IsExistsUnitNum(string unitNum)
         {
             // 定义Sql语句。
-            DbHelper database = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy) as DbHelper;
+            DbHelper database = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy);
 
             if (database == null)
             {
@@ -65,7 +65,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Basic
         public static bool IsExistsEquipUnitName(string equipUnitName)
         {
             // 定义Sql语句。
-            DbHelper database = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy) as DbHelper;
+            DbHelper database = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy);
 
             if (database == null)
             {
@@ -107,7 +107,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Basic
         public static DataRow GetUnitDataRowByUnitNum(string unitNum)
         {
             // 定义Sql语句。
-            DbHelper database = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy) as DbHelper;
+            DbHelper database = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy);
 
             if (database == null)
             {
@@ -188,7 +188,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Basic
         public static DataTable GetAllUnitTable()
         {
             // 定义Sql语句。
-            DbHelper database = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy) as DbHelper;
+            DbHelper database = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy);
 
             if (database == null)
             {
@@ -295,7 +295,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Basic
         /// <returns>配置数据行。</returns>
         public static DataRow GetBasEquip()
         {
-            DbHelper database = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy) as DbHelper;
+            DbHelper database = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy);
 
             if (database == null)
             {
@@ -322,7 +322,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Basic
         public static string GetBasEquipGUID()
         {
             string cmdText = "select top 1 GUID from BasEquip";
-            DbHelper db = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy) as DbHelper;
+            DbHelper db = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy);
 
             if (db == null)
             {
@@ -344,7 +344,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Basic
         /// <returns>计量称计量单元数据表。</returns>
         public static DataTable GetBasEquipUnitList()
         {
-            DbHelper database = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy) as DbHelper;
+            DbHelper database = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy);
 
             if (database == null)
             {
@@ -368,7 +368,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Basic
         public static DataTable GetJarUnitByProcessGroup(string processGroups)
         {
             // 定义Sql语句。
-            DbHelper database = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy) as DbHelper;
+            DbHelper database = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy);
 
             if (database == null)
             {
@@ -410,7 +410,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Basic
         /// <returns>胶料类型。</returns>
         public static DataTable GetRubTypeListForSelect()
         {
-            DbHelper db = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy) as DbHelper;
+            DbHelper db = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy);
 
             if (db == null)
             {
@@ -436,7 +436,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Basic
         /// <returns>存在为真，不存在为假。</returns>
         public static bool IsExistsRubTypeCode(string rubTypeCode)
         {
-            DbHelper db = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy) as DbHelper;
+            DbHelper db = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy);
 
             if (db == null)
             {
@@ -473,7 +473,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Basic
         /// <returns>存在为真，不存在为假。</returns>
         public static bool IsExistsRubTypeName(string rubTypeName)
         {
-            DbHelper db = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy) as DbHelper;
+            DbHelper db = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy);
             if (db == null)
             {
                 LoggingService<BasicHelper>.Error("获取数据连接失败，请检查数据库连接字符串是否正确!");
@@ -514,7 +514,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Basic
         /// <returns>胶料部位。</returns>
         public static DataTable GetRubTyrePartListForSelect()
         {
-            DbHelper db = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy) as DbHelper;
+            DbHelper db = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy);
 
             if (db == null)
             {
@@ -544,7 +544,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Basic
         /// <returns>存在为真，不存在为假。</returns>
         public static bool IsExistsTyrePartCode(string tyrePartCode)
         {
-            DbHelper db = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy) as DbHelper;
+            DbHelper db = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy);
 
             if (db == null)
             {
@@ -581,7 +581,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Basic
         /// <returns>存在为真，不存在为假。</returns>
         public static bool IsExistsTyrePartName(string tyrePartName)
         {
-            DbHelper db = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy) as DbHelper;
+            DbHelper db = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy);
             if (db == null)
             {
                 LoggingService<BasicHelper>.Error("获取数据连接失败，请检查数据库连接字符串是否正确!");
@@ -623,7 +623,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Basic
         /// <returns>胶料编码。</returns>
         public static DataTable GetRubInfoListForSelect()
         {
-            DbHelper db = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy) as DbHelper;
+            DbHelper db = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy);
 
             if (db == null)
             {
@@ -647,7 +647,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Basic
         /// <returns>存在为真，不存在为假。</returns>
         public static bool IsExistsRubCode(string rubCode)
         {
-            DbHelper db = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy) as DbHelper;
+            DbHelper db = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy);
 
             if (db == null)
             {
@@ -684,7 +684,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Basic
         /// <returns>存在为真，不存在为假。</returns>
         public static bool IsExistsRubName(string rubName)
         {
-            DbHelper db = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy) as DbHelper;
+            DbHelper db = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy);
 
             if (db == null)
             {
@@ -729,7 +729,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Basic
         /// <returns>存在为真，不存在为假。</returns>
         public static bool IsExistsMKindName(string mkindNamed)
         {
-            DbHelper db = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy) as DbHelper;
+            DbHelper db = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy);
 
             if (db == null)
             {
@@ -764,7 +764,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Basic
         /// <returns>胶料种类代码。</returns>
         public static DataTable GetMKindListForSelect()
         {
-            DbHelper db = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy) as DbHelper;
+            DbHelper db = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy);
 
             if (db == null)
             {
@@ -807,7 +807,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Basic
         public static string GetMKindNameByCode(string mkindCode)
         {
             // 定义Sql语句。
-            DbHelper database = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy) as DbHelper;
+            DbHelper database = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy);
 
             if (database == null)
             {
@@ -840,7 +840,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Basic
         /// <returns>存在为真，不存在为假。</returns>
         public static bool IsExistsIKindName(string ikindName)
         {
-            DbHelper db = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy) as DbHelper;
+            DbHelper db = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy);
 
             if (db == null)
             {
@@ -876,7 +876,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Basic
         public static DataTable GetIKindForSelectByMKindGUID(string mkindGUID)
         {
             // 定义Sql语句。
-            DbHelper database = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy) as DbHelper;
+            DbHelper database = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy);
 
             if (database == null)
             {
@@ -944,7 +944,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Basic
         public static string GetMaterialTypeByGUID(string materialGUID)
         {
             // 定义Sql语句。
-            DbHelper database = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy) as DbHelper;
+            DbHelper database = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy);
 
             if (database == null)
             {
@@ -977,7 +977,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Basic
         public static DataTable GetRubSection()
         {
             // 定义Sql语句。
-            DbHelper database = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy) as DbHelper;
+            DbHelper database = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy);
 
             if (database == null)
             {
@@ -1006,7 +1006,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Basic
         /// <returns>生胶类型。</returns>
         public static DataTable GetRubberWeightType()
         {
-            DbHelper db = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy) as DbHelper;
+            DbHelper db = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy);
 
             if (db == null)
             {
@@ -1031,7 +1031,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Basic
         /// <returns>生胶类型。</returns>
         public static DataTable GetRubberWeightTypeNoSelect()
         {
-            DbHelper db = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy) as DbHelper;
+            DbHelper db = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy);
 
             if (db == null)
             {
@@ -1061,7 +1061,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Basic
             // 定义Sql语句。
             string cmdText = "select MAX(MaterialCode) from BasMaterial where MKindGUID = @MKindGUID and IKindGUID = @IKindGUID";
 
-            DbHelper db = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy) as DbHelper;
+            DbHelper db = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy);
 
             // 设置参数。
             db.ClearParameter();
@@ -1118,7 +1118,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Basic
         public static string GetNextMaterialCode(string mkindGUID, string ikindGUID, string mkindCode, string ikindCode, string rubCode, bool isOriginal)
         {
             // 定义Sql语句。
-            DbHelper db = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy) as DbHelper;
+            DbHelper db = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy);
 
             // 设置参数。
             db.ClearParameter();
@@ -1215,7 +1215,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Basic
         /// <returns>加工物料代码。</returns>
         public static DataTable GetMaterialListForSelect()
         {
-            DbHelper db = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy) as DbHelper;
+            DbHelper db = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy);
 
             if (db == null)
             {
@@ -1234,7 +1234,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Basic
 
         public static DataTable GetMaterialListForSelectIsPutJar()
         {
-            DbHelper db = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy) as DbHelper;
+            DbHelper db = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy);
 
             if (db == null)
             {
@@ -1260,7 +1260,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Basic
         public static string GetMaterialGUID(string materialCode, string materialName)
         {
             // 定义Sql语句。
-            DbHelper database = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy) as DbHelper;
+            DbHelper database = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy);
 
             if (database == null)
             {
@@ -1294,7 +1294,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Basic
         public static DataRow GetMaterialRowByGUID(string guid)
         {
             // 定义Sql语句。
-            DbHelper database = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy) as DbHelper;
+            DbHelper database = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy);
 
             if (database == null)
             {
@@ -1362,7 +1362,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Basic
         /// <returns>物料类型。</returns>
         public static string GetMaterialTypeMaterialGUID(string materialGUID)
         {
-            DbHelper database = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy) as DbHelper;
+            DbHelper database = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy);
 
             if (database == null)
             {
@@ -1399,7 +1399,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Basic
         /// <returns>存在为真，不存在为假。</returns>
         public static bool IsExistsMaterialName(string materialName)
         {
-            DbHelper database = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy) as DbHelper;
+            DbHelper database = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy);
 
             if (database == null)
             {
@@ -1438,7 +1438,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Basic
         /// <returns>存在为真，不存在为假。</returns>
         public static bool IsExistsMaterial(string mkindGUID, string ikindGUID, string rubGUID)
         {
-            DbHelper database = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy) as DbHelper;
+            DbHelper database = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy);
 
             if (database == null)
             {
@@ -1477,7 +1477,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Basic
         public static DataTable GetProductMaterial(string rubGUID, string mkindGUID, string ikindGUID)
         {
             // 定义Sql语句。
-            DbHelper database = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy) as DbHelper;
+            DbHelper database = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy);
 
             if (database == null)
             {
@@ -1507,7 +1507,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Basic
         public static DataTable GetFinalRubMaterial(string rubGUID)
         {
             // 定义Sql语句。
-            DbHelper database = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy) as DbHelper;
+            DbHelper database = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy);
 
             if (database == null)
             {
@@ -1539,7 +1539,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Basic
         /// <returns>存在为真，不存在为假。</returns>
         public static bool IsExistsBigSerial(string bigSerial)
         {
-            DbHelper database = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy) as DbHelper;
+            DbHelper database = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy);
 
             if (database == null)
             {
@@ -1580,7 +1580,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Basic
         public static bool ExistsSytJarByUnitNum(string unitNum, int jarSerial)
         {
             // 定义Sql语句。
-            DbHelper database = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy) as DbHelper;
+            DbHelper database = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy);
 
             if (database == null)
             {
@@ -1617,7 +1617,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Basic
         public static bool ExistsSytJar(string jarType, int jarSerial)
         {
             // 定义Sql语句。
-            DbHelper database = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy) as DbHelper;
+            DbHelper database = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy);
 
             if (database == null)
             {
