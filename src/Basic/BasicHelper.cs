@@ -725,9 +725,9 @@ namespace Zenrolor.Action.ChemicalWeighing.Basic
         /// <summary>
         /// 验证胶料种类名称是否已存在。
         /// </summary>
-        /// <param name="mkindNamed">胶料种类名称。</param>
+        /// <param name="mkindName">胶料种类名称。</param>
         /// <returns>存在为真，不存在为假。</returns>
-        public static bool IsExistsMKindName(string mkindNamed)
+        public static bool IsExistsMKindName(string mkindName)
         {
             DbHelper db = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Busy);
 
@@ -741,7 +741,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Basic
             db.ClearParameter();
             db.CommandType = CommandType.Text;
             db.CommandText = cmdText;
-            db.AddParameter("@MKindName", mkindNamed);
+            db.AddParameter("@MKindName", mkindName);
 
             object value = db.ToScalar();
             // 判断查询结果集是否为空或DBNull。
@@ -821,10 +821,10 @@ namespace Zenrolor.Action.ChemicalWeighing.Basic
             database.AddParameter("@MKindCode", mkindCode);
 
             // 执行查询。
-            object objectMaterialName = database.ToScalar();
-            if (!DataProcessor.IsNullOrEmpty(objectMaterialName))
+            object value = database.ToScalar();
+            if (!DataProcessor.IsNullOrEmpty(value))
             {
-                return objectMaterialName.ToString();
+                return value.ToString();
             }
 
             return string.Empty;
@@ -961,10 +961,10 @@ namespace Zenrolor.Action.ChemicalWeighing.Basic
             database.AddParameter("@MaterialGUID", materialGUID);
 
             // 执行查询。
-            object objectMaterialName = database.ToScalar();
-            if (!DataProcessor.IsNullOrEmpty(objectMaterialName))
+            object value = database.ToScalar();
+            if (!DataProcessor.IsNullOrEmpty(value))
             {
-                return objectMaterialName.ToString();
+                return value.ToString();
             }
 
             return string.Empty;
