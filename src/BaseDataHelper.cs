@@ -324,10 +324,10 @@ namespace Zenrolor.Action.ChemicalWeighing
             if (ExistsKey(key))
             {
                 string result = GetSysValue(key);
-                int defValue = defaultValue;
-                if (int.TryParse(result, out defValue))
+                int parsedValue = defaultValue;
+                if (int.TryParse(result, out parsedValue))
                 {
-                    return defValue;
+                    return parsedValue;
                 }
                 else
                 {
@@ -351,10 +351,10 @@ namespace Zenrolor.Action.ChemicalWeighing
             if (ExistsKey(key))
             {
                 string result = GetSysValue(key);
-                bool defValue = defaultValue;
-                if (bool.TryParse(result, out defValue))
+                bool parsedValue = defaultValue;
+                if (bool.TryParse(result, out parsedValue))
                 {
-                    return defValue;
+                    return parsedValue;
                 }
                 else
                 {
@@ -378,10 +378,10 @@ namespace Zenrolor.Action.ChemicalWeighing
             if (ExistsKey(key))
             {
                 string result = GetSysValue(key);
-                float defValue = defaultValue;
-                if (float.TryParse(result, out defValue))
+                float parsedValue = defaultValue;
+                if (float.TryParse(result, out parsedValue))
                 {
-                    return defValue;
+                    return parsedValue;
                 }
                 else
                 {
@@ -405,10 +405,10 @@ namespace Zenrolor.Action.ChemicalWeighing
             if (ExistsKey(key))
             {
                 string result = GetSysValue(key);
-                double defValue = defaultValue;
-                if (double.TryParse(result, out defValue))
+                double parsedValue = defaultValue;
+                if (double.TryParse(result, out parsedValue))
                 {
-                    return defValue;
+                    return parsedValue;
                 }
                 else
                 {
