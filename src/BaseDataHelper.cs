@@ -620,7 +620,7 @@ namespace Zenrolor.Action.ChemicalWeighing
         /// <param name="remark">扩展说明</param>
         public static void DBLog(string formGUID, string formText, string functionGUID, string functionText, string performResult, string worktype, string operdest, string remark)
         {
-            int shiftId = Convert.ToInt32(BaseDataHelper.GetSysValue("PlanLog.CurrentShiftID", 0));
+            int shiftId = BaseDataHelper.GetSysValue("PlanLog.CurrentShiftID", 0);
             string shiftName = BaseDataHelper.GetSysValue("PlanLog.CurrentShiftName", string.Empty);
             int classId = UserInfo.Instance.ClassID;
             string className = BaseDataHelper.GetSysValue("PlanLog.CurrentClassName", string.Empty);
