@@ -29,19 +29,19 @@ namespace Zenrolor.Action.ChemicalWeighing.Alarm.LRAlarmLog
                    "SELECT Alarm_PLC, Alarm_Cn_Info, Alarm_OccurTime, Alarm_Other_Info FROM LR_Alarmlog, Pmt_Alarm WHERE Pmt_Alarm.Alarm_ID=LR_Alarmlog.Alarm_ID ");
             var dbControls = GetAllDbMCControlsByOption(DbOptionTypes.Load);
 
-            var bccontrol1 = dbControls.Where(t =>
+            var startDateControl = dbControls.Where(t =>
                 (t.BaseControl.MCKey != null) && t.BaseControl.MCKey.ToLower() == "startdate").FirstOrDefault()?.
                 BaseControl;
-            var bccontrol2 = dbControls.Where(t =>
+            var startTimeControl = dbControls.Where(t =>
                 (t.BaseControl.MCKey != null) && t.BaseControl.MCKey.ToLower() == "starttime").FirstOrDefault()?.
                 BaseControl;
 
-            if (bccontrol1 != null && bccontrol2 != null)
+            if (startDateControl != null && startTimeControl != null)
             {
                 sqlBuilder.AppendLine("AND LR_Alarmlog.Alarm_OccurTime>='" +
-                                          Convert.ToDateTime(bccontrol1.MCValue).ToString("yyyy-MM-dd") +
+                                          Convert.ToDateTime(startDateControl.MCValue).ToString("yyyy-MM-dd") +
                                           " " +
-                                          Convert.ToDateTime(bccontrol2.MCValue).ToString("HH:mm:ss") + "' ");
+                                          Convert.ToDateTime(startTimeControl.MCValue).ToString("HH:mm:ss") + "' ");
             }
             else
             {
@@ -49,19 +49,19 @@ namespace Zenrolor.Action.ChemicalWeighing.Alarm.LRAlarmLog
                 return;
             }
 
-            var bccontrol3 = dbControls.Where(t =>
+            var endDateControl = dbControls.Where(t =>
                 (t.BaseControl.MCKey != null) && t.BaseControl.MCKey.ToLower() == "enddate").FirstOrDefault()?.
                 BaseControl;
-            var bccontrol4 = dbControls.Where(t =>
+            var endTimeControl = dbControls.Where(t =>
                 (t.BaseControl.MCKey != null) && t.BaseControl.MCKey.ToLower() == "endtime").FirstOrDefault()?.
                 BaseControl;
 
-            if (bccontrol3 != null && bccontrol4 != null)
+            if (endDateControl != null && endTimeControl != null)
             {
                 sqlBuilder.AppendLine("AND LR_Alarmlog.Alarm_OccurTime<='" +
-                                          Convert.ToDateTime(bccontrol3.MCValue).ToString("yyyy-MM-dd") +
+                                          Convert.ToDateTime(endDateControl.MCValue).ToString("yyyy-MM-dd") +
                                           " " +
-                                          Convert.ToDateTime(bccontrol4.MCValue).ToString("HH:mm:ss") + "' ");
+                                          Convert.ToDateTime(endTimeControl.MCValue).ToString("HH:mm:ss") + "' ");
             }
             else
             {
