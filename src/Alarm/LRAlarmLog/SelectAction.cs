@@ -27,7 +27,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Alarm.LRAlarmLog
             Codd.Session.DbHelper dbHelper = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Read);
             dbHelper.ClearParameter();
 
-            StringBuilder sb_strsql = new StringBuilder("SELECT Alarm_PLC, Alarm_Cn_Info, Alarm_OccurTime,Alarm_ClearTime, Alarm_Other_Info FROM LR_Alarmlog, Pmt_Alarm WHERE Pmt_Alarm.Alarm_ID=LR_Alarmlog.Alarm_ID ");
+            StringBuilder sqlBuilder = new StringBuilder("SELECT Alarm_PLC, Alarm_Cn_Info, Alarm_OccurTime,Alarm_ClearTime, Alarm_Other_Info FROM LR_Alarmlog, Pmt_Alarm WHERE Pmt_Alarm.Alarm_ID=LR_Alarmlog.Alarm_ID ");
 
             //控件
             List<DbMCControl> dbMCControls = GetAllDbMCControlsByOption(DbOptionTypes.Load);
@@ -35,7 +35,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Alarm.LRAlarmLog
             IBaseControl starttimeControl = dbMCControls.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "starttime").FirstOrDefault()?.BaseControl;
             if (startdateControl != null && starttimeControl != null)
             {
-                sb_strsql.AppendLine("AND LR_Alarmlog.Alarm_OccurTime>='" + Convert.ToDateTime(startdateControl.MCValue).ToString("yyyy-MM-dd") + " " + Convert.ToDateTime(starttimeControl.MCValue).ToString("HH:mm:ss") + "' ");
+                sqlBuilder.AppendLine("AND LR_Alarmlog.Alarm_OccurTime>='" + Convert.ToDateTime(startdateControl.MCValue).ToString("yyyy-MM-dd") + " " + Convert.ToDateTime(starttimeControl.MCValue).ToString("HH:mm:ss") + "' ");
             }
             else
             {
@@ -47,7 +47,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Alarm.LRAlarmLog
             IBaseControl endtimeControl = dbMCControls.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "endtime").FirstOrDefault()?.BaseControl;
             if (enddateControl != null && endtimeControl != null)
             {
-                sb_strsql.AppendLine("AND LR_Alarmlog.Alarm_OccurTime<='" + Convert.ToDateTime(enddateControl.MCValue).ToString("yyyy-MM-dd") + " " + Convert.ToDateTime(endtimeControl.MCValue).ToString("HH:mm:ss") + "' ");
+                sqlBuilder.AppendLine("AND LR_Alarmlog.Alarm_OccurTime<='" + Convert.ToDateTime(enddateControl.MCValue).ToString("yyyy-MM-dd") + " " + Convert.ToDateTime(endtimeControl.MCValue).ToString("HH:mm:ss") + "' ");
             }
             else
             {
@@ -55,8 +55,8 @@ namespace Zenrolor.Action.ChemicalWeighing.Alarm.LRAlarmLog
                 return;
             }
 
-            sb_strsql.Append(" ORDER BY Alarm_OccurTime desc");
-            dbHelper.CommandText = sb_strsql.ToString();
+            sqlBuilder.Append(" ORDER BY Alarm_OccurTime desc");
+            dbHelper.CommandText = sqlBuilder.ToString();
             dbHelper.CommandType = System.Data.CommandType.Text;
 
             DataTable dt = dbHelper.ToDataTable();
