@@ -35,9 +35,9 @@ namespace Zenrolor.Action.ChemicalWeighing.Alarm.PmtAlarm
                 dialog.FileName = string.Format("Pmt_Alarm_{0:yyyyMMdd}", DateTime.Now);
                 dialog.AddExtension = true;
 
-                DialogResult diares = dialog.ShowDialog();
+                DialogResult dialogResult = dialog.ShowDialog();
 
-                if (diares == DialogResult.OK)
+                if (dialogResult == DialogResult.OK)
                 {
                     string cmd = @"SELECT Alarm_ID
                                     ,Alarm_PLC
@@ -53,24 +53,24 @@ namespace Zenrolor.Action.ChemicalWeighing.Alarm.PmtAlarm
 
                     if (dt.Rows.Count == 0)
                     {
-                        System.Data.DataRow dremptys = dt.NewRow();
-                        dremptys["Alarm_ID"] = DBNull.Value;
-                        dremptys["Alarm_PLC"] = string.Empty;
-                        dremptys["Alarm_Block"] = string.Empty;
-                        dremptys["Alarm_Word"] = 0;
-                        dremptys["Alarm_Bit"] = 0;
-                        dremptys["Alarm_Cn_Info"] = string.Empty;
-                        dremptys["Alarm_Other_Info"] = string.Empty;
-                        dt.Rows.InsertAt(dremptys, 0);
+                        DataRow emptyRow = dt.NewRow();
+                        emptyRow["Alarm_ID"] = DBNull.Value;
+                        emptyRow["Alarm_PLC"] = string.Empty;
+                        emptyRow["Alarm_Block"] = string.Empty;
+                        emptyRow["Alarm_Word"] = 0;
+                        emptyRow["Alarm_Bit"] = 0;
+                        emptyRow["Alarm_Cn_Info"] = string.Empty;
+                        emptyRow["Alarm_Other_Info"] = string.Empty;
+                        dt.Rows.InsertAt(emptyRow, 0);
                     }
 
-                    string fileDir = dialog.FileName;
+                    string filePath = dialog.FileName;
 
-                    if (!string.IsNullOrEmpty(fileDir))
+                    if (!string.IsNullOrEmpty(filePath))
                     {
                         try
                         {
-                            Stream stream = new FileStream(fileDir, FileMode.Create, FileAccess.ReadWrite);
+                            Stream stream = new FileStream(filePath, FileMode.Create, FileAccess.ReadWrite);
                             try
                             {
                                 DataToFileHandler.Instance.ToExcel(dt, ref stream);
