@@ -30,9 +30,9 @@ namespace Zenrolor.Action.ChemicalWeighing.Alarm.PmtAlarm
 
                 ShowMsg(string.Empty);
 
-                foreach (var kv in GetAllDbMCSources())
+                foreach (var dbSource in GetAllDbMCSources())
                 {
-                    if (string.IsNullOrWhiteSpace(kv.DesignSource) || string.IsNullOrWhiteSpace(kv.DataTable.ToString()))
+                    if (string.IsNullOrWhiteSpace(dbSource.DesignSource) || string.IsNullOrWhiteSpace(dbSource.DataTable.ToString()))
                     {
                         continue;
                     }
@@ -40,14 +40,14 @@ namespace Zenrolor.Action.ChemicalWeighing.Alarm.PmtAlarm
                     {
                         if (!string.IsNullOrEmpty(targetDataSourceID))
                         {
-                            if (kv.MCDataSource.Site.Name != targetDataSourceID)
+                            if (dbSource.MCDataSource.Site.Name != targetDataSourceID)
                             {
                                 continue;
                             }
                         }
 
-                        string designSource = kv.DesignSource;
-                        string designTable = kv.DataTable;
+                        string designSource = dbSource.DesignSource;
+                        string designTable = dbSource.DataTable;
                         var dhelper = base.NewDbHelper(designSource);
 
                         if (dhelper == null)
@@ -58,9 +58,9 @@ namespace Zenrolor.Action.ChemicalWeighing.Alarm.PmtAlarm
                         dhelper.ClearParameter();
                         dhelper.CommandType = System.Data.CommandType.Text;
 
-                        DbMCControlDesignKeyConfig dbccdkc = new DbMCControlDesignKeyConfig();
+                        DbMCControlDesignKeyConfig keyConfig = new DbMCControlDesignKeyConfig();
 
-                        var controls = base.GetDbMCControlByKey(dbccdkc.ToString(designSource, designTable, "Alarm_ID"));
+                        var controls = base.GetDbMCControlByKey(keyConfig.ToString(designSource, designTable, "Alarm_ID"));
 
                         foreach (var control in controls)
                         {
@@ -87,9 +87,9 @@ namespace Zenrolor.Action.ChemicalWeighing.Alarm.PmtAlarm
 
                                 dhelper.ExecuteNonQuery();
 
-                                string msgt = StringParser.Parse(ResourceService.GetString("Zenrolor_Action_Default_SynchroData_Delete_msg2"));
-                                base.ShowMsg(msgt);
-                                DBLog(msgt);
+                                string doneMsg = StringParser.Parse(ResourceService.GetString("Zenrolor_Action_Default_SynchroData_Delete_msg2"));
+                                base.ShowMsg(doneMsg);
+                                DBLog(doneMsg);
                             }
                         }
                     }
