@@ -77,17 +77,17 @@ namespace Zenrolor.Action.ChemicalWeighing.Alarm.PmtAlarm
             foreach (DbMCSource ds in dss)
             {
                 if (string.IsNullOrWhiteSpace(ds.DesignSource) || string.IsNullOrWhiteSpace(ds.DataTable.ToString())) continue;
-                if (!string.IsNullOrEmpty(dataSourceID) && ((System.ComponentModel.Component)ds.MCDataSource).Site.Name != dataSourceID) continue;
+                if (!string.IsNullOrEmpty(dataSourceID) && ds.MCDataSource.Site.Name != dataSourceID) continue;
                 string designSource = ds.DesignSource;
                 string tableName = ds.DataTable;
                 DbHelper db = this.NewDbHelper(designSource);
                 if (db == null) continue;
 
                 List<DbMCControl> dbControls = GetAllDbMCControls();
-                DbMCControlDesignKeyConfig dConfig = new DbMCControlDesignKeyConfig();
-                List<DbMCControl> dKeys = this.GetDbMCControlByKey(dConfig.ToString(designSource, tableName, "Alarm_ID"));
+                DbMCControlDesignKeyConfig keyConfig = new DbMCControlDesignKeyConfig();
+                List<DbMCControl> keyControls = this.GetDbMCControlByKey(keyConfig.ToString(designSource, tableName, "Alarm_ID"));
 
-                foreach (DbMCControl key in dKeys)
+                foreach (DbMCControl key in keyControls)
                 {
                     if (key.BaseControl.DbOptionType != DbOptionTypes.Key &&
                         key.BaseControl.DbOptionType != DbOptionTypes.KeyNoNullRequired)
@@ -136,7 +136,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Alarm.PmtAlarm
                     db.CommandText = sqlBuilder.ToString();
                     db.ExecuteNonQuery();
                 }
-                LastActionRow lastrow = new LastActionRow(runtime, ds);
+                new LastActionRow(runtime, ds);
             }
 
             string msg3 = StringParser.Parse(ResourceService.GetString("Zenrolor_Action_Default_SynchroData_Update_msg3"));
