@@ -22,7 +22,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Alarm.PmtAlarm
 
             CacheHelper.ClearAlarmInfo();
 
-            string msg = string.Format("清空报警参数缓存");
+            string msg = "清空报警参数缓存";
 
             DBLog(msg);
         }

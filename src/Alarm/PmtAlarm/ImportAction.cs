@@ -93,7 +93,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Alarm.PmtAlarm
                             string msg2 = StringParser.Parse(ResourceService.GetString("Zenrolor_Action_ChemicalWeighing_Alarm_PmtAlarm_ImportAction_msg2"));
                             LoggingService<ImportAction>.Warn(msg2);
                             this.DBLog(msg2);
-                            MessageBox.Show(string.Format(msg2), LanguageHelper.WarnCaption, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                            MessageBox.Show(msg2, LanguageHelper.WarnCaption, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                         }
                     }
                 }
