@@ -64,13 +64,13 @@ namespace Zenrolor.Action.ChemicalWeighing.Alarm.PmtAlarm
                         dbHelper.ExecuteNonQuery();
                         if (ds != null && ds.Tables.Count > 0)
                         {
-                            string sql1 = @"insert into Pmt_Alarm(Equip_Code, Alarm_PLC, Alarm_Block, Alarm_Word, Alarm_Bit, Alarm_Cn_Info, Alarm_Other_Info, Plc_Type)
+                            string insertSql = @"insert into Pmt_Alarm(Equip_Code, Alarm_PLC, Alarm_Block, Alarm_Word, Alarm_Bit, Alarm_Cn_Info, Alarm_Other_Info, Plc_Type)
                                   values (@EquipCode, @AlarmPLC, @AlarmBlock, @AlarmAddress, @AlarmBit, @AlarmName, @AlarmPosition,  @PlcType)";
                             foreach (DataRow dr in ds.Tables[0].Rows)
                             {
                                 dbHelper.ClearParameter();
                                 dbHelper.CommandType = CommandType.Text;
-                                dbHelper.CommandText = sql1;
+                                dbHelper.CommandText = insertSql;
                                 dbHelper.AddParameter("@EquipCode", dr.Table.Columns.Contains("Equip_Code") ? dr["Equip_Code"] : "01");
                                 dbHelper.AddParameter("@AlarmPLC", dr["Alarm_PLC"]);
                                 dbHelper.AddParameter("@AlarmBlock", dr["Alarm_Block"]);
