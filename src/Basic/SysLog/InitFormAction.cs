@@ -40,13 +40,13 @@ namespace Zenrolor.Action.ChemicalWeighing.Basic.SysLog
                 }
                 if (control.MCKey != null && control.MCKey == "OperationRecord_StartLable")
                 {
-                    Label btn = control as Label;
-                    btn.Text = StringParser.Parse(ResourceService.GetString("Frm_StartLable"));  //初始化开始时间
+                    Label label = control as Label;
+                    label.Text = StringParser.Parse(ResourceService.GetString("Frm_StartLable"));  //初始化开始时间
                 }
                 if (control.MCKey != null && control.MCKey == "OperationRecord_EndLable")
                 {
-                    Label btn = control as Label;
-                    btn.Text = StringParser.Parse(ResourceService.GetString("Frm_EndLable"));    //初始化结束时间
+                    Label label = control as Label;
+                    label.Text = StringParser.Parse(ResourceService.GetString("Frm_EndLable"));    //初始化结束时间
                 }
             }
             MCDataGridView dgView = dbControl.BaseControl as MCDataGridView;
@@ -58,38 +58,38 @@ namespace Zenrolor.Action.ChemicalWeighing.Basic.SysLog
 
             for (int i = 0; i < dgView.DgvColumn.Count; i++)
             {
-                DataGridViewColumns control = dgView.DgvColumn[i];
-                if (control.FiledData == "RecordTime")//记录时间
+                DataGridViewColumns column = dgView.DgvColumn[i];
+                if (column.FiledData == "RecordTime")//记录时间
                 {
-                    control.DisplayName = StringParser.Parse(ResourceService.GetString("Frm_DGV_RecordTime"));
+                    column.DisplayName = StringParser.Parse(ResourceService.GetString("Frm_DGV_RecordTime"));
                     continue;
                 }
-                if (control.FiledData == "UserName")//姓名
+                if (column.FiledData == "UserName")//姓名
                 {
-                    control.DisplayName = StringParser.Parse(ResourceService.GetString("Frm_DGV_UserName"));
+                    column.DisplayName = StringParser.Parse(ResourceService.GetString("Frm_DGV_UserName"));
                     continue;
                 }
-                if (control.FiledData == "WorkType")//操作类型
+                if (column.FiledData == "WorkType")//操作类型
                 {
-                    control.DisplayName = StringParser.Parse(ResourceService.GetString("Frm_DGV_WorkType"));
+                    column.DisplayName = StringParser.Parse(ResourceService.GetString("Frm_DGV_WorkType"));
                     continue;
                 }
-                if (control.FiledData == "OperDest")//操作描述
+                if (column.FiledData == "OperDest")//操作描述
                 {
-                    control.DisplayName = StringParser.Parse(ResourceService.GetString("Frm_DGV_OperDest"));
+                    column.DisplayName = StringParser.Parse(ResourceService.GetString("Frm_DGV_OperDest"));
                     continue;
                 }
-                if (control.FiledData == "Remark")//备注
+                if (column.FiledData == "Remark")//备注
                 {
-                    control.DisplayName = StringParser.Parse(ResourceService.GetString("Frm_DGV_Remark"));
+                    column.DisplayName = StringParser.Parse(ResourceService.GetString("Frm_DGV_Remark"));
                     continue;
                 }
             }
             #endregion
 
-            List<DbMCControl> db = GetAllDbMCControlsByOption(DbOptionTypes.Select);
-            IBaseControl mcsysDate = db.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "startdate").FirstOrDefault().BaseControl;
-            mcsysDate.MCValue = DateTime.Now.AddDays(-1);    //开始时间日期起始时间为昨天
+            List<DbMCControl> dbControls = GetAllDbMCControlsByOption(DbOptionTypes.Select);
+            IBaseControl startDateControl = dbControls.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "startdate").FirstOrDefault().BaseControl;
+            startDateControl.MCValue = DateTime.Now.AddDays(-1);    //开始时间日期起始时间为昨天
         }
     }
 }
