@@ -21,14 +21,14 @@ namespace Zenrolor.Action.ChemicalWeighing.ShiftManage
             RunIni(runtime);
             LoggingService<InitFormAction>.Debug("班次管理-窗体初始化...");
 
-            var DbHelper = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Current);
-            DbHelper.ClearParameter();
+            var dbHelper = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Current);
+            dbHelper.ClearParameter();
 
             StringBuilder sbSql = new StringBuilder(@"SELECT * FROM Pmt_Shiftime");
 
-            DbHelper.CommandText = sbSql.ToString();
-            DbHelper.CommandType = CommandType.Text;
-            DataTable dt = DbHelper.ToDataTable();
+            dbHelper.CommandText = sbSql.ToString();
+            dbHelper.CommandType = CommandType.Text;
+            DataTable dt = dbHelper.ToDataTable();
 
             var dbMCControls = GetAllDbMCControlsByOption(DbOptionTypes.Query);
 

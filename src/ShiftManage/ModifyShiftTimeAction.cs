@@ -47,27 +47,27 @@ namespace Zenrolor.Action.ChemicalWeighing.ShiftManage
             string message = StringParser.Parse(ResourceService.GetString("Zenrolor_Action_ChemicalWeighing_ShiftManage_ModifyShiftTimeAction_msg1"));
             if (MessageBox.Show(message, LanguageHelper.Caption, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
             {
-                var DbHelper = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Current);
-                if (DbHelper == null)
+                var dbHelper = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.Current);
+                if (dbHelper == null)
                 {
                     throw new Exception(LanguageHelper.DataBaseConnectError);
                 }
 
-                DbHelper.ClearParameter();
-                DbHelper.CommandType = CommandType.Text;
+                dbHelper.ClearParameter();
+                dbHelper.CommandType = CommandType.Text;
 
                 StringBuilder sbSql = new StringBuilder(@"UPDATE Pmt_Shiftime SET Shift_st = CASE Shift_id WHEN 1 THEN @mornStart WHEN 2 THEN @noonStart WHEN 3 THEN @nighStart END, 
                                 Shift_et = CASE Shift_id WHEN 1 THEN @mornEnd WHEN 2 THEN @noonEnd WHEN 3 THEN @nighEnd END WHERE Shift_id IN (1,2,3)");
-                DbHelper.CommandText = sbSql.ToString();
+                dbHelper.CommandText = sbSql.ToString();
 
-                DbHelper.AddParameter("@mornStart", morningStart);
-                DbHelper.AddParameter("@mornEnd", morningEnd);
-                DbHelper.AddParameter("@noonStart", noonStart);
-                DbHelper.AddParameter("@noonEnd", noonEnd);
-                DbHelper.AddParameter("@nighStart", nightStart);
-                DbHelper.AddParameter("@nighEnd", nightEnd);
+                dbHelper.AddParameter("@mornStart", morningStart);
+                dbHelper.AddParameter("@mornEnd", morningEnd);
+                dbHelper.AddParameter("@noonStart", noonStart);
+                dbHelper.AddParameter("@noonEnd", noonEnd);
+                dbHelper.AddParameter("@nighStart", nightStart);
+                dbHelper.AddParameter("@nighEnd", nightEnd);
 
-                DbHelper.ExecuteNonQuery();
+                dbHelper.ExecuteNonQuery();
             }
         }
 
