@@ -36,15 +36,15 @@ namespace Zenrolor.Action.ChemicalWeighing.ShiftManage
             IBaseControl MornEnd = dbMCControls.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "morningend").FirstOrDefault().BaseControl;
             IBaseControl NoonStart = dbMCControls.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "noonstart").FirstOrDefault().BaseControl;
             IBaseControl NoonEnd = dbMCControls.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "noonend").FirstOrDefault().BaseControl;
-            IBaseControl NighStart = dbMCControls.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "nightstart").FirstOrDefault().BaseControl;
-            IBaseControl NighEnd = dbMCControls.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "nightend").FirstOrDefault().BaseControl;
+            IBaseControl NightStart = dbMCControls.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "nightstart").FirstOrDefault().BaseControl;
+            IBaseControl NightEnd = dbMCControls.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "nightend").FirstOrDefault().BaseControl;
 
             MornStart.MCValue = DateTime.Parse(dt.Rows[0][2].ToString());
             MornEnd.MCValue = DateTime.Parse(dt.Rows[0][3].ToString());
             NoonStart.MCValue = DateTime.Parse(dt.Rows[1][2].ToString());
             NoonEnd.MCValue = DateTime.Parse(dt.Rows[1][3].ToString());
-            NighStart.MCValue = DateTime.Parse(dt.Rows[2][2].ToString());
-            NighEnd.MCValue = DateTime.Parse(dt.Rows[2][3].ToString());
+            NightStart.MCValue = DateTime.Parse(dt.Rows[2][2].ToString());
+            NightEnd.MCValue = DateTime.Parse(dt.Rows[2][3].ToString());
         }
 
         #endregion IAction 成员

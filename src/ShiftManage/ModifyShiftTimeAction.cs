@@ -27,22 +27,22 @@ namespace Zenrolor.Action.ChemicalWeighing.ShiftManage
             IBaseControl MornEnd = dbMCControls.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "morningend").FirstOrDefault().BaseControl;
             IBaseControl NoonStart = dbMCControls.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "noonstart").FirstOrDefault().BaseControl;
             IBaseControl NoonEnd = dbMCControls.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "noonend").FirstOrDefault().BaseControl;
-            IBaseControl NighStart = dbMCControls.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "nightstart").FirstOrDefault().BaseControl;
-            IBaseControl NighEnd = dbMCControls.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "nightend").FirstOrDefault().BaseControl;
+            IBaseControl NightStart = dbMCControls.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "nightstart").FirstOrDefault().BaseControl;
+            IBaseControl NightEnd = dbMCControls.Where(t => t.BaseControl.MCKey != null && t.BaseControl.MCKey.ToLower() == "nightend").FirstOrDefault().BaseControl;
 
             string MornStartTime = Convert.ToDateTime(MornStart.MCValue).ToString("HH:mm:ss");
             string MornEndTime = Convert.ToDateTime(MornEnd.MCValue).ToString("HH:mm:ss");
             string NoonStartTime = Convert.ToDateTime(NoonStart.MCValue).ToString("HH:mm:ss");
             string NoonEndTime = Convert.ToDateTime(NoonEnd.MCValue).ToString("HH:mm:ss");
-            string NighStartTime = Convert.ToDateTime(NighStart.MCValue).ToString("HH:mm:ss");
-            string NighEndTime = Convert.ToDateTime(NighEnd.MCValue).ToString("HH:mm:ss");
+            string NightStartTime = Convert.ToDateTime(NightStart.MCValue).ToString("HH:mm:ss");
+            string NightEndTime = Convert.ToDateTime(NightEnd.MCValue).ToString("HH:mm:ss");
 
             string morningStart = MornStartTime.Substring(MornStartTime.Length - 8);
             string morningEnd = MornEndTime.Substring(MornEndTime.Length - 8);
             string noonStart = NoonStartTime.Substring(NoonStartTime.Length - 8);
             string noonEnd = NoonEndTime.Substring(NoonEndTime.Length - 8);
-            string nightStart = NighStartTime.Substring(NighStartTime.Length - 8);
-            string nightEnd = NighEndTime.Substring(NighEndTime.Length - 8);
+            string nightStart = NightStartTime.Substring(NightStartTime.Length - 8);
+            string nightEnd = NightEndTime.Substring(NightEndTime.Length - 8);
 
             string message = StringParser.Parse(ResourceService.GetString("Zenrolor_Action_ChemicalWeighing_ShiftManage_ModifyShiftTimeAction_msg1"));
             if (MessageBox.Show(message, LanguageHelper.Caption, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
