@@ -18,31 +18,31 @@ namespace Zenrolor.Action.ChemicalWeighing.UserManage
             this.RunIni(runtime);
             _runtime = runtime;
             DbMCControl userNameControl = GetDbMCControlByKey(Zenrolor.Basic.DataSourceFactory.MCDbType.SqlServer, "[Pst_user].[UName]").FirstOrDefault();
-            DbMCControl clientGridControl = GetDbMCControlByKey(Zenrolor.Basic.DataSourceFactory.MCDbType.SqlServer, "[Pst_user]").FirstOrDefault();
+            DbMCControl userGridControl = GetDbMCControlByKey(Zenrolor.Basic.DataSourceFactory.MCDbType.SqlServer, "[Pst_user]").FirstOrDefault();
             if (userNameControl == null)
             {
                 LoggingService<DeleteUserAction>.Error("删除用户失败：未知用户");
                 return;
             }
-            if (clientGridControl == null)
+            if (userGridControl == null)
             {
                 LoggingService<DeleteUserAction>.Error("删除用户失败：未知列表项");
                 return;
             }
 
             this._userNameControl = userNameControl;
-            this._clientGridControl = clientGridControl;
+            this._userGridControl = userGridControl;
             this.DoWork();
         }
 
         DbMCControl _userNameControl = null;
-        DbMCControl _clientGridControl = null;
+        DbMCControl _userGridControl = null;
         protected void DoWork()
         {
             _runtime.BaseControl.MCEnabled = false;
             try
             {
-                DataGridView dgv = this._clientGridControl.BaseControl as DataGridView;
+                DataGridView dgv = this._userGridControl.BaseControl as DataGridView;
                 if (dgv.SelectedRows.Count == 1)
                 {
                     string uName = dgv.SelectedRows[0].Cells["UName"].Value as string;
