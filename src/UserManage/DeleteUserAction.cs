@@ -52,7 +52,7 @@ namespace Zenrolor.Action.ChemicalWeighing.UserManage
                         MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                     if (dlgResult == DialogResult.Yes)
                     {
-                        UserHelper.deleteUser(uName);
+                        UserHelper.DeleteUser(uName);
                         //触发删除用户事件
                         if (OnDeleteUser != null)
                         {

@@ -11,7 +11,7 @@ namespace Zenrolor.Action.ChemicalWeighing.UserManage
     public static class UserHelper
     {
         //删除用户
-        public static void deleteUser(string uName)
+        public static void DeleteUser(string uName)
         {
             DbHelper dbHelper = DataSourceFactory.Instance.GetDbHelper(DataSourceFactory.MCDbType.SqlServer);
             if (dbHelper == null)
