@@ -39,7 +39,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Sys
                     value = 100;
                 }
                 _value = value;
-                this.SetProgreccBar(_value, this._notifyText);
+                this.SetProgressBar(_value, this._notifyText);
             }
         }
 
@@ -50,7 +50,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Sys
         /// </summary>
         /// <param name="value"></param>
         /// <param name="strInfor"></param>
-        public void SetProgreccBar(int value, string strInfor)
+        public void SetProgressBar(int value, string strInfor)
         {
             labInfor.Text = strInfor;
             pbInfor.Value = value;
@@ -70,7 +70,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Sys
             }
         }
 
-        public void Destory()
+        public void Destroy()
         {
             if (_instance != null && !_instance.IsDisposed)
             {
