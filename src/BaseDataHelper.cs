@@ -324,10 +324,10 @@ namespace Zenrolor.Action.ChemicalWeighing
             if (ExistsKey(key))
             {
                 string result = GetSysValue(key);
-                int defValue = defaultValue;
-                if (int.TryParse(result, out defValue))
+                int parsedValue = defaultValue;
+                if (int.TryParse(result, out parsedValue))
                 {
-                    return defValue;
+                    return parsedValue;
                 }
                 else
                 {
@@ -351,10 +351,10 @@ namespace Zenrolor.Action.ChemicalWeighing
             if (ExistsKey(key))
             {
                 string result = GetSysValue(key);
-                bool defValue = defaultValue;
-                if (bool.TryParse(result, out defValue))
+                bool parsedValue = defaultValue;
+                if (bool.TryParse(result, out parsedValue))
                 {
-                    return defValue;
+                    return parsedValue;
                 }
                 else
                 {
@@ -378,10 +378,10 @@ namespace Zenrolor.Action.ChemicalWeighing
             if (ExistsKey(key))
             {
                 string result = GetSysValue(key);
-                float defValue = defaultValue;
-                if (float.TryParse(result, out defValue))
+                float parsedValue = defaultValue;
+                if (float.TryParse(result, out parsedValue))
                 {
-                    return defValue;
+                    return parsedValue;
                 }
                 else
                 {
@@ -405,10 +405,10 @@ namespace Zenrolor.Action.ChemicalWeighing
             if (ExistsKey(key))
             {
                 string result = GetSysValue(key);
-                double defValue = defaultValue;
-                if (double.TryParse(result, out defValue))
+                double parsedValue = defaultValue;
+                if (double.TryParse(result, out parsedValue))
                 {
-                    return defValue;
+                    return parsedValue;
                 }
                 else
                 {
@@ -620,7 +620,7 @@ namespace Zenrolor.Action.ChemicalWeighing
         /// <param name="remark">扩展说明</param>
         public static void DBLog(string formGUID, string formText, string functionGUID, string functionText, string performResult, string worktype, string operdest, string remark)
         {
-            int shiftId = Convert.ToInt32(BaseDataHelper.GetSysValue("PlanLog.CurrentShiftID", 0));
+            int shiftId = BaseDataHelper.GetSysValue("PlanLog.CurrentShiftID", 0);
             string shiftName = BaseDataHelper.GetSysValue("PlanLog.CurrentShiftName", string.Empty);
             int classId = UserInfo.Instance.ClassID;
             string className = BaseDataHelper.GetSysValue("PlanLog.CurrentClassName", string.Empty);

@@ -64,13 +64,13 @@ namespace Zenrolor.Action.ChemicalWeighing.Alarm.PmtAlarm
                         dbHelper.ExecuteNonQuery();
                         if (ds != null && ds.Tables.Count > 0)
                         {
-                            string sql1 = @"insert into Pmt_Alarm(Equip_Code, Alarm_PLC, Alarm_Block, Alarm_Word, Alarm_Bit, Alarm_Cn_Info, Alarm_Other_Info, Plc_Type)
+                            string insertSql = @"insert into Pmt_Alarm(Equip_Code, Alarm_PLC, Alarm_Block, Alarm_Word, Alarm_Bit, Alarm_Cn_Info, Alarm_Other_Info, Plc_Type)
                                   values (@EquipCode, @AlarmPLC, @AlarmBlock, @AlarmAddress, @AlarmBit, @AlarmName, @AlarmPosition,  @PlcType)";
                             foreach (DataRow dr in ds.Tables[0].Rows)
                             {
                                 dbHelper.ClearParameter();
                                 dbHelper.CommandType = CommandType.Text;
-                                dbHelper.CommandText = sql1;
+                                dbHelper.CommandText = insertSql;
                                 dbHelper.AddParameter("@EquipCode", dr.Table.Columns.Contains("Equip_Code") ? dr["Equip_Code"] : "01");
                                 dbHelper.AddParameter("@AlarmPLC", dr["Alarm_PLC"]);
                                 dbHelper.AddParameter("@AlarmBlock", dr["Alarm_Block"]);
@@ -93,7 +93,7 @@ namespace Zenrolor.Action.ChemicalWeighing.Alarm.PmtAlarm
                             string msg2 = StringParser.Parse(ResourceService.GetString("Zenrolor_Action_ChemicalWeighing_Alarm_PmtAlarm_ImportAction_msg2"));
                             LoggingService<ImportAction>.Warn(msg2);
                             this.DBLog(msg2);
-                            MessageBox.Show(string.Format(msg2), LanguageHelper.WarnCaption, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                            MessageBox.Show(msg2, LanguageHelper.WarnCaption, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                         }
                     }
                 }
