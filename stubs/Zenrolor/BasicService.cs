@@ -14,7 +14,7 @@ namespace Zenrolor.Basic.Service
         public static Dictionary<Control, GridUndoRedoHandler> DicControlEventHandler { get { return null; } }
         public static Stack<OperationCommand> UndoStack { get { return null; } }
     }
-    // name not visible in src: the value type of DicControlEventHandler
+    /// <summary>A grid's undo/redo handler: the value type of DicControlEventHandler.</summary>
     public class GridUndoRedoHandler
     {
         public void DataGridView_CellValueChanged(object sender, DataGridViewCellEventArgs e) { }
