@@ -1,11 +1,7 @@
 // Stand-in for Zenrolor.Basic.Service: grid undo/redo service.
-using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Windows.Forms;
-using Zenrolor.Basic;
-using Zenrolor.Codd.Session;
-using Zenrolor.Controls.Base;
 
 namespace Zenrolor.Basic.Service
 {

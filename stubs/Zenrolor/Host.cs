@@ -7,7 +7,6 @@ using System.Linq;
 using System.Reflection;
 using System.Resources;
 using System.Windows.Forms;
-using System.Xml.Linq;
 using ICSharpCode.Core;
 using Zenrolor.Basic;
 
