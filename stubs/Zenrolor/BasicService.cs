@@ -1,11 +1,7 @@
 // Stand-in for Zenrolor.Basic.Service: grid undo/redo service.
-using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Windows.Forms;
-using Zenrolor.Basic;
-using Zenrolor.Codd.Session;
-using Zenrolor.Controls.Base;
 
 namespace Zenrolor.Basic.Service
 {
@@ -14,7 +10,7 @@ namespace Zenrolor.Basic.Service
         public static Dictionary<Control, GridUndoRedoHandler> DicControlEventHandler { get { return null; } }
         public static Stack<OperationCommand> UndoStack { get { return null; } }
     }
-    // name not visible in src: the value type of DicControlEventHandler
+    /// <summary>A grid's undo/redo handler: the value type of DicControlEventHandler.</summary>
     public class GridUndoRedoHandler
     {
         public void DataGridView_CellValueChanged(object sender, DataGridViewCellEventArgs e) { }
